@@ -1,0 +1,6 @@
+namespace com.garravan.Client.WebService {
+    public enum WebFormCallHttpMethod {
+        Get = 0,
+        Post = 1
+    }
+}

@@ -1,0 +1,617 @@
+using System;
+using System.Collections.Generic;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Xml;
+
+using com.garravan.Client.Utils;
+using com.garravan.Client.Licensing;
+using com.garravan.Client.Encryption.Cryptography.Xml;
+
+namespace com.garravan.Client.Encryption
+{
+    public class XmlRsaEncryption : XmlRsaEncryptionBase
+    {
+        #region Public Methods
+        public XmlRsaEncryption()
+            : base()
+        { }
+        public XmlRsaEncryption(AuthorEncryptionKey encryptionKey, XmlDocument input)
+            : base(encryptionKey, input)
+        {
+            SignatureOptions = XmlRsaSignatureOptions.SignWithAuthorKeyOnly;
+        }
+        public XmlRsaEncryption(AuthorEncryptionKey encryptionKey, string input)
+            : base(encryptionKey, input)
+        {
+            SignatureOptions = XmlRsaSignatureOptions.SignWithAuthorKeyOnly;
+        }
+        public XmlRsaEncryption(AuthorEncryptionKey encryptionKey, XmlNode input)
+            : base(encryptionKey, input)
+        {
+            SignatureOptions = XmlRsaSignatureOptions.SignWithAuthorKeyOnly;
+        }
+
+        // Encrypt and/or sign, preserving switch settings
+        public override bool Process()
+        {
+            XmlDocument output = new XmlDocument();
+
+            // Read input document as a raw string
+            output.XmlResolver = null;
+            output.LoadXml(InputDocument.InnerXml);
+
+            // Legacy certificates are signed and then encrypted with a generated AES key
+            if (KeyIdentity.czw(EncryptionKey) == AuthorEncryptionKey.AuthorEncryptionKeyCertType.LWS)
+            {
+                if (ProcessLegacySignatureAndEncryption(ref output) == false)
+                {
+                    return false;
+                }
+                OutputDocument = output;
+                return true;
+            }
+
+            if (ProcessSignature(ref output) == false)
+            {
+                return false;
+            }
+            if (ProcessEncryption(ref output) == false)
+            {
+                return false;
+            }
+            OutputDocument = output;
+            return true;
+        }
+        #endregion
+
+        #region Private Methods
+        private bool ProcessEncryption(ref XmlDocument output)
+        {
+            // Abort if nothing to process
+            if (EncryptionOptions == XmlRsaEncryptionOptions.EncryptNone)
+            {
+                return true;
+            }
+
+            // Determine which keys to use to process the encryption
+            RsaHelper encryption;
+            if (EncryptionOptions == XmlRsaEncryptionOptions.DecryptWithAuthorKeyOnly
+                || EncryptionOptions == XmlRsaEncryptionOptions.EncryptWithBothKeys)
+            {
+                encryption = XmlCipherFactoryAlt.dhe(EncryptionKey);
+            }
+            else
+            {
+                encryption = XmlCipherFactory.dhc(EncryptionKey);
+            }
+
+            try
+            {
+                encryption.EncryptXmlElement(ref output, StringResources.LookupString(1245));
+            }
+            catch (Exception ex)
+            {
+                LastError = new LicenseError(LicenseError.Base64CodeType.Error_Processing_Cert_Encryption, ex);
+                return false;
+            }
+
+            if (EnvironmentCheck.dna())
+            {
+                XmlNodeList nodes =
+                    output.DocumentElement.GetElementsByTagName(StringResources.LookupString(1225));
+
+                if (nodes.Count > 0)
+                {
+                    XmlNode theNode = nodes[0];
+                    if (theNode != null)
+                    {
+                        if (theNode.ParentNode != null)
+                        {
+                            theNode.ParentNode.RemoveChild(theNode);
+                        }
+                    }
+                }
+            }
+
+            return true;
+        }
+
+        private bool ProcessLegacySignatureAndEncryption(ref XmlDocument output)
+        {
+            // Abort if nothing to process
+            if (EncryptionOptions == XmlRsaEncryptionOptions.EncryptNone)
+            {
+                return true;
+            }
+
+            // Determine which keys to use to process the encryption
+            RsaHelper encryption;
+            if (EncryptionOptions == XmlRsaEncryptionOptions.DecryptWithAuthorKeyOnly
+                || EncryptionOptions == XmlRsaEncryptionOptions.EncryptWithBothKeys)
+            {
+                encryption = XmlSignerFactoryAlt.dmy(EncryptionKey);
+            }
+            else
+            {
+                encryption = XmlSignerFactory.dmw(EncryptionKey);
+            }
+
+            try
+            {
+                using (AesSymmetricCipher aesInfo = new AesSymmetricCipher())
+                {
+                    byte[] aesKey = Convert.FromBase64String(CipherEncoder.dnc(aesInfo));
+                    byte[] aesIv = Convert.FromBase64String(CipherKeyReader.dne(aesInfo));
+                    byte[] aesIvAndKey = new byte[aesIv.Length + aesKey.Length];
+                    Array.Copy(aesIv, aesIvAndKey, aesIv.Length);
+                    Array.Copy(aesKey, 0, aesIvAndKey, aesIv.Length, aesKey.Length);
+                    ElementWriter.dag(ref output, StringResources.LookupString(1217), Convert.ToBase64String(aesIvAndKey));
+
+                    // Sign the document
+                    if (SignatureOptions != XmlRsaSignatureOptions.DontSign)
+                    {
+                        try
+                        {
+                            if (SignatureOptions == XmlRsaSignatureOptions.VerifyWithAuthorKeyOnly)
+                            {
+                                XmlSignerFactoryAlt.dmy(EncryptionKey).SignXmlDocument(ref output);
+                            }
+                            else
+                            {
+                                XmlSignerFactory.dmw(EncryptionKey).SignXmlDocument(ref output);
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            LastError = new LicenseError(LicenseError.Base64CodeType.Error_Processing_Cert_Signature, ex);
+                            return false;
+                        }
+                    }
+
+                    encryption.EncryptXmlElement(ref output, StringResources.LookupString(1217));
+
+                    try
+                    {
+                        aesInfo.EncryptElement(ref output, StringResources.LookupString(1329));
+                    }
+                    catch (Exception ex)
+                    {
+                        LastError = new LicenseError(LicenseError.Base64CodeType.Error_Processing_Cert_Encryption, ex);
+                        return false;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                LastError = new LicenseError(LicenseError.Base64CodeType.Error_Processing_Cert_Encryption, ex);
+                return false;
+            }
+
+            if (EnvironmentCheck.dna())
+            {
+                XmlNodeList nodes =
+                    output.DocumentElement.GetElementsByTagName(StringResources.LookupString(1325));
+
+                if (nodes.Count > 0)
+                {
+                    XmlNode theNode = nodes[0];
+                    if (theNode != null)
+                    {
+                        if (theNode.ParentNode != null)
+                        {
+                            theNode.ParentNode.RemoveChild(theNode);
+                        }
+                    }
+                }
+            }
+
+            return true;
+        }
+
+        private bool ProcessSignature(ref XmlDocument output)
+        {
+            // Abort if no signature needed
+            if (SignatureOptions == XmlRsaSignatureOptions.DontSign)
+            {
+                return true;
+            }
+
+            // Sign the document
+            try
+            {
+                if (SignatureOptions == XmlRsaSignatureOptions.VerifyWithAuthorKeyOnly)
+                {
+                    XmlCipherFactoryAlt.dhe(EncryptionKey).SignXmlDocument(ref output);
+                }
+                else
+                {
+                    XmlCipherFactory.dhc(EncryptionKey).SignXmlDocument(ref output);
+                }
+            }
+            catch (Exception ex)
+            {
+                LastError = new LicenseError(LicenseError.Base64CodeType.Error_Processing_Cert_Signature, ex);
+                return false;
+            }
+
+            return true;
+        }
+
+        #endregion
+    }
+
+    public class XmlRsaDecryption : XmlRsaEncryptionBase
+    {
+        #region Private Fields
+        private bool _recursive;
+        private bool _verifyWithBothKeys;
+        #endregion
+
+        #region Public Methods
+        public XmlRsaDecryption()
+            : base()
+        {
+            _recursive = true;
+        }
+        public XmlRsaDecryption(AuthorEncryptionKey encryptionKey, XmlDocument input)
+            : base(encryptionKey, input)
+        {
+            _recursive = true;
+            SignatureOptions = XmlRsaSignatureOptions.VerifyWithAuthorKeyOnly;
+        }
+        public XmlRsaDecryption(AuthorEncryptionKey encryptionKey, string input)
+            : base(encryptionKey, input)
+        {
+            _recursive = true;
+            SignatureOptions = XmlRsaSignatureOptions.VerifyWithAuthorKeyOnly;
+        }
+        public XmlRsaDecryption(AuthorEncryptionKey encryptionKey, XmlNode input)
+            : base(encryptionKey, input)
+        {
+            _recursive = true;
+            SignatureOptions = XmlRsaSignatureOptions.VerifyWithAuthorKeyOnly;
+        }
+
+		public bool Recursive
+		{
+			get { return _recursive; }
+			set { _recursive = value; }
+		}
+
+		public bool VerifyWithBothKeys
+		{
+			get { return _verifyWithBothKeys; }
+			set { _verifyWithBothKeys = value; }
+		}
+
+		public override bool Process()
+		{
+			XmlDocument output = new XmlDocument();
+
+			// Read input document as a raw string
+			output.XmlResolver = null;
+			output.LoadXml(InputDocument.OuterXml);
+
+			// Legacy documents are first processed the legacy way - if that fails, the
+			//  EnvelopeUpgradeBehavior option decides whether to continue the current way
+			if (KeyValueReader.dca(KeyConverter.dfa(EncryptionKey)) == AuthorEncryptionKey.AuthorEncryptionKeyCertType.LWS
+				&& InputDocument.OuterXml.Contains(StringResources.LookupString(1095)))
+			{
+				if (ProcessLegacyDecryption(ref output) == false)
+				{
+					if (EnvelopeUpgradeBehavior == XmlEnvelopeUpgradeBehavior.UpgradeAndVerifyOldDocument)
+					{
+						LastError = new LicenseError();
+					}
+					else
+					{
+						return false;
+					}
+				}
+				else
+				{
+					if (ProcessLegacyVerification(ref output) == false)
+					{
+						return false;
+					}
+
+					OutputDocument = output;
+					return true;
+				}
+			}
+
+			if (ProcessDecryption(ref output) == false)
+			{
+				return false;
+			}
+
+			// Verify the document signature
+			if (ProcessVerification(ref output) == false)
+			{
+				return false;
+			}
+			OutputDocument = output;
+			return true;
+		}
+		#endregion
+
+		#region Private Methods
+		// Decrypt the document
+		private bool ProcessDecryption(ref XmlDocument output)
+		{
+			// Abort if nothing to process
+			if (EncryptionOptions == XmlRsaEncryptionOptions.DecryptNone)
+			{
+				return true;
+			}
+
+			// Determine which keys to use to process the decryption
+			RsaHelper encryptionType;
+			if (EncryptionOptions == XmlRsaEncryptionOptions.DecryptWithAuthorKeyOnly
+				|| EncryptionOptions == XmlRsaEncryptionOptions.EncryptWithAuthorKeyOnly)
+			{
+				encryptionType = XmlCipherFactory.dhc(EncryptionKey);
+			}
+			else
+			{
+				encryptionType = XmlCipherFactoryAlt.dhe(EncryptionKey);
+			}
+
+			// Perform the decryption
+			try
+			{
+				encryptionType.EncryptElements(ref output, Recursive);
+			}
+			catch (Exception e)
+			{
+				LastError = new LicenseError(LicenseError.Base64CodeType.Error_Processing_Cert_Encryption, e);
+				return false;
+			}
+			return true;
+		}
+
+		// Decrypt the document v4.1 Style
+		private bool ProcessLegacyDecryption(ref XmlDocument output)
+		{
+			// Abort if nothing to process
+			if (EncryptionOptions == XmlRsaEncryptionOptions.DecryptNone)
+			{
+				return true;
+			}
+
+			// Determine which keys to use to process the decryption
+			RsaHelper encryptionPublicType;
+			if (EncryptionOptions == XmlRsaEncryptionOptions.DecryptWithAuthorKeyOnly
+				|| EncryptionOptions == XmlRsaEncryptionOptions.EncryptWithAuthorKeyOnly)
+			{
+				encryptionPublicType = XmlSignerFactory.dmw(EncryptionKey);
+			}
+			else
+			{
+				encryptionPublicType = XmlSignerFactoryAlt.dmy(EncryptionKey);
+			}
+
+			// Perform the decryption
+			try
+			{
+				encryptionPublicType.EncryptNamedElement(ref output, Recursive, PPLUSXmlNodeNames.EncryptedKey_Node, PPLUSXmlNodeNames.EncryptedData_Node);
+			}
+			catch (Exception e)
+			{
+				LastError = new LicenseError(LicenseError.Base64CodeType.Error_Processing_Cert_Encryption, e);
+				return false;
+			}
+
+			string legacyCertName = String.Empty;
+			ElementValueReader.czu(output.DocumentElement, PPLUSXmlNodeNames.EncryptedData_Node, ref legacyCertName);
+
+			try
+			{
+				ProcessDecryptionLegacy(ref output, legacyCertName, PPLUSXmlNodeNames.EncryptedKey_Node, StringResources.LookupString(1162));
+			}
+			catch (Exception e)
+			{
+				LastError = new LicenseError(LicenseError.Base64CodeType.Error_Processing_Cert_Encryption, e);
+				return false;
+			}
+			return true;
+		}
+
+		private void ProcessDecryptionLegacy(ref XmlDocument output, string key, string oldElementName, string nodeNameAttribute)
+		{
+			while (true)
+			{
+				List<XmlNode> oldElements = new List<XmlNode>();
+				
+				if (Recursive)
+				{
+					XmlNodeList nodes = output.GetElementsByTagName(oldElementName);
+					for (int i = 0; i < nodes.Count; i++)
+					{
+						oldElements.Add(nodes[i]);
+					}
+				}
+				else
+				{
+					for (int i = 0; i < output.DocumentElement.ChildNodes.Count; i++)
+					{
+						if (oldElementName == output.DocumentElement.ChildNodes[i].Name)
+						{
+							oldElements.Add(output.DocumentElement.ChildNodes[i]);
+						}
+					}
+				}
+
+				if (oldElements.Count < 1)
+				{
+					break;
+				}
+
+				XmlNode oldElement = null;
+				if (String.IsNullOrEmpty(nodeNameAttribute))
+				{
+					oldElement = oldElements[0];
+				}
+				else
+				{
+					for (int i = 0; i < oldElements.Count; i++)
+					{
+						if (oldElements[i].Attributes[PPLUSXmlNodeNames.Name_Attribute].Value == nodeNameAttribute)
+						{
+							oldElement = oldElements[i];
+						}
+					}
+				}
+
+				if (oldElement == null)
+				{
+					break;
+				}
+
+				string elementName = oldElement.Attributes["Name"].Value;
+
+				XmlNode encryptedValueNode = oldElement.ChildNodes[0].ChildNodes[0];
+				XmlElement element = output.CreateElement(elementName);
+				byte[] aesKey = new byte[LookupTables.GetInt(74)];
+				byte[] aesIv = new byte[LookupTables.GetInt(102)];
+				byte[] encryptedAesKeyAndIv = System.Convert.FromBase64String(key);
+				System.Array.Copy(encryptedAesKeyAndIv, LookupTables.GetInt(102), aesKey, 0, LookupTables.GetInt(74));
+				System.Array.Copy(encryptedAesKeyAndIv, aesIv, LookupTables.GetInt(102));
+				using (AesSymmetricCipher aesInfo = new AesSymmetricCipher(aesKey, aesIv))
+				{
+					byte[] encryptedData = System.Convert.FromBase64String(encryptedValueNode.InnerXml);
+					element.InnerXml = Encoding.UTF8.GetString(aesInfo.Decrypt(encryptedData));
+				}
+				for (int i = 0; i < LookupTables.GetInt(74); i++)
+				{
+					encryptedAesKeyAndIv[i] = 0;
+					aesKey[i] = 0;
+				}
+				for (int i = 0; i < LookupTables.GetInt(102); i++)
+				{
+					encryptedAesKeyAndIv[i + LookupTables.GetInt(74)] = 0;
+					aesIv[i] = 0;
+				}
+
+				oldElement.ParentNode.ReplaceChild(element, oldElement);
+			}
+		}
+
+		// Verify the document signature
+		private bool ProcessVerification(ref XmlDocument output)
+		{
+			// Abort if no verification needed
+			if (SignatureOptions == XmlRsaSignatureOptions.DontVerify)
+			{
+				return true;
+			}
+
+			// Determine which key to use to process the verification
+			RsaHelper signatureType;
+			if (SignatureOptions == XmlRsaSignatureOptions.SignWithAuthorKeyOnly)
+			{
+				signatureType = XmlCipherFactory.dhc(EncryptionKey);
+			}
+			else
+			{
+				signatureType = XmlCipherFactoryAlt.dhe(EncryptionKey);
+			}
+
+			// Verify the signature
+			try
+			{
+				XmlDocument authorPublicKeyVerifiedDocument;
+				if (VerifyWithBothKeys)
+				{
+					// The signature is accepted if either key verifies it
+					authorPublicKeyVerifiedDocument = new XmlDocument();
+					authorPublicKeyVerifiedDocument.XmlResolver = null;
+					authorPublicKeyVerifiedDocument.LoadXml(output.OuterXml);
+					if (XmlCipherFactory.dhc(EncryptionKey).VerifyXmlSignature(output) == false)
+					{
+						output = authorPublicKeyVerifiedDocument;
+						if (XmlCipherFactoryAlt.dhe(EncryptionKey).VerifyXmlSignature(output) == false)
+						{
+							LastError = new LicenseError(LicenseError.Base64CodeType.Error_Verifying_Signature);
+							return false;
+						}
+					}
+				}
+				else if (signatureType.VerifyXmlSignature(output) == false)
+				{
+					LastError = new LicenseError(LicenseError.Base64CodeType.Error_Verifying_Signature);
+					return false;
+				}
+
+			}
+			catch (Exception e)
+			{
+				LastError = new LicenseError(LicenseError.Base64CodeType.Error_Verifying_Signature, e);
+				return false;
+			}
+
+			return true;
+		}
+
+		// Verify the document signature legacy 4.1
+		private bool ProcessLegacyVerification(ref XmlDocument output)
+		{
+			// Abort if no verification needed
+			if (SignatureOptions == XmlRsaSignatureOptions.DontVerify)
+			{
+				return true;
+			}
+
+			// Determine which key to use to process the verification
+			RsaHelper signatureType;
+			if (SignatureOptions == XmlRsaSignatureOptions.SignWithAuthorKeyOnly)
+			{
+				signatureType = XmlSignerFactory.dmw(EncryptionKey);
+			}
+			else
+			{
+				signatureType = XmlSignerFactoryAlt.dmy(EncryptionKey);
+			}
+
+			// Verify the signature
+			try
+			{
+				XmlDocument authorPublicKeyVerifiedDocument;
+				if (VerifyWithBothKeys)
+				{
+					// The signature is accepted if either key verifies it
+					authorPublicKeyVerifiedDocument = new XmlDocument();
+					authorPublicKeyVerifiedDocument.XmlResolver = null;
+					authorPublicKeyVerifiedDocument.LoadXml(output.OuterXml);
+					if (XmlSignerFactory.dmw(EncryptionKey).VerifyXmlSignature(output) == false)
+					{
+						output = authorPublicKeyVerifiedDocument;
+						if (XmlSignerFactoryAlt.dmy(EncryptionKey).VerifyXmlSignature(output) == false)
+						{
+							LastError = new LicenseError(LicenseError.Base64CodeType.Error_Verifying_Signature);
+							return false;
+						}
+					}
+				}
+				else if (signatureType.VerifyXmlSignature(output) == false)
+				{
+					LastError = new LicenseError(LicenseError.Base64CodeType.Error_Verifying_Signature);
+					return false;
+				}
+			}
+			catch (Exception e)
+			{
+				LastError = new LicenseError(LicenseError.Base64CodeType.Error_Verifying_Signature, e);
+				return false;
+			}
+
+			// Remove AuthorSig (no longer needed after this point)
+			output.DocumentElement.RemoveChild(output.DocumentElement.SelectSingleNode(PPLUSXmlNodeNames.Author_Signature_Node));
+
+			return true;
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,193 @@
+using System;
+using System.IO;
+using System.Reflection;
+
+/// <summary>
+/// Provides information about the runtime environment; 
+/// this class cannot be inherited.
+/// </summary>
+internal static class PlatformInfo
+{
+    static PlatformInfo()
+    {
+        _currentPlatform = null;
+        _isMono = null;
+        _versionString = "";
+        _monoVersion = null;
+    }
+
+    static InfoRequest? _currentPlatform;
+    static bool? _isMono;
+    static string _versionString;
+    static Version _monoVersion;
+
+    internal static InfoRequest PlatformKind
+    {
+        get {
+            _ResolveMonoExists();
+            if (_currentPlatform == null)
+            {
+                PlatformID platId = Environment.OSVersion.Platform;
+
+                switch (platId)
+                {
+                    case PlatformID.Unix:
+                        _currentPlatform = _DetectPlatform();
+                        break;
+                    case PlatformID.MacOSX:
+                        _currentPlatform = (InfoRequest)LookupTables.GetInt(2);
+                        break;
+                    case PlatformID.Win32NT:
+                    case PlatformID.Win32S:
+                    case PlatformID.Win32Windows:
+                    case PlatformID.WinCE:
+                    case PlatformID.Xbox:
+                    default:
+                        _currentPlatform = (InfoRequest)LookupTables.GetInt(20);
+                        break;
+                }
+            }
+
+            return _currentPlatform.Value;
+        }
+    }
+
+    internal static bool HasRuntime
+    {
+        get
+        {
+            if (_isMono == null)
+                _ResolveMonoExists();
+
+            return _isMono.Value;
+        }
+    }
+
+    internal static Version Version
+    {
+        get
+        {
+            if (!HasRuntime)
+                return null;
+
+            if (_monoVersion == null)
+                _ResolveMonoExists();
+
+            return _monoVersion;
+        }
+    }
+
+    internal static string VersionString
+    {
+        get
+        {
+            if (!HasRuntime)
+                return "";
+
+            return _versionString;
+        }
+    }
+
+    internal static string NormalizePath(string path)
+    {
+        if (string.IsNullOrEmpty(path))
+            return "";
+
+        string result = path.Replace((char)LookupTables.GetInt(330), (char)LookupTables.GetInt(218));
+        if ((int)PlatformKind != LookupTables.GetInt(20))
+        {
+            if (path == Path.PathSeparator.ToString())
+                return StringResources.LookupString(41240);
+
+            result = string.Concat(StringResources.LookupString(41240), result);
+        }
+        result = result.Replace(Path.PathSeparator, (char)LookupTables.GetInt(1107));
+        return result;
+    }
+
+    internal static bool IsAtLeast(string version)
+    {
+        return IsAtLeast(new Version(version));
+    }
+
+    internal static bool IsAtLeast(Version version)
+    {
+        if (HasRuntime && _monoVersion != null)
+            return _monoVersion >= version;
+
+        return false;
+    }
+
+    internal static void CheckPlatformSupport(InfoRequest[] platforms)
+    {
+        bool supported = false;
+        foreach (InfoRequest platform in platforms)
+        {
+            if (PlatformKind == platform)
+            {
+                supported = true;
+                break;
+            }
+        }
+
+        if (!supported)
+            throw new PlatformNotSupportedException();
+    }
+
+    static InfoRequest _DetectPlatform()
+    {
+        ProcessRunner runner = new ProcessRunner
+        {
+            FileName = StringResources.LookupString(41339),
+            SearchPaths = SearchPathProvider.GetSearchPaths((OsFamily)LookupTables.GetInt(3))
+        };
+        ProcessExecutor.Run(runner);
+        string output = ProcessOutputReader.GetOutput(runner).Trim();
+
+        if (output == StringResources.LookupString(41314))
+            return (InfoRequest)LookupTables.GetInt(2);
+        if (output == StringResources.LookupString(41377))
+            return (InfoRequest)LookupTables.GetInt(0);
+        if (output == StringResources.LookupString(41369))
+            return (InfoRequest)LookupTables.GetInt(3);
+        if (output == StringResources.LookupString(41375))
+            return (InfoRequest)LookupTables.GetInt(4);
+        if (output == StringResources.LookupString(41366))
+            return (InfoRequest)LookupTables.GetInt(1);
+        if (output == StringResources.LookupString(41410))
+            return (InfoRequest)LookupTables.GetInt(19);
+
+        return (InfoRequest)LookupTables.GetInt(7);
+    }
+
+    static void _ResolveMonoExists()
+    {
+        _versionString = StringResources.LookupString(41510);
+
+        Type t = Type.GetType(StringResources.LookupString(41487));
+
+        _isMono = t != null;
+
+        if (t != null)
+        {
+            MethodInfo mi_GetDisplayName = t.GetMethod(StringResources.LookupString(41577), (BindingFlags)LookupTables.GetInt(69));
+
+            if (mi_GetDisplayName != null)
+            {
+                _versionString = (string) mi_GetDisplayName.Invoke(null, null);
+
+                try
+                {
+                    var version = _versionString;
+                    if (version.Contains(StringResources.LookupString(41557)))
+                        version = version.Substring(0, version.IndexOf(StringResources.LookupString(41557)));
+
+                    _monoVersion = new Version(version);
+                }
+                catch (Exception)
+                {
+                }
+            }
+        }
+    }
+}

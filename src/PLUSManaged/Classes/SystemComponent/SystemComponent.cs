@@ -1,0 +1,89 @@
+namespace com.garravan.Client.Utils.SystemComponent
+{
+	public abstract class SystemComponent
+	{
+		private string[] queries;
+
+		private System.Collections.Generic.List<SystemComponentProperty> properties = new System.Collections.Generic.List<SystemComponentProperty>();
+
+		protected System.Collections.Generic.List<SystemComponentProperty> Properties => properties;
+
+		protected SystemComponent(string[] wmiQueries)
+		{
+			queries = wmiQueries;
+		}
+
+		private void RunQuery(string query)
+		{
+			bool ignored = false;
+			string text = "";
+			try
+			{
+				using (WmiQuery wmiQuery = new WmiQuery())
+				{
+					using (System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, string>>.Enumerator enumerator = wmiQuery.Query(query).GetEnumerator())
+					{
+						while (enumerator.MoveNext())
+						{
+							System.Collections.Generic.Dictionary<string, string> current = enumerator.Current;
+							System.Collections.Generic.List<SystemComponentProperty> rowProperties = new System.Collections.Generic.List<SystemComponentProperty>();
+							using (System.Collections.Generic.Dictionary<string, string>.Enumerator enumerator2 = current.GetEnumerator())
+							{
+								while (enumerator2.MoveNext())
+								{
+									System.Collections.Generic.KeyValuePair<string, string> current2 = enumerator2.Current;
+									try
+									{
+										if (string.IsNullOrEmpty(current2.Value))
+										{
+											text = "";
+										}
+										else
+										{
+											text = current2.Value.ToLowerInvariant();
+											text = text.Replace(StringResources.LookupString(55161), "");
+										}
+									}
+									catch (System.Exception)
+									{
+										text = "";
+									}
+									if (ShouldIgnore(text))
+									{
+										ignored = true;
+										break;
+									}
+									rowProperties.Add(new SystemComponentProperty(current2.Key, text));
+								}
+							}
+							if (!ignored)
+							{
+								properties.InsertRange(properties.Count, rowProperties);
+							}
+						}
+					}
+				}
+			}
+			catch (System.Exception)
+			{
+			}
+		}
+
+		protected void Initialize()
+		{
+			string[] array = queries;
+			foreach (string text in array)
+			{
+				if (!string.IsNullOrEmpty(text))
+				{
+					RunQuery(text);
+				}
+			}
+		}
+
+		protected virtual bool ShouldIgnore(string value)
+		{
+			return string.IsNullOrEmpty(value);
+		}
+	}
+}

@@ -1,0 +1,162 @@
+using System.Xml;
+
+namespace com.garravan.Client.Licensing
+{
+	public class LicenseAuthor : LicenseDataObject
+	{
+		private int authorId;
+
+		private string customData;
+
+		private string companyName = "";
+
+		private string supportEmail = "";
+
+		private string supportSite = "";
+
+		private string supportPhone = "";
+
+		public int AuthorID
+		{
+			get
+			{
+				return authorId;
+			}
+			set
+			{
+				EnsureEditable();
+				authorId = value;
+			}
+		}
+
+		public string CompanyName
+		{
+			get
+			{
+				return companyName;
+			}
+			set
+			{
+				EnsureEditable();
+				companyName = value;
+			}
+		}
+
+		public string SupportEmail
+		{
+			get
+			{
+				return supportEmail;
+			}
+			set
+			{
+				EnsureEditable();
+				supportEmail = value;
+			}
+		}
+
+		public string SupportSite
+		{
+			get
+			{
+				return supportSite;
+			}
+			set
+			{
+				EnsureEditable();
+				supportSite = value;
+			}
+		}
+
+		public string SupportPhone
+		{
+			get
+			{
+				return supportPhone;
+			}
+			set
+			{
+				EnsureEditable();
+				supportPhone = value;
+			}
+		}
+
+		public string CustomData
+		{
+			get
+			{
+				return customData;
+			}
+			set
+			{
+				EnsureEditable();
+				customData = value;
+			}
+		}
+
+		public LicenseAuthor()
+		{
+		}
+
+		internal LicenseAuthor(XmlNode node)
+		{
+			companyName = "";
+			supportEmail = "";
+			supportSite = "";
+			supportPhone = "";
+			XmlIntReader.ReadInt(node, StringResources.LookupString(61863), ref authorId);
+			XmlStringReader.ReadString(node, StringResources.LookupString(61928), ref companyName, true);
+			XmlStringReader.ReadString(node, StringResources.LookupString(62012), ref supportPhone, true);
+			XmlStringReader.ReadString(node, StringResources.LookupString(61953), ref supportEmail, true);
+			XmlStringReader.ReadString(node, StringResources.LookupString(62038), ref supportSite, true);
+			XmlStringReader.ReadString(node, StringResources.LookupString(62106), ref customData, false);
+		}
+
+		internal virtual XmlDocument ToXml()
+		{
+			XmlDocument responseXmlDoc = TemplateLoader.Load(StringResources.LookupString(62178));
+			XmlIntElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(62169), AuthorID);
+			if (!string.IsNullOrEmpty(CompanyName))
+			{
+				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(62162), CompanyName);
+			}
+			if (!string.IsNullOrEmpty(SupportEmail))
+			{
+				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(62158), SupportEmail);
+			}
+			if (!string.IsNullOrEmpty(SupportSite))
+			{
+				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(62267), SupportSite);
+			}
+			if (!string.IsNullOrEmpty(SupportPhone))
+			{
+				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(62263), SupportPhone);
+			}
+			if (!string.IsNullOrEmpty(CustomData))
+			{
+				bool flag = true;
+				XmlDocument xmlDocument = new XmlDocument();
+				xmlDocument.XmlResolver = null;
+				try
+				{
+					xmlDocument.LoadXml(CustomData);
+				}
+				catch
+				{
+					flag = false;
+				}
+				if (flag)
+				{
+					XmlDocument xmlDocument2 = TemplateLoader.Load(StringResources.LookupString(62244));
+					XmlDocumentMerger.Merge(ref xmlDocument2, xmlDocument);
+					XmlDocumentMerger.Merge(ref responseXmlDoc, xmlDocument2);
+				}
+				else
+				{
+					ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(62244), CustomData);
+				}
+			}
+			return responseXmlDoc;
+		}
+	}
+}

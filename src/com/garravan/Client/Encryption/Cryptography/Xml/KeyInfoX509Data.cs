@@ -1,0 +1,256 @@
+using System;
+using System.Security.Cryptography.X509Certificates;
+using com.garravan.Client.Utils;
+
+internal static class RegistryNative
+{
+    internal const uint QueryValueAccess = (uint)1;
+
+    internal const uint Wow64Access64 = (uint)256;
+
+    internal const uint Wow64Access32 = (uint)512;
+
+    internal const uint NoOptions = (uint)0;
+
+    internal const uint ErrorMoreData = (uint)234;
+
+    internal const uint RegSz = (uint)1;
+
+    internal const uint RegDword = (uint)4;
+
+    internal const uint RegQword = (uint)11;
+
+    internal const uint RegMultiSz = (uint)7;
+
+    internal const uint RegBinary = (uint)3;
+
+    internal const uint RegExpandSz = (uint)2;
+
+    internal const uint ReadAccess = (uint)131097;
+
+    internal const uint WriteAccess = (uint)131078;
+
+    internal const uint AllAccess = (uint)983103;
+
+    [System.Runtime.InteropServices.DllImport("kernel32.dll", EntryPoint = "GetVolumeInformation", CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
+    internal static extern int GetVolumeInformation(string lpRootPathName, System.Text.StringBuilder lpVolumeNameBuffer, uint nVolumeNameSize, ref uint lpVolumeSerialNumber, ref uint lpMaximumComponentLength, ref uint lpFileSystemFlags, System.Text.StringBuilder lpFileSystemNameBuffer, uint nFileSystemNameSize);
+
+    [System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "GetSystemMetrics", CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
+    internal static extern int GetSystemMetrics(int nIndex);
+
+    [System.Runtime.InteropServices.DllImport("advapi32.dll", EntryPoint = "RegOpenKeyEx", CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
+    internal static extern int RegOpenKeyEx(System.UIntPtr hKey, string lpSubKey, uint ulOptions, uint samDesired, out System.UIntPtr phkResult);
+
+    [System.Runtime.InteropServices.DllImport("advapi32.dll", EntryPoint = "RegQueryValueEx", CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
+    internal static extern int RegQueryValueEx(System.UIntPtr hKey, string lpValueName, uint lpReserved, out uint lpType, System.Text.StringBuilder lpData, ref uint lpcbData);
+
+    [System.Runtime.InteropServices.DllImport("advapi32.dll", EntryPoint = "RegCloseKey", CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
+    internal static extern int RegCloseKey(System.UIntPtr hKey);
+
+    [System.Runtime.InteropServices.DllImport("advapi32.dll", EntryPoint = "RegSetValueEx", CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
+    internal static extern int RegSetValueEx(System.UIntPtr hKey, string lpValueName, uint lpReserved, uint dwType, byte[] lpData, uint cbData);
+
+    [System.Runtime.InteropServices.DllImport("advapi32.dll", EntryPoint = "RegCreateKeyEx", CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
+    internal static extern int RegCreateKeyEx(System.UIntPtr hKey, string lpSubKey, uint Reserved, string lpClass, uint dwOptions, uint samDesired, System.IntPtr lpSecurityAttributes, out System.UIntPtr phkResult, out uint lpdwDisposition);
+
+    [System.Runtime.InteropServices.DllImport("advapi32.dll", EntryPoint = "RegDeleteKeyEx", SetLastError = true, CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
+    internal static extern int RegDeleteKeyEx(System.UIntPtr key, string subKey, uint reserved, uint samDesired);
+
+    [System.Runtime.InteropServices.DllImport("advapi32.dll", EntryPoint = "RegDeleteValue", SetLastError = true, CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
+    internal static extern int RegDeleteValue(System.UIntPtr key, string value);
+
+    internal enum RegistryHive2
+    {
+        CurrentUser,
+        LocalMachine
+    }
+
+    public static System.UIntPtr CurrentUserKey = new System.UIntPtr((uint)2147483649);
+
+    public static System.UIntPtr LocalMachineKey = new System.UIntPtr((uint)2147483650);
+
+    internal static bool TryReadLargeValue(RegistryHive2 view, string subKeyName, string valueName, ref string data, uint bufferSize = (uint)102400)
+    {
+        if (subKeyName == string.Empty || valueName == string.Empty || bufferSize <= (uint)0)
+        {
+            return false;
+        }
+        System.UIntPtr key = System.UIntPtr.Zero;
+        uint num = 0u;
+        try
+        {
+            if (RegCreateKeyEx((view == RegistryHive2.CurrentUser) ? CurrentUserKey : LocalMachineKey, subKeyName, 0u, null, 0u, AllAccess, System.IntPtr.Zero, out key, out num) != 0)
+            {
+                return false;
+            }
+            System.Text.StringBuilder text = new System.Text.StringBuilder((int)bufferSize);
+            uint dataSize = bufferSize;
+            uint num2 = 0u;
+            if (RegQueryValueEx(key, valueName, 0u, out num2, text, ref dataSize) != 0)
+            {
+                return false;
+            }
+            data = text.ToString();
+        }
+        catch
+        {
+            return false;
+        }
+        finally
+        {
+            if (key != System.UIntPtr.Zero)
+            {
+                RegCloseKey(key);
+            }
+        }
+        return true;
+    }
+
+    internal static bool TryWriteValue(RegistryHive2 view, string subKeyName, string valueName, string data)
+    {
+        System.UIntPtr key = System.UIntPtr.Zero;
+        bool flag = System.Environment.Is64BitOperatingSystem;
+        bool flag2 = System.Environment.Is64BitProcess == false;
+        uint num = AllAccess;
+        if (flag && flag2)
+        {
+            num |= Wow64Access64;
+        }
+        if (!(subKeyName == string.Empty) && !(valueName == string.Empty))
+        {
+            try
+            {
+                if (RegCreateKeyEx((view == RegistryHive2.CurrentUser) ? CurrentUserKey : LocalMachineKey, subKeyName, 0u, null, 0u, num, System.IntPtr.Zero, out key, out _) != 0)
+                {
+                    return false;
+                }
+                byte[] bytes = System.Text.Encoding.Unicode.GetBytes(data);
+                if (RegSetValueEx(key, valueName, 0u, RegSz, bytes, (uint)bytes.Length) != 0)
+                {
+                    return false;
+                }
+            }
+            catch
+            {
+                return false;
+            }
+            finally
+            {
+                if (key != System.UIntPtr.Zero)
+                {
+                    RegCloseKey(key);
+                }
+            }
+            return true;
+        }
+        return false;
+    }
+
+    internal static bool TryDeleteValue(RegistryHive2 view, string subKeyName, string valueName)
+    {
+        System.UIntPtr key = System.UIntPtr.Zero;
+        bool flag = System.Environment.Is64BitOperatingSystem;
+        bool flag2 = !System.Environment.Is64BitProcess;
+        uint num = AllAccess;
+        if (flag && flag2)
+        {
+            num |= Wow64Access64;
+        }
+        if (!(subKeyName == string.Empty))
+        {
+            try
+            {
+                if (RegOpenKeyEx((view == RegistryHive2.CurrentUser) ? CurrentUserKey : LocalMachineKey, subKeyName, 0u, num, out key) != 0)
+                {
+                    return false;
+                }
+                if (RegDeleteValue(key, valueName) != 0)
+                {
+                    return false;
+                }
+            }
+            catch
+            {
+                return false;
+            }
+            finally
+            {
+                if (key != System.UIntPtr.Zero)
+                {
+                    RegCloseKey(key);
+                }
+            }
+            return true;
+        }
+        return false;
+    }
+
+    internal static bool TryReadValue(RegistryHive2 view, string subKeyName, string valueName, ref string data, uint bufferSize = 1024u)
+    {
+        if (subKeyName == string.Empty || valueName == string.Empty || bufferSize <= (uint)0)
+        {
+            return false;
+        }
+        System.UIntPtr key = System.UIntPtr.Zero;
+        try
+        {
+            if (RegOpenKeyEx((view == RegistryHive2.CurrentUser) ? CurrentUserKey : LocalMachineKey, subKeyName, 0u, ReadAccess, out key) != 0)
+            {
+                return false;
+            }
+            System.Text.StringBuilder text = new System.Text.StringBuilder((int)bufferSize);
+            uint dataSize = bufferSize;
+            uint num = 0u;
+            if (RegQueryValueEx(key, valueName, 0u, out num, text, ref dataSize) != 0)
+            {
+                return false;
+            }
+            data = text.ToString();
+        }
+        catch
+        {
+            return false;
+        }
+        finally
+        {
+            if (key != System.UIntPtr.Zero)
+            {
+                RegCloseKey(key);
+            }
+        }
+        return true;
+    }
+
+    internal static bool TryWriteStringValue(RegistryHive2 view, string subKeyName, string valueName, string data)
+    {
+        System.UIntPtr key = System.UIntPtr.Zero;
+        if (!(subKeyName == string.Empty) && !(valueName == string.Empty))
+        {
+            try
+            {
+                if (RegOpenKeyEx((view == RegistryHive2.CurrentUser) ? CurrentUserKey : LocalMachineKey, subKeyName, 0u, AllAccess, out key) != 0)
+                {
+                    return false;
+                }
+                byte[] bytes = System.Text.Encoding.Unicode.GetBytes(data);
+                if (RegSetValueEx(key, valueName, 0u, RegSz, bytes, (uint)bytes.Length) != 0)
+                {
+                    return false;
+                }
+            }
+            catch
+            {
+                return false;
+            }
+            finally
+            {
+                if (key != System.UIntPtr.Zero)
+                {
+                    RegCloseKey(key);
+                }
+            }
+            return true;
+        }
+        return false;
+    }
+}

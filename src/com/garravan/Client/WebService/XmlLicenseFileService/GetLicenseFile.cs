@@ -1,0 +1,110 @@
+using System;
+using System.Xml;
+using com.garravan.Client.Utils;
+using com.garravan.Client.Licensing;
+using com.garravan.Client.Encryption.Cryptography.Xml;
+
+namespace com.garravan.Client.WebService.XmlLicenseFileService
+{
+    public class GetLicenseFile : WebServiceCall
+    {
+        private string InstallationIDValue = "";
+        private string ProductVersionValue = "";
+        private string LicenseFileContentsValue = "";
+
+        /// <summary>
+        /// Constructor for the GetLicenseFile class.
+        /// </summary>
+        /// <param name="encryptionKey">An AuthorEncyptionKey object, needed to encrypt the Generic Client Request.</param>
+        public GetLicenseFile(AuthorEncryptionKey encryptionKey)
+            : base("http://www.garravan.com/GetLicense10Method", "//kin:GetLicense10Method", new XmlLicenseFileService(), encryptionKey)
+        {
+        }
+
+        /// <summary>
+        /// Constructor for the GetLicenseFile class.
+        /// </summary>
+        /// <param name="client">This should generally be from a GetWebServiceClient() call.</param>
+        /// <param name="encryptionKey">An AuthorEncyptionKey object, needed to encrypt the Generic Client Request.</param>
+        public GetLicenseFile(XmlLicenseFileService client, AuthorEncryptionKey encryptionKey)
+            : base("//kin:GetLicense/kin:Request", "//kin:GetLicense10Method", client, encryptionKey)
+        {
+        }
+
+        /// <summary>
+        /// The Installation ID that needs to be licensed.
+        /// </summary>
+        public string InstallationID
+        {
+            get { return InstallationIDValue; }
+            set { InstallationIDValue = value; }
+        }
+
+        /// <summary>
+        /// The License File Contents that the server sent.
+        /// </summary>
+        public string LicenseFileContents
+        {
+            get { return LicenseFileContentsValue; }
+            set { LicenseFileContentsValue = value; }
+        }
+
+        /// <summary>
+        /// The Version of the Product that is being licensed.
+        /// </summary>
+        public string ProductVersion
+        {
+            get { return ProductVersionValue; }
+            set { ProductVersionValue = value; }
+        }
+
+        /// <summary>
+        /// The Version of the Product that is being licensed.  Version format must be 'major.minor.build.revision'.
+        /// </summary>
+        public Version ProductVersionNumber
+        {
+            get { return new Version(ProductVersionValue); }
+            set { ProductVersionValue = value.ToString(); }
+        }
+
+        /// <summary>
+        /// Generates the actual text of the XmlServiceRequest.  Most users of this class will
+        /// not need this method.
+        /// </summary>
+        /// <returns>Returns a string containing the xml of the XmlServiceRequest message that will get
+        /// send to the Web Service.</returns>
+        public override String GeneratePlainTextRequest()
+        {
+            XmlElement accessElement;
+            if (String.IsNullOrEmpty(InstallationID))
+            {
+                LastError = new LicenseError(LicenseStatus.InstallationIDIsRequired);
+                return "";
+            }
+
+            XmlDocument doc = TemplateLoader.CreateXmlDocument("TopLevel");
+            ElementWriter.AddChildElement(ref doc, "AccessPassword", KeyFormatter.GetEncryptionKeyValue(EncryptionKey));
+            accessElement = ElementWriter.AddChildElement(ref doc, "Request", "");
+            XmlElementWriter.AddChildElement(ref doc, ref accessElement, "InstallationID", InstallationID);
+            if (!String.IsNullOrEmpty(ProductVersion))
+                XmlElementWriter.AddChildElement(ref doc, ref accessElement, "ProductVersion", ProductVersion);
+            XmlElementWriter.AddChildElement(ref doc, ref accessElement, "TimeStamp", DateTime.Now.ToUniversalTime().ToString("yyyyMMddHHmmss") + "Z");
+            return doc.OuterXml;
+        }
+
+        /// <summary>
+        /// Use this method to process a successful request.  Note that this function should only
+        /// be called if the call to the web service was successful.
+        /// </summary>
+        /// <param name="response"></param>
+        /// <returns>Returns true if the response was valid XML or false if there was a problem with the response.  The lasterror property will also be valid.</returns>
+        public override Boolean ProcessResponse(ref XmlNode response)
+        {
+            if (!base.ProcessResponse(ref response))
+                return false;
+
+            ElementValueReader.GetInnerTextChildElement(response, "LicenseFileContents", ref LicenseFileContentsValue);
+            return true;
+        }
+    }
+}

@@ -1,0 +1,93 @@
+namespace com.garravan.Client.WebService.XmlLicenseService
+{
+    using System;
+
+    public class UpdateCheckDownloadUrl
+    {
+        private int m_Port;
+        private string m_ServerName = "";
+        private string m_PathOrFileName = "";
+        private string m_UserName = "";
+        private string m_Password = "";
+
+        public UpdateCheckDownloadUrl(string downloadUrl)
+        {
+            downloadUrl = downloadUrl.Replace("ftp://ftp:@", "ftp://Anonymous:@");
+            if (!downloadUrl.Contains(StringResources.LookupString(45764)))
+            {
+                this.m_ServerName = downloadUrl;
+                return;
+            }
+            string[] strArray = downloadUrl.Split(new char[] { ':' });
+            this.m_ServerName = strArray[0];
+            int.TryParse(strArray[1], out this.m_Port);
+            if (this.m_Port == 0)
+            {
+                if (this.m_ServerName.StartsWith("ftps://", StringComparison.OrdinalIgnoreCase))
+                {
+                    this.m_Port = 990;
+                }
+                else if (this.m_ServerName.StartsWith("ftp://", StringComparison.OrdinalIgnoreCase))
+                {
+                    this.m_Port = 21;
+                }
+                else if (this.m_ServerName.StartsWith("http://", StringComparison.OrdinalIgnoreCase))
+                {
+                    this.m_Port = 80;
+                }
+            }
+            if (strArray.Length >= 3)
+            {
+                this.m_PathOrFileName = strArray[2];
+            }
+            if (strArray.Length >= 4)
+            {
+                this.m_UserName = strArray[3];
+            }
+            if (strArray.Length >= 5)
+            {
+                this.m_Password = strArray[4];
+            }
+        }
+
+        public int Port
+        {
+            get
+            {
+                return this.m_Port;
+            }
+        }
+
+        public string Password
+        {
+            get
+            {
+                return this.m_Password;
+            }
+        }
+
+        public string PathOrFileName
+        {
+            get
+            {
+                return this.m_PathOrFileName;
+            }
+        }
+
+        public string ServerName
+        {
+            get
+            {
+                return this.m_ServerName;
+            }
+        }
+
+        public string UserName
+        {
+            get
+            {
+                return this.m_UserName;
+            }
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace com.garravan.Client.WebService.XmlLicenseService
+{
+    using com.garravan.Client.Utils;
+
+    public class UpdateRegistration : Register
+    {
+        public UpdateRegistration() : base("http://ws.licensing.example/LicenseGenerator/LicGen.asp", "active.register_customer.UpdateCustomer", new XmlLicenseService(), (AuthorEncryptionKey)null)
+        {
+        }
+
+        public UpdateRegistration(XmlLicenseService client) : base("http://ws.licensing.example/LicenseGenerator/LicGen.asp", "active.register_customer.UpdateCustomer", client, (AuthorEncryptionKey)null)
+        {
+        }
+    }
+}

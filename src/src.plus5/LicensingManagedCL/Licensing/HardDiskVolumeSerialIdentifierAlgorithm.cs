@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.IO;
+
+namespace com.garravan.Client.Licensing
+{
+    public class HardDiskVolumeSerialIdentifierAlgorithm : SystemIdentifierAlgorithm
+    {
+        private const string thisAlgorithmId = "HardDiskVolumeSerial";
+        private static readonly InfoRequest[] supportedPlatforms;
+        private HardDiskVolumeSerialFilterType m_filter = PlatformDetector.GetPlatform() == InfoRequest.Windows ? HardDiskVolumeSerialFilterType.OperatingSystemRootVolume : HardDiskVolumeSerialFilterType.NoFilter;
+
+        public HardDiskVolumeSerialIdentifierAlgorithm()
+            : base(AlgorithmIds.HardDiskVolumeSerial)
+        {
+            ArrayHelper.EnsureSupported(supportedPlatforms);
+        }
+
+        public HardDiskVolumeSerialIdentifierAlgorithm(HardDiskVolumeSerialFilterType filter)
+            : base(AlgorithmIds.HardDiskVolumeSerial)
+        {
+            ArrayHelper.EnsureSupported(supportedPlatforms);
+            Filter = filter;
+        }
+
+        public HardDiskVolumeSerialFilterType Filter
+        {
+            get { return m_filter; }
+            set { m_filter = value; }
+        }
+
+        public override List<SystemIdentifier> GetIdentifiers()
+        {
+            return GetIdentifiers(Filter);
+        }
+        public List<SystemIdentifier> GetIdentifiers(HardDiskVolumeSerialFilterType filter)
+        {
+            string[] drives;
+            int driveIdx;
+            HardDiskVolumeSerialIdentifier identifier;
+            List<SystemIdentifier> result = null;
+            switch (filter)
+            {
+                case HardDiskVolumeSerialFilterType.NoFilter:
+                    result = GetIdentifiers(Environment.GetLogicalDrives());
+                    break;
+                case HardDiskVolumeSerialFilterType.OperatingSystemRootVolume:
+                    result = new List<SystemIdentifier>();
+                    if (PlatformDetector.GetPlatform() == InfoRequest.Windows)
+                    {
+                        result.Add(GetIdentifier(Path.GetPathRoot(Environment.GetFolderPath(Environment.SpecialFolder.System))));
+                    }
+                    else
+                    {
+                        result.Add(GetIdentifier("/"));
+                    }
+                    break;
+                case HardDiskVolumeSerialFilterType.WmiFixedOnly:
+                    ArrayHelper.EnsureSupported(new InfoRequest[] { InfoRequest.Windows });
+                    result = GetIdentifiersFromWmi();
+                    break;
+                default:
+                    result = new List<SystemIdentifier>();
+                    {
+                        drives = Environment.GetLogicalDrives();
+                        for (driveIdx = 0; driveIdx < drives.Length; ++driveIdx)
+                        {
+                            string driveName = drives[driveIdx];
+                            DriveInfo driveInfo = new DriveInfo(driveName);
+                            if (driveInfo.DriveType != DriveType.Fixed)
+                            {
+                                continue;
+                            }
+
+                            identifier = (HardDiskVolumeSerialIdentifier)GetIdentifier(driveName);
+                            if (String.IsNullOrEmpty(IdentifierValues.GetValue(identifier)))
+                            {
+                                continue;
+                            }
+
+                            string value = IdentifierValues.GetValue(identifier);
+                            if (!String.Equals(value, "SYSTEM_DRV", StringComparison.OrdinalIgnoreCase))
+                                result.Add(identifier);
+                        }
+                    }
+                    break;
+            }
+            return result;
+        }
+
+        public List<SystemIdentifier> GetIdentifiers(string[] drives)
+        {
+            string[] drivesArray;
+            int driveIdx;
+            List<SystemIdentifier> result = new List<SystemIdentifier>();
+
+            drivesArray = drives;
+            for (driveIdx = 0; driveIdx < drivesArray.Length; ++driveIdx)
+            {
+                string driveName = drivesArray[driveIdx];
+                result.Add(GetIdentifier(driveName));
+            }
+
+            return result;
+        }
+
+        public SystemIdentifier GetIdentifier(string drive)
+        {
+            if (PlatformDetector.GetPlatform() == InfoRequest.Windows)
+            {
+                return new HardDiskVolumeSerialIdentifier(String.Format(m_NameFormat, drive.Substring(0, 3).ToLowerInvariant()), ThisGetHardDriveSerialNumber(drive));
+            }
+            else if (PlatformDetector.GetPlatform() == InfoRequest.Mac)
+            {
+                String serialNumber = HostInfo.GetSerialNumber();
+                HardDiskVolumeSerialIdentifier hids = new HardDiskVolumeSerialIdentifier(String.Format(m_NameFormat, "HDVSERIAL"), serialNumber);
+                return hids;
+            }
+            else
+            {
+                BitUtilities drv = new BitUtilities(drive);
+
+                return new HardDiskVolumeSerialIdentifier(String.Format(m_NameFormat, VolumeLabelReader.GetVolumeLabel(drv)), VolumeSerialReader.GetSerialNumber(drv));
+            }
+        }
+
+        private static string ThisGetHardDriveSerialNumber(string drive)
+        {
+            StringBuilder volumeName = new StringBuilder(1024);
+            StringBuilder fileSystemName = new StringBuilder(1024);
+            uint serialNumber = 0;
+            uint amountOfTimeMs = 0;
+            uint flags = 0;
+
+            VolumeInformation.GetVolumeInformation(drive, volumeName, (uint)volumeName.Capacity, ref serialNumber, ref amountOfTimeMs, ref flags, fileSystemName, (uint)fileSystemName.Capacity);
+
+            return serialNumber.ToString();
+        }
+
+        private static List<SystemIdentifier> GetIdentifiersFromWmi()
+        {
+            return null;
+        }
+    }
+}
