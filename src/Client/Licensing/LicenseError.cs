@@ -77,6 +77,21 @@ namespace com.garravan.Client.Licensing
 		public const int ERROR_LIBRARY_UNAVAILABLE = 9404;
 		public const int ERROR_LIBRARY_FUNCTION_UNAVAILABLE = 9405;
 
+		public const int SUCCESS = ERROR_NONE;
+		public const int RESULT_SUCCESS = ERROR_NONE;
+		public const int RESULT_ERROR_VIRTUAL_MACHINE_NOT_FOUND = ERROR_VIRTUAL_MACHINE_DETECTED;
+
+		public class LicenseErrors : com.garravan.Client.Licensing.LicenseErrors
+		{
+		}
+
+		public static class Base64CodeType
+		{
+			public const int Error_Processing_Cert_Encryption = ERROR_ENCRYPTION_FAILED;
+			public const int Error_Processing_Cert_Signature = ERROR_SIGNING_FAILED;
+			public const int Error_Verifying_Signature = ERROR_VERIFICATION_FAILED;
+		}
+
 		private int _ErrorNumber;
 		private int _ExtendedErrorCode;
 		private Exception _ErrorException;
@@ -119,6 +134,34 @@ namespace com.garravan.Client.Licensing
 		}
 
 		public int ErrorNumber
+		{
+			get
+			{
+				return _ErrorNumber;
+			}
+		}
+
+		public int Code
+		{
+			get
+			{
+				return _ErrorNumber;
+			}
+			set
+			{
+				_ErrorNumber = value;
+			}
+		}
+
+		public int ErrorCode
+		{
+			get
+			{
+				return _ErrorNumber;
+			}
+		}
+
+		public int LicenseErrorEnum
 		{
 			get
 			{
@@ -482,6 +525,54 @@ namespace com.garravan.Client.Licensing
 			}
 
 			return sErrorMessage;
+		}
+	}
+
+	public class LicenseErrors
+	{
+		public const int None = LicenseError.ERROR_NONE;
+		public const int InvalidResponse = LicenseError.ERROR_WEBSERVICE_RETURNED_FAILURE;
+		public const int WebServiceError = LicenseError.ERROR_WEBSERVICE_RETURNED_FAILURE;
+		public const int InvalidWebServiceResponse = LicenseError.ERROR_WEBSERVICE_RETURNED_FAILURE;
+		public const int WebServiceCallFailed = LicenseError.ERROR_WEBSERVICE_CALL_FAILED;
+		public const int InvalidSessionCode = LicenseError.ERROR_SESSION_VERIFICATION_FAILED;
+		public const int InvalidAuthorKey = LicenseError.ERROR_INVALID_CLIENT_KEY;
+		public const int SoftwareTampered = LicenseError.ERROR_PLUS_EVALUATION_INVALID;
+		public const int MissingRequiredArgument = LicenseError.ERROR_INVALID_ARGUMENTS;
+		public const int ServerDataError = LicenseError.ERROR_WEBSERVICE_RETURNED_FAILURE;
+	}
+
+	public static class LicenseErrorEnum
+	{
+		public const int None = LicenseError.ERROR_NONE;
+		public const int MissingPrivateKey = LicenseError.ERROR_INVALID_CLIENT_KEY;
+		public const int NoFile = LicenseError.ERROR_COULD_NOT_OPEN_FILE;
+		public const int CheckSumFailed = LicenseError.ERROR_VERIFICATION_FAILED;
+		public const int MissingCrtAndPubKey = LicenseError.ERROR_INVALID_SERVER_KEY;
+		public const int ReadFailed = LicenseError.ERROR_COULD_NOT_READ_FILE;
+		public const int LicenseTamperedWith = LicenseError.ERROR_LICENSE_ALIAS_VALIDATION_FAILED;
+		public const int CrcLoadFailed = LicenseError.ERROR_COULD_NOT_LOAD_LICENSE;
+		public const int MissingLastUpdated = LicenseError.ERROR_LICENSE_ALIAS_VALIDATION_TIME_MISMATCH;
+		public const int LastUpdatedNotCurrent = LicenseError.ERROR_LICENSE_ALIAS_VALIDATION_TIME_MISMATCH;
+		public const int DeleteFailed = LicenseError.ERROR_COULD_NOT_DELETE_FILE;
+		public const int WriteFailed = LicenseError.ERROR_COULD_NOT_WRITE_FILE;
+	}
+
+	public static class ErrorCodes
+	{
+		public const int _OK = LicenseError.ERROR_NONE;
+		public const int PublicKeyNotSetCode = LicenseError.ERROR_INVALID_SERVER_KEY;
+		public const int InvalidPrivateKeyCode = LicenseError.ERROR_INVALID_CLIENT_KEY;
+		public const int DllNotSetCode = LicenseError.ERROR_MODULE_NOT_ACTIVE;
+		public const int FileAccessException = LicenseError.ERROR_COULD_NOT_OPEN_FILE;
+		public const int CannotValidateLicenseNotLicensed = LicenseError.ERROR_COULD_NOT_LOAD_LICENSE;
+		public const int WebServiceError = LicenseError.ERROR_WEBSERVICE_CALL_FAILED;
+		public const int ErrorReadingWebServiceResponse = LicenseError.ERROR_WEBSERVICE_RETURNED_FAILURE;
+		public const int RefreshRequestWithoutInstallationCode = LicenseError.ERROR_INSTALLATIONID_REQUIRED;
+
+		public static int GetNumber(LicenseError error)
+		{
+			return error.ErrorNumber;
 		}
 	}
 }
