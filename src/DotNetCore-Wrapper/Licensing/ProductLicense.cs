@@ -173,7 +173,7 @@ namespace com.garravan.Client.Licensing
             }
 
             // Make sure the required alias dates are present for verification
-            Utilities.GetAttributeValue(myDoc, "License", ref this.m_lastUpdated);
+            TokenHelper.GetDateTimeNode(myDoc, StringResources.LookupString(666), ref this.m_lastUpdated);
 
             if(this.m_lastUpdated == DateTime.MinValue)
             {
@@ -234,6 +234,25 @@ namespace com.garravan.Client.Licensing
             foreach(LicenseAlias alias in aliases)
             {
                 if(alias.LastUpdated > returnAlias.LastUpdated)
+                    returnAlias = alias;
+            }
+
+            return returnAlias;
+        }
+
+        /// <summary>
+        /// Gets the valid alias with the most current last updated date.
+        /// </summary>
+        /// <param name="aliases">List of aliases to search.</param>
+        /// <returns>The valid <see cref="LicenseAlias"/> that has the
+        /// most current last updated date, or null if no alias is valid.</returns>
+        public static LicenseAlias GetNewestValidAlias(List<LicenseAlias> aliases)
+        {
+            LicenseAlias returnAlias = null;
+
+            foreach(LicenseAlias alias in aliases)
+            {
+                if(alias.CheckAlias() && (returnAlias == null || alias.LastUpdated > returnAlias.LastUpdated))
                     returnAlias = alias;
             }
 
@@ -530,7 +549,7 @@ namespace com.garravan.Client.Licensing
             {
                 ImageMode mode = ImageMode.Protected;
 
-                if(!Utilities.IsProtectedImage(this.Location))
+                if(!LicenseFile.IsEncryptedFile(this.Location))
                     mode = ImageMode.Standard;
 
                 return mode;
@@ -646,7 +665,7 @@ namespace com.garravan.Client.Licensing
 
             try
             {
-                RegistryNative.GetRegistryValue((this.m_registryRoot == RegistryHive.LocalMachine ? RegistryNative.RegistryHive2.HKEY_LOCAL_MACHINE : RegistryNative.RegistryHive2.HKEY_CURRENT_USER), this.Location, this.m_registryValue, ref data, (uint)RegistryValueTypes.AnsiString);
+                RegistryNative.TryReadLargeValue((this.m_registryRoot == RegistryHive.LocalMachine ? RegistryNative.RegistryHive2.LocalMachine : RegistryNative.RegistryHive2.CurrentUser), this.Location, this.m_registryValue, ref data);
             }
             catch(Exception ex)
             {
@@ -675,7 +694,7 @@ namespace com.garravan.Client.Licensing
         {
             try
             {
-                return RegistryNative.DeleteLicense((this.m_registryRoot == RegistryHive.LocalMachine ? RegistryNative.RegistryHive2.HKEY_LOCAL_MACHINE : RegistryNative.RegistryHive2.HKEY_CURRENT_USER), this.Location, this.m_registryValue);
+                return RegistryNative.TryDeleteValue((this.m_registryRoot == RegistryHive.LocalMachine ? RegistryNative.RegistryHive2.LocalMachine : RegistryNative.RegistryHive2.CurrentUser), this.Location, this.m_registryValue);
             }
             catch(Exception ex)
             {
@@ -697,7 +716,7 @@ namespace com.garravan.Client.Licensing
 
             try
             {
-                success = RegistryNative.WriteLicense((this.m_registryRoot == RegistryHive.LocalMachine ? RegistryNative.RegistryHive2.HKEY_LOCAL_MACHINE : RegistryNative.RegistryHive2.HKEY_CURRENT_USER), this.Location, this.m_registryValue, license);
+                success = RegistryNative.TryWriteValue((this.m_registryRoot == RegistryHive.LocalMachine ? RegistryNative.RegistryHive2.LocalMachine : RegistryNative.RegistryHive2.CurrentUser), this.Location, this.m_registryValue, license);
             }
             catch(Exception ex)
             {

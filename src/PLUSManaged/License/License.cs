@@ -177,9 +177,9 @@ namespace com.garravan.Client.Licensing
             this._validationOptions = new LicenseValidationOptions(xml.DocumentElement);
             this.AuthorizedIdentifiers.Clear();
             SystemIdentifier id = default(SystemIdentifier);
-            foreach (XmlNode node in xml.GetElementsByTagName("Identifier"))
+            foreach (XmlNode node in xml.GetElementsByTagName("SystemIdentifier"))
             {
-                if (SystemIdentifier.FromXmlString(node.OuterXml, ref id))
+                if (SystemIdentifier.TryParse(node.OuterXml, out id))
                 {
                     this.AuthorizedIdentifiers.Add(id);
                 }
@@ -252,6 +252,7 @@ namespace com.garravan.Client.Licensing
             {
                 xmlrsa.EncryptionOptions = XmlRsaEncryptionOptions.None;
             }
+            xmlrsa.Process();
             if (xmlrsa.LastError.Code != ErrorCodes._OK)
             {
                 XmlNode node = xmlrsa.Document.SelectSingleNode("/ProductKey/Key");

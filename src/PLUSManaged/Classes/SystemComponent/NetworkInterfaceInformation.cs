@@ -6,9 +6,13 @@ namespace com.garravan.Client.Utils.SystemComponent
 
 		private System.Collections.Generic.List<string> macAddresses = new System.Collections.Generic.List<string>();
 
+		private System.Collections.Generic.List<string> descriptions = new System.Collections.Generic.List<string>();
+
 		public System.Collections.Generic.List<string> Names => names;
 
 		public System.Collections.Generic.List<string> MACAddresses => macAddresses;
+
+		public System.Collections.Generic.List<string> Descriptions => descriptions;
 
 		public NetworkInterfaceInformation()
 			: base(GetQueries())
@@ -26,6 +30,9 @@ namespace com.garravan.Client.Utils.SystemComponent
 						break;
 					case "MACAddress":
 						macAddresses.Add(current.Value);
+						break;
+					case "Description":
+						descriptions.Add(current.Value);
 						break;
 					}
 				}

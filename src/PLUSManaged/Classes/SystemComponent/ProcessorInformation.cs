@@ -8,11 +8,15 @@ namespace com.garravan.Client.Utils.SystemComponent
 
 		private System.Collections.Generic.List<string> processorIds = new System.Collections.Generic.List<string>();
 
+		private string manufacturer = "";
+
 		public System.Collections.Generic.List<string> Descriptions => descriptions;
 
 		public System.Collections.Generic.List<string> Names => names;
 
 		public System.Collections.Generic.List<string> ProcessorIds => processorIds;
+
+		public string Manufacturer => manufacturer;
 
 		public ProcessorInformation()
 			: base(GetQueries())
@@ -33,6 +37,9 @@ namespace com.garravan.Client.Utils.SystemComponent
 						break;
 					case "ProcessorId":
 						processorIds.Add(current.Value);
+						break;
+					case "Manufacturer":
+						manufacturer = current.Value;
 						break;
 					}
 				}

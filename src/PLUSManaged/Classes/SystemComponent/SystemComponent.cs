@@ -26,6 +26,7 @@ namespace com.garravan.Client.Utils.SystemComponent
 						while (enumerator.MoveNext())
 						{
 							System.Collections.Generic.Dictionary<string, string> current = enumerator.Current;
+							ignored = false;
 							System.Collections.Generic.List<SystemComponentProperty> rowProperties = new System.Collections.Generic.List<SystemComponentProperty>();
 							using (System.Collections.Generic.Dictionary<string, string>.Enumerator enumerator2 = current.GetEnumerator())
 							{

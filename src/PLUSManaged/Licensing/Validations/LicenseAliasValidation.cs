@@ -69,7 +69,7 @@ namespace com.garravan.Client.Licensing
 			try
 			{
 				// First check that the current date/time isn't earlier than the last known date/time.
-				if (licenseObj.AliasLastAccessDateTime > DateTime.UtcNow)
+				if (licenseObj.LastUpdated > DateTime.UtcNow)
 				{
 					lastError = new LicenseError(LookupTables.GetInt(1141));
 					return false;
@@ -86,7 +86,7 @@ namespace com.garravan.Client.Licensing
 				LicenseAlias newestAlias = LicenseAlias.GetNewestValidAlias (licenseObj.Aliases);
 
 				// Check whether the newest valid alias is more recent than the last known access.
-				if (newestAlias.DateTimeVerified > licenseObj.AliasLastAccessDateTime)
+				if (newestAlias != null && newestAlias.LastUpdated > licenseObj.LastUpdated)
 				{
 					// Check that the alias file path exists (so we might replace the local license).
 					if (!String.IsNullOrEmpty(LicenseFilePath))
@@ -97,7 +97,7 @@ namespace com.garravan.Client.Licensing
 						}
 					}
 					
-					licenseObj.Load(newestAlias.Data);
+					licenseObj.Load(newestAlias.Contents);
 					int writtenValidAliases, writtenAliases;
 					licenseObj.WriteAliases (out writtenValidAliases, out writtenAliases);
 				}
@@ -142,7 +142,7 @@ namespace com.garravan.Client.Licensing
 			// count all valid aliases
 			foreach (LicenseAlias alias in licenseObj.Aliases)
 			{
-				if (alias.IsValid())
+				if (alias.CheckAlias())
 				{
 					totalValidAliases += 1;
 				}
@@ -166,7 +166,7 @@ namespace com.garravan.Client.Licensing
 				// iterate through the invalid aliases
 				foreach (LicenseAlias outdatedAlias in outdatedAliases)
 				{
-					if (outdatedAlias.WriteAlias(newestAlias.Data) && outdatedAlias.IsValid())
+					if (outdatedAlias.WriteAlias(newestAlias.Contents) && outdatedAlias.CheckAlias())
 					{
 						totalValidAliases += 1;
 					}

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using com.garravan.Client.Utils;
-using com.garravan.Client.Utils.IO;
 using com.garravan.Client.Utils.SystemComponent;
 
 namespace com.garravan.Client.Licensing
@@ -286,7 +285,7 @@ namespace com.garravan.Client.Licensing
             List<string> lstValues;
             string value;
 
-            value = systemInfo.Processor.Manufacturer;
+            value = systemInfo.ProcessorInformation.Manufacturer;
 
             if (value.Contains(StringResources.LookupString(255)))
                 detectedType = VirtualMachineType.MicrosoftHyperV;
@@ -299,7 +298,7 @@ namespace com.garravan.Client.Licensing
 
             if (detectedType != VirtualMachineType.None) return false;
 
-            lstValues = systemInfo.Motherboard.SerialNumbers;
+            lstValues = new List<string> { systemInfo.MotherboardInformation.SerialNumber };
 
             foreach (string strItem in lstValues)
             {
@@ -337,7 +336,7 @@ namespace com.garravan.Client.Licensing
 
             if (detectedType != VirtualMachineType.None) return false;
 
-            lstValues = systemInfo.Bios.Versions;
+            lstValues = systemInfo.BIOSInformation.Versions;
 
             foreach (string strItem in lstValues)
             {
@@ -375,7 +374,7 @@ namespace com.garravan.Client.Licensing
 
             if (detectedType != VirtualMachineType.None) return false;
 
-            lstValues = systemInfo.HardDisks.Models;
+            lstValues = systemInfo.HardDriveInformation.Models;
 
             foreach (string drive in lstValues)
             {
@@ -401,7 +400,7 @@ namespace com.garravan.Client.Licensing
 
             if (detectedType != VirtualMachineType.None) return false;
 
-            lstValues = systemInfo.VideoControllers.Names;
+            lstValues = systemInfo.VideoCardInformation.Names;
 
             foreach (string strItem in lstValues)
             {
@@ -427,28 +426,27 @@ namespace com.garravan.Client.Licensing
 
             if (detectedType != VirtualMachineType.None) return false;
 
-            if (systemInfo.ComputerSystem.Model.Contains(StringResources.LookupString(521)))
+            if (systemInfo.ComputerSystemInformation.Model.Contains(StringResources.LookupString(521)))
                 detectedType = VirtualMachineType.VirtualBox;
 
             if (detectedType != VirtualMachineType.None) return false;
 
-            if (systemInfo.NetworkAdapters.Description.Contains(StringResources.LookupString(255)))
+            if (systemInfo.NetworkInterfaceInformation.Descriptions.Exists(d => d.Contains(StringResources.LookupString(255))))
                 detectedType = VirtualMachineType.MicrosoftHyperV;
 
             if (detectedType != VirtualMachineType.None) return false;
 
-            if (systemInfo.NetworkAdapters.MACAddress.Contains(StringResources.LookupString(696)))
+            if (systemInfo.NetworkInterfaceInformation.MACAddresses.Exists(m => m.Contains(StringResources.LookupString(696))))
                 detectedType = VirtualMachineType.MicrosoftHyperV;
-            else if (systemInfo.NetworkAdapters.MACAddress.Contains(StringResources.LookupString(691)))
+            else if (systemInfo.NetworkInterfaceInformation.MACAddresses.Exists(m => m.Contains(StringResources.LookupString(691))))
                 detectedType = VirtualMachineType.VirtualBox;
-            else if (systemInfo.NetworkAdapters.MACAddress.Contains(StringResources.LookupString(686)))
+            else if (systemInfo.NetworkInterfaceInformation.MACAddresses.Exists(m => m.Contains(StringResources.LookupString(686))))
                 detectedType = VirtualMachineType.KVM;
 
             if (detectedType != VirtualMachineType.None) return false;
 
-            value = systemInfo.Processor.Name.Trim();
-
-            if (value == "QEMU Virtual CPU version 2.5+")
+            // SystemComponent stores its values lower-cased and stripped the same way.
+            if (systemInfo.ProcessorInformation.Names.Contains("QEMU Virtual CPU version 2.5+".ToLowerInvariant().Replace(StringResources.LookupString(55161), "")))
                 detectedType = VirtualMachineType.KVM;
 
             if (detectedType != VirtualMachineType.None) return false;

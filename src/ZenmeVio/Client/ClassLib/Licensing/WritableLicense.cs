@@ -78,7 +78,7 @@ namespace com.garravan.Client.Licensing
 
             try
             {
-                DateTimeXmlReader.Read(xml, StringResources.LookupString(666), ref lastUpdated);
+                TokenHelper.GetDateTimeNode(xml, StringResources.LookupString(666), ref lastUpdated);
                 success = base.initializeFromXml(xml);
                 Author.dataSet = true;
                 Customer.dataSet = true;
@@ -119,19 +119,19 @@ namespace com.garravan.Client.Licensing
             xmlDec.VerifyWithBothKeys = true;
 
             // Try and decrypt the license
-            if (!EncryptionValidator.Process(xmlDec))
+            if (!xmlDec.Process())
             {
-                if ((int)KeyValueReader.ReadValue(KeyConverter.Convert(DecryptionExceptionReader.GetException(xmlDec))) == LookupTables.GetInt(2) &&
-                    (int)DecryptionStatusReader.GetStatus(xmlDec) != LookupTables.GetInt(3) &&
-                    DecryptedXmlReader.GetXml(xmlDec).SelectSingleNode(StringResources.LookupString(738)) == null)
+                if ((int)KeyValueReader.dca(KeyConverter.dfa(xmlDec.EncryptionKey)) == LookupTables.GetInt(2) &&
+                    (int)xmlDec.FormatVersion != LookupTables.GetInt(3) &&
+                    xmlDec.Document.SelectSingleNode(StringResources.LookupString(738)) == null)
                     LastError = new LicenseError(LookupTables.GetInt(1139));
                 else
-                    LastError = EncryptionErrors.GetError(xmlDec);
+                    LastError = xmlDec.LastError;
 
                 return false;
             }
 
-            LicenseXmlDocument = ResponseDecryptor.GetDocument(xmlDec);
+            LicenseXmlDocument = xmlDec.Document;
             IsXmlLoaded = true;
             IsSignatureValid = true;
 
@@ -247,7 +247,7 @@ namespace com.garravan.Client.Licensing
             XmlDocument temp;
             XmlRsaEncryption xmlEnc;
 
-            if (KeyValidator.IsInvalid(GetEncryptionKey()))
+            if (!GetEncryptionKey().IsValid)
             {
                 LastError = new LicenseError(LookupTables.GetInt(15));
                 return false;
@@ -274,13 +274,13 @@ namespace com.garravan.Client.Licensing
 
             xmlEnc.SignatureOptions = XmlRsaSignatureOptions.Sign;
 
-            if (!EncryptionValidator.Process(xmlEnc))
+            if (!xmlEnc.Process())
             {
-                LastError = EncryptionErrors.GetError(xmlEnc);
+                LastError = xmlEnc.LastError;
                 return false;
             }
 
-            lfContent = RsaEncryptor.GetContent(xmlEnc);
+            lfContent = xmlEnc.Document.OuterXml;
             return true;
         }
 
@@ -334,7 +334,7 @@ namespace com.garravan.Client.Licensing
 
             foreach (LicenseAlias alias in Aliases)
             {
-                if (!forceUpdate && AliasDateReader.GetDate(alias) > DateTime.UtcNow)
+                if (!forceUpdate && alias.LastUpdated > DateTime.UtcNow)
                 {
                     LastError = new LicenseError(LookupTables.GetInt(1141));
                     break;
@@ -343,7 +343,7 @@ namespace com.garravan.Client.Licensing
                 if (alias.WriteAlias(content))
                     filesWritten++;
                 else
-                    LastError = AliasErrorReader.GetLastError(alias);
+                    LastError = alias.LastError;
             }
 
             return filesWritten == filesToWrite;
@@ -366,10 +366,10 @@ namespace com.garravan.Client.Licensing
 
             foreach (LicenseAlias alias in Aliases)
             {
-                if (AliasValidator.IsValid(alias))
+                if (alias.CheckAlias())
                     numValid++;
                 else
-                    LastError = AliasErrorReader.GetLastError(alias);
+                    LastError = alias.LastError;
             }
 
             return numValid == numToValidate;
@@ -387,10 +387,10 @@ namespace com.garravan.Client.Licensing
                 foreach (LicenseAlias alias in Aliases)
                 {
                     // Delete the file.
-                    if (AliasRemover.Delete(alias))
+                    if (alias.DeleteAlias())
                         continue;
 
-                    LastError = AliasErrorReader.GetLastError(alias);
+                    LastError = alias.LastError;
                     return false;
                 }
             }
@@ -441,7 +441,7 @@ namespace com.garravan.Client.Licensing
         {
             try
             {
-                File.WriteAllText(path, AliasContentReader.GetContent(alias));
+                File.WriteAllText(path, alias.Contents);
 
                 try
                 {
@@ -910,10 +910,11 @@ namespace com.garravan.Client.Licensing
             XmlDocument xmlDoc = base.ToXml();
             XmlElement root = (XmlElement)xmlDoc.DocumentElement.SelectSingleNode(StringResources.LookupString(706));
 
+            XmlUtil.AppendNewChild(ref xmlDoc, ref root, StringResources.LookupString(822), DateTime.UtcNow);
+
             if (CurrentIdentifiers.Count > 0)
             {
-                DateTimeXmlWriter.Write(ref xmlDoc, ref root, StringResources.LookupString(822), DateTime.UtcNow);
-                CertificateAppender.Append(ref xmlDoc, ref root, IdentifierXml.Format(CurrentIdentifiers));
+                XmlUtil.AppendNewChild(ref xmlDoc, ref root, SystemIdentifier.GenerateActivationDataXml(CurrentIdentifiers));
             }
 
             return xmlDoc;
