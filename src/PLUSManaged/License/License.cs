@@ -179,7 +179,7 @@ namespace com.garravan.Client.Licensing
             SystemIdentifier id = default(SystemIdentifier);
             foreach (XmlNode node in xml.GetElementsByTagName("SystemIdentifier"))
             {
-                if (SystemIdentifier.TryParse(node.OuterXml, out id))
+                if (SystemIdentifier.FromXmlString(node.OuterXml, ref id))
                 {
                     this.AuthorizedIdentifiers.Add(id);
                 }

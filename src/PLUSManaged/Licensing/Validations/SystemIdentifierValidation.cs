@@ -93,7 +93,7 @@ namespace com.garravan.Client.Licensing
 					}
 					
 					// do the comparison..
-					if(authID == currID)
+					if(authID.IsMatch(currID))
 					{
 						// match found, break out of inner loop
 						totalMatches += 1;
