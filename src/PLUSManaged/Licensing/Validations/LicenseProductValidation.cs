@@ -63,7 +63,7 @@ namespace com.garravan.Client.Licensing
 			bool found = false;
 			foreach (var i in productIDs)
 			{
-				if(i == (int) licenseObj.ProductID)
+				if(i == (int) licenseObj.Product.ID)
 				{
 					found = true;
 					break;
@@ -83,7 +83,7 @@ namespace com.garravan.Client.Licensing
 			found = false;
 			foreach (var i in productOptionIDs)
 			{
-				if(i == (int) licenseObj.ProductOptionID)
+				if(i == (int) licenseObj.ProductOption.ID)
 				{
 					found = true;
 					break;

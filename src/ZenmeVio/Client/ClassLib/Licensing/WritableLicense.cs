@@ -78,7 +78,7 @@ namespace com.garravan.Client.Licensing
 
             try
             {
-                TokenHelper.GetDateTimeNode(xml, StringResources.LookupString(666), ref lastUpdated);
+                DateTimeXmlReader.Read(xml, StringResources.LookupString(666), ref lastUpdated);
                 success = base.initializeFromXml(xml);
                 Author.dataSet = true;
                 Customer.dataSet = true;
@@ -910,11 +910,11 @@ namespace com.garravan.Client.Licensing
             XmlDocument xmlDoc = base.ToXml();
             XmlElement root = (XmlElement)xmlDoc.DocumentElement.SelectSingleNode(StringResources.LookupString(706));
 
-            XmlUtil.AppendNewChild(ref xmlDoc, ref root, StringResources.LookupString(822), DateTime.UtcNow);
+            DateTimeXmlWriter.Write(ref xmlDoc, ref root, StringResources.LookupString(822), DateTime.UtcNow);
 
             if (CurrentIdentifiers.Count > 0)
             {
-                XmlUtil.AppendNewChild(ref xmlDoc, ref root, SystemIdentifier.GenerateActivationDataXml(CurrentIdentifiers));
+                CertificateAppender.Append(ref xmlDoc, ref root, IdentifierXml.Format(CurrentIdentifiers));
             }
 
             return xmlDoc;
