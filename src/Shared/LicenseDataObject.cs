@@ -6,6 +6,8 @@ namespace com.garravan.Client.Licensing
 	{
 		private bool isEditable;
 
+		internal bool dataSet;
+
 		internal bool IsEditable
 		{
 			get

@@ -44,6 +44,11 @@ namespace com.garravan.Client.Licensing
 			}
 		}
 
+		internal XmlDocument ToXml()
+		{
+			return BuildXml();
+		}
+
 		internal virtual XmlDocument BuildXml()
 		{
 			XmlDocument doc = TemplateLoader.Load("License");

@@ -34,6 +34,14 @@ namespace com.garravan.Client.Licensing
 			}
 		}
 
+		internal int ID
+		{
+			get
+			{
+				return ProductID;
+			}
+		}
+
 		public string ProductName
 		{
 			get
@@ -60,10 +68,16 @@ namespace com.garravan.Client.Licensing
 			}
 		}
 
+		internal XmlDocument ToXml()
+		{
+			return BuildXml();
+		}
+
 		internal virtual XmlDocument BuildXml()
 		{
 			XmlDocument doc = TemplateLoader.Load("License");
 
+			XmlIntElementWriter.Write(ref doc, "ProductID", _ProductID);
 			if (!string.IsNullOrEmpty(ProductName))
 			{
 				ElementWriter.Write(ref doc, "ProductName", ProductName);

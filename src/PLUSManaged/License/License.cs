@@ -177,7 +177,7 @@ namespace com.garravan.Client.Licensing
             this._validationOptions = new LicenseValidationOptions(xml.DocumentElement);
             this.AuthorizedIdentifiers.Clear();
             SystemIdentifier id = default(SystemIdentifier);
-            foreach (XmlNode node in xml.GetElementsByTagName("Identifier"))
+            foreach (XmlNode node in xml.GetElementsByTagName("SystemIdentifier"))
             {
                 if (SystemIdentifier.FromXmlString(node.OuterXml, ref id))
                 {

@@ -94,7 +94,7 @@ class ProcessRunner
             using (StreamReader sr = p.StandardOutput)
             {
                 if (_timeout > 0)
-                    p.WaitForExit(_timeout * LookupTables.GetInt(29));
+                    p.WaitForExit(_timeout);
                 else
                     p.WaitForExit();
                 _output = sr.ReadToEnd();
@@ -167,7 +167,7 @@ class ProcessRunner
         List<string> validPaths = new List<string>();
         if (pathType == default(OsFamily))
         {
-            validPaths.Add(Assembly.GetEntryAssembly().Location);
+            validPaths.Add(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location));
         }
         else if ((int)pathType == LookupTables.GetInt(3))
         {

@@ -96,12 +96,12 @@ internal static class PlatformInfo
         string result = path.Replace((char)LookupTables.GetInt(330), (char)LookupTables.GetInt(218));
         if ((int)PlatformKind != LookupTables.GetInt(20))
         {
-            if (path == Path.PathSeparator.ToString())
+            if (path == Path.DirectorySeparatorChar.ToString())
                 return StringResources.LookupString(41240);
 
             result = string.Concat(StringResources.LookupString(41240), result);
         }
-        result = result.Replace(Path.PathSeparator, (char)LookupTables.GetInt(1107));
+        result = result.Replace(Path.DirectorySeparatorChar, (char)LookupTables.GetInt(1107));
         return result;
     }
 

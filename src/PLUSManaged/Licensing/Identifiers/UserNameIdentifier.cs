@@ -31,7 +31,7 @@ namespace com.garravan.Client.Licensing
 		
 		public override string Type 
 		{
-			get	{ return "username"; }
+			get	{ return "UserName"; }
 		}
 	}
 }

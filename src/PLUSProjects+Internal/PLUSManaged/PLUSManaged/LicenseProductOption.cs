@@ -62,6 +62,14 @@ namespace com.garravan.Client.Licensing
 			}
 		}
 
+		internal int ID
+		{
+			get
+			{
+				return ProdOptionID;
+			}
+		}
+
 		public string OptionName
 		{
 			get
@@ -173,9 +181,16 @@ namespace com.garravan.Client.Licensing
 			return result;
 		}
 
+		internal XmlDocument ToXml()
+		{
+			return ToXmlDocument();
+		}
+
 		internal virtual XmlDocument ToXmlDocument()
 		{
 			XmlDocument xmlDoc = TemplateLoader.Load( "<ProductOption></ProductOption>" );
+
+			XmlIntElementWriter.AddElement( ref xmlDoc, "PO_ProdOptionID", ProdOptionID );
 
 			if ( !string.IsNullOrEmpty( OptionName ) )
 			{
@@ -205,7 +220,7 @@ namespace com.garravan.Client.Licensing
 
 				if ( isXml )
 				{
-					XmlDocument baseXmlDoc = TemplateLoader.Load( "<PO_Data></PO_Data>" );
+					XmlDocument baseXmlDoc = TemplateLoader.Load( "<PO_CustomData></PO_CustomData>" );
 
 					XmlDocumentMerger.Merge( ref baseXmlDoc, customData );
 					XmlDocumentMerger.Merge( ref xmlDoc, baseXmlDoc );

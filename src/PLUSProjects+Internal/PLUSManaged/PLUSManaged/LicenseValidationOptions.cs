@@ -34,7 +34,7 @@ namespace com.garravan.Client.Licensing
 		{
 			m_licenseValidationOptionName = string.Empty;
 
-			XmlIntReader.Read( xmlNode, "DU_ValOptID", ref m_licenseValidationOptionID );
+			XmlIntReader.Read( xmlNode, "VOPT_ID", ref m_licenseValidationOptionID );
 			XmlStringReader.Read( xmlNode, "VOPT_Name", ref m_licenseValidationOptionName, true );
 			XmlIntReader.Read( xmlNode, "VOPT_AttemptFrequency", ref m_refreshLicenseAttemptFrequency );
 			XmlIntReader.Read( xmlNode, "VOPT_RequireWarningPeriod", ref m_refreshLicenseRequireWarningPeriod );
@@ -126,6 +126,11 @@ namespace com.garravan.Client.Licensing
 			}
 		}
 
+		internal XmlDocument ToXml()
+		{
+			return ToXmlDocument();
+		}
+
 		internal virtual XmlDocument ToXmlDocument()
 		{
 			XmlDocument xmlDoc = TemplateLoader.Load( "<ValidationOptions></ValidationOptions>" );
@@ -142,7 +147,7 @@ namespace com.garravan.Client.Licensing
 				ElementWriter.AddElement( ref xmlDoc, "VOPT_Name", LicenseValidationOptionName );
 			}
 
-			string noName = "RefreshLicenseAlways";
+			string noName = "VOPT_AlwaysRequireToStart";
 			bool refreshLicenseAlwaysRequired = RefreshLicenseAlwaysRequired;
 
 			ElementWriter.AddElement( ref xmlDoc, noName, refreshLicenseAlwaysRequired.ToString() );

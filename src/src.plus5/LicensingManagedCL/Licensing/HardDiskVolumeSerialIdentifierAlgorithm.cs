@@ -7,8 +7,9 @@ namespace com.garravan.Client.Licensing
 {
     public class HardDiskVolumeSerialIdentifierAlgorithm : SystemIdentifierAlgorithm
     {
-        private const string thisAlgorithmId = "HardDiskVolumeSerial";
-        private static readonly InfoRequest[] supportedPlatforms;
+        internal const string thisAlgorithmId = "HardDiskVolumeSerial";
+        private const string m_NameFormat = "HardDiskVolumeSerial_{0}";
+        private static readonly InfoRequest[] supportedPlatforms = new InfoRequest[] { InfoRequest.Windows, InfoRequest.Mac, InfoRequest.Linux };
         private HardDiskVolumeSerialFilterType m_filter = PlatformDetector.GetPlatform() == InfoRequest.Windows ? HardDiskVolumeSerialFilterType.OperatingSystemRootVolume : HardDiskVolumeSerialFilterType.NoFilter;
 
         public HardDiskVolumeSerialIdentifierAlgorithm()

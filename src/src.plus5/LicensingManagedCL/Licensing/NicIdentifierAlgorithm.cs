@@ -65,10 +65,10 @@ namespace com.garravan.Client.Licensing
             if (Environment.OSVersion.Platform == PlatformID.Unix)
             {
                 // only keep interfaces whose names start with a known prefix
-                string[] virtualIfacePrefixes = new String[] { "VMware", "Virtual", "VirtualBox", "Hyper-V", "Parallels" };
+                string[] hardwareIfacePrefixes = new String[] { "eth", "en", "wl", "em" };
 
                 isHardwareNic = false;
-                foreach (string prefix in virtualIfacePrefixes)
+                foreach (string prefix in hardwareIfacePrefixes)
                 {
                     if (iface.Name.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
                     {

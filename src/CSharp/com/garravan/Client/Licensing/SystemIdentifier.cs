@@ -284,7 +284,7 @@ namespace com.garravan.Client.Licensing
                             identifier = new DomainNameIdentifier();
                             break;
 
-                        case "LicenseID":
+                        case "LicenseIDIdentifier":
                             identifier = new LicenseIDIdentifier();
                             break;
 
@@ -335,6 +335,27 @@ namespace com.garravan.Client.Licensing
 
             identifier = null;
             return false;
+        }
+
+        /// <summary>
+        /// Parses the system identifier from the specified string.
+        /// </summary>
+        /// <param name="value">The string to parse.</param>
+        /// <param name="identifier">The system identifier that was parsed.</param>
+        /// <returns>True if the system identifier was parsed, otherwise false.</returns>
+        public static bool FromXmlString(string value, ref SystemIdentifier identifier)
+        {
+            return TryParse(value, out identifier);
+        }
+
+        /// <summary>
+        /// Returns a value that indicates whether this instance and the specified system identifier are equivalent.
+        /// </summary>
+        /// <param name="other">The system identifier to compare with.</param>
+        /// <returns>True if the instances are equal, otherwise false.</returns>
+        public bool IsMatch(SystemIdentifier other)
+        {
+            return this == other;
         }
 
         /// <summary>
