@@ -252,7 +252,6 @@ namespace com.garravan.Client.Licensing
             {
                 xmlrsa.EncryptionOptions = XmlRsaEncryptionOptions.None;
             }
-            xmlrsa.Process();
             if (xmlrsa.LastError.Code != ErrorCodes._OK)
             {
                 XmlNode node = xmlrsa.Document.SelectSingleNode("/ProductKey/Key");

@@ -119,7 +119,7 @@ namespace com.garravan.Client.Licensing
             xmlDec.VerifyWithBothKeys = true;
 
             // Try and decrypt the license
-            if (!xmlDec.Process())
+            if (xmlDec.HasError)
             {
                 if ((int)KeyValueReader.dca(KeyConverter.dfa(xmlDec.EncryptionKey)) == LookupTables.GetInt(2) &&
                     (int)xmlDec.FormatVersion != LookupTables.GetInt(3) &&
@@ -274,13 +274,13 @@ namespace com.garravan.Client.Licensing
 
             xmlEnc.SignatureOptions = XmlRsaSignatureOptions.Sign;
 
-            if (!xmlEnc.Process())
+            if (xmlEnc.HasError)
             {
                 LastError = xmlEnc.LastError;
                 return false;
             }
 
-            lfContent = xmlEnc.Document.OuterXml;
+            lfContent = xmlEnc.EncryptedXML;
             return true;
         }
 
