@@ -121,7 +121,7 @@ namespace com.garravan.Client.Licensing
             // Try and decrypt the license
             if (xmlDec.HasError)
             {
-                if ((int)KeyValueReader.dca(KeyConverter.dfa(xmlDec.EncryptionKey)) == LookupTables.GetInt(2) &&
+                if ((int)KeyValueReader.ReadValue(KeyConverter.Convert(xmlDec.EncryptionKey)) == LookupTables.GetInt(2) &&
                     (int)xmlDec.FormatVersion != LookupTables.GetInt(3) &&
                     xmlDec.Document.SelectSingleNode(StringResources.LookupString(738)) == null)
                     LastError = new LicenseError(LookupTables.GetInt(1139));
