@@ -17,7 +17,7 @@ namespace com.garravan.Client.Licensing
 			_ProductName = "";
 
 			XmlIntReader.Read(node, "ProductID", ref _ProductID);
-			XmlStringReader.Read(node, "CustomData", ref _CustomData, false);
+			XmlStringReader.Read(node, "License/CustomData", ref _CustomData, false);
 			XmlStringReader.Read(node, "ProductName", ref _ProductName, true);
 		}
 
