@@ -1,0 +1,13 @@
+namespace Example
+{
+    /// <summary>
+    /// Shows the library's jobs, one topic at a time.
+    /// </summary>
+    internal static class Program
+    {
+        private static void Main()
+        {
+            Identifiers.Run();
+        }
+    }
+}
