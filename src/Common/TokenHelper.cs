@@ -5,14 +5,18 @@ using System.Xml;
 /// <summary>
 /// Reads values from XML: the one reader behind XmlStringReader, XmlIntReader, XmlBoolReader,
 /// ElementValueReader, DateTimeXmlReader, XmlUtilities, XmlUtils and XmlHelper. A name is looked up
-/// among the descendants of the node it is given ("Author/CompanyName" is a path below it);
-/// where no such element is found, the value is left as it was.
+/// among the descendants of the node it is given ("Author/CompanyName" is a path below it, "/a/b" a path
+/// from the document's root); where no such element is found, the value is left as it was.
 /// </summary>
 internal static partial class TokenHelper
 {
     private static XmlNode FindNode(XmlNode node, string name)
     {
-        return node == null ? null : node.SelectSingleNode(".//" + name);
+        if (node == null)
+        {
+            return null;
+        }
+        return node.SelectSingleNode(name.StartsWith("/", StringComparison.Ordinal) ? name : ".//" + name);
     }
 
     /// <summary>

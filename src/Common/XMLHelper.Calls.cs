@@ -25,6 +25,11 @@ internal static partial class XMLHelper
         return XmlUtil.AppendNewChild(ref doc, ref parent, name, value);
     }
 
+    internal static XmlElement addElementToDocument(ref XmlDocument doc, ref XmlElement parent, string name, decimal value)
+    {
+        return XmlUtil.AppendNewChild(ref doc, ref parent, name, value);
+    }
+
     internal static XmlElement addElementToDocument(ref XmlDocument doc, ref XmlElement parent, XmlDocument child)
     {
         return XmlUtil.AppendNewChild(ref doc, ref parent, child);
