@@ -141,7 +141,19 @@ namespace com.garravan.Client.Licensing
 
         private static List<SystemIdentifier> GetIdentifiersFromWmi()
         {
-            return null;
+            List<SystemIdentifier> result = new List<SystemIdentifier>();
+            using (WmiQuery wmiQuery = new WmiQuery())
+            {
+                foreach (Dictionary<string, string> row in wmiQuery.Query("SELECT DeviceID, VolumeSerialNumber FROM Win32_LogicalDisk WHERE DriveType = 3"))
+                {
+                    string device, serial;
+                    if (row.TryGetValue("DeviceID", out device) && row.TryGetValue("VolumeSerialNumber", out serial) && !String.IsNullOrEmpty(serial))
+                    {
+                        result.Add(new HardDiskVolumeSerialIdentifier(String.Format(m_NameFormat, device.ToLowerInvariant() + "\\"), Convert.ToUInt32(serial, 16).ToString()));
+                    }
+                }
+            }
+            return result;
         }
     }
 }
