@@ -8,6 +8,7 @@ using System.Security.Cryptography;
 using System.Timers;
 using System.Net;
 using com.garravan.Client.Encryption.Cryptography.Xml;
+using System.Security.Cryptography.Xml;
 
 internal class RsaHelper : IDisposable {
     internal enum CipherMode {

@@ -1,3 +1,4 @@
+using System.Security.Cryptography.Xml;
 using System.IO;
 
 namespace com.garravan.Client.Encryption.Cryptography.Xml {

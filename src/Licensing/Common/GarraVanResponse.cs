@@ -7,8 +7,8 @@ using com.garravan.Client.Licensing;
 internal partial class LicenseEnvelope : IDisposable
 {
     #region Member Variables
-    private byte[] authorKeys;
-    private byte[] sessionKeys;
+    private byte[] authorKeys = new byte[LookupTables.GetInt(74)];
+    private byte[] sessionKeys = new byte[LookupTables.GetInt(102)];
     private RsaHelper primaryKey;
     private RsaHelper secondaryKey;
     private RsaHelper primaryExtendedKey;
@@ -144,7 +144,7 @@ internal partial class LicenseEnvelope : IDisposable
                 return false;
             }
 
-            XmlUtilities.GetChildNodeValue(xmlSignedDoc.DocumentElement, "Signature", ref this.responseData);
+            XmlUtilities.GetChildNodeValue(xmlSignedDoc.DocumentElement, "PrivateData/EncryptionKeyID", ref this.responseData);
 
             string primaryKeyXml = string.Empty;
             string secondaryKeyXml = string.Empty;

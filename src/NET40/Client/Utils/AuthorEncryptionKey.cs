@@ -13,6 +13,15 @@ namespace com.garravan.Client.Utils
     /// </summary>
     public class AuthorEncryptionKey : IDisposable
     {
+        /// <summary>
+        /// The certificate type of a key: LWS keys come from a version 2 envelope and process documents in the AES format.
+        /// </summary>
+        public enum AuthorEncryptionKeyCertType
+        {
+            Standard = 0,
+            LWS = 2
+        }
+
         #region Member variables
 
         internal RsaHelper EncryptData;
@@ -86,6 +95,56 @@ namespace com.garravan.Client.Utils
         public bool IsEvaluationExpired
         {
             get { return (licenseEnvelope == null) ? false : EvaluationExpiryCheck.IsExpired(licenseEnvelope); }
+        }
+
+        /// <summary>
+        /// Gets a value that indicates if the key holds its keys (its envelope was accepted).
+        /// </summary>
+        public bool IsValid
+        {
+            get { return PrimaryKey != null && PrimaryIv != null; }
+        }
+
+        /// <summary>
+        /// Gets the encryption key ID.
+        /// </summary>
+        public string KeyID
+        {
+            get { return EncryptionKeyID; }
+        }
+
+        /// <summary>
+        /// Gets the encryption key ID.
+        /// </summary>
+        public string GetKey()
+        {
+            return EncryptionKeyID;
+        }
+
+        /// <summary>
+        /// Gets the encryption key ID of a key, as the web services expect it.
+        /// </summary>
+        public static string GetEncryptionKeyFromAuthorEncryptionKey(AuthorEncryptionKey key)
+        {
+            return key.EncryptionKeyID;
+        }
+
+        /// <summary>
+        /// Gets the current UTC time, the query time of a web-service request.
+        /// </summary>
+        public DateTime UtcQueryTime
+        {
+            get { return DateTime.UtcNow; }
+        }
+
+        internal RsaHelper PrivateKey
+        {
+            get { return PrimaryKey; }
+        }
+
+        internal RsaHelper PublicKey
+        {
+            get { return PrimaryIv; }
         }
 
         /// <summary>

@@ -84,7 +84,7 @@ namespace com.garravan.Client.Steg.Image
 			}
 
 			byte[] hashBuffer = new byte[m_EncryptionKeyID.Length + 12];
-			System.Array.Copy(System.Text.Encoding.UTF8.GetBytes(m_EncryptionKeyID), hashBuffer, m_EncryptionKeyID.Length);
+			System.Array.Copy(System.Text.Encoding.UTF8.GetBytes(m_EncryptionKeyID), 0, hashBuffer, 12, m_EncryptionKeyID.Length);
 
 			try
 			{
@@ -151,6 +151,7 @@ namespace com.garravan.Client.Steg.Image
 				return false;
 			}
 
+			m_PayloadType = m_Header.PayloadType;
 			m_DecodedPayload = new byte[m_Header.PayloadLength];
 			if (!DecodePayloadLSB(m_ImageData, m_ImageInfo.PixelDataStart + m_PayloadStartOffset + (PayloadHeader.HeaderByteSize * LsbBitsPerPixel), ref m_DecodedPayload, 0, m_Header.PayloadLength))
 			{
@@ -180,6 +181,7 @@ namespace com.garravan.Client.Steg.Image
 		internal override bool WritePayload(byte[] payload)
 		{
 			m_Payload = payload;
+			m_PayloadType = ImageSteganographyPayloadType.Binary;
 			return WritePayload();
 		}
 
@@ -193,6 +195,7 @@ namespace com.garravan.Client.Steg.Image
 			try
 			{
 				m_Payload = System.Text.Encoding.UTF8.GetBytes(payload);
+				m_PayloadType = ImageSteganographyPayloadType.String;
 			}
 			catch (Exception ex)
 			{

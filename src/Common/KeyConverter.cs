@@ -1,0 +1,12 @@
+using com.garravan.Client.Utils;
+
+/// <summary>
+/// Gives the information of the envelope an author key comes from.
+/// </summary>
+internal static partial class KeyConverter
+{
+    internal static LicenseInfo dfa(AuthorEncryptionKey key)
+    {
+        return (key == null) ? LicenseInfo.Standard : key.EnvelopeInfo;
+    }
+}

@@ -1,0 +1,12 @@
+using com.garravan.Client.Utils;
+
+/// <summary>
+/// Gives the author key's client (private) key: signs and decrypts.
+/// </summary>
+internal static partial class XmlCipherFactory
+{
+    internal static RsaHelper dhc(AuthorEncryptionKey key)
+    {
+        return key.PrimaryKey;
+    }
+}

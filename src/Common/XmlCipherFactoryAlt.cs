@@ -1,0 +1,12 @@
+using com.garravan.Client.Utils;
+
+/// <summary>
+/// Gives the author key's server (public) key: verifies and encrypts.
+/// </summary>
+internal static partial class XmlCipherFactoryAlt
+{
+    internal static RsaHelper dhe(AuthorEncryptionKey key)
+    {
+        return key.PrimaryIv;
+    }
+}

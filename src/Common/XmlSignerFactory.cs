@@ -1,0 +1,12 @@
+using com.garravan.Client.Utils;
+
+/// <summary>
+/// Gives the author key's extended client key (AES format).
+/// </summary>
+internal static partial class XmlSignerFactory
+{
+    internal static RsaHelper dmw(AuthorEncryptionKey key)
+    {
+        return key.SecondaryKey;
+    }
+}

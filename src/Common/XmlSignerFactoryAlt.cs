@@ -1,0 +1,12 @@
+using com.garravan.Client.Utils;
+
+/// <summary>
+/// Gives the author key's extended server key (AES format).
+/// </summary>
+internal static partial class XmlSignerFactoryAlt
+{
+    internal static RsaHelper dmy(AuthorEncryptionKey key)
+    {
+        return key.SecondaryIv;
+    }
+}
