@@ -57,13 +57,14 @@ internal abstract partial class SymmetricCryptoBase : IDisposable
 
     /// <summary>
     /// Replaces the first element of the given name by an EncryptedData element carrying the encrypted
-    /// content and, in its Name attribute, the element's name (read back by XmlRsaDecryption's legacy path).
+    /// content and, in its Id and Name attributes, the element's name (read back by XmlRsaDecryption's legacy path).
     /// </summary>
     internal void EncryptElement(ref XmlDocument document, string elementName)
     {
         XmlElement element = document.GetElementsByTagName(elementName)[0] as XmlElement;
         EncryptedData encryptedData = new EncryptedData();
         encryptedData.Type = EncryptedXml.XmlEncElementUrl;
+        encryptedData.Id = elementName;
         encryptedData.CipherData.CipherValue = this.Encrypt(Encoding.UTF8.GetBytes(element.InnerXml));
         XmlElement encryptedElement = (XmlElement)document.ImportNode(encryptedData.GetXml(), true);
         encryptedElement.SetAttribute(PPLUSXmlNodeNames.Name_Attribute, elementName);

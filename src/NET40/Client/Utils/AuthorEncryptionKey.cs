@@ -247,7 +247,7 @@ namespace com.garravan.Client.Utils
                 try
                 {
                     DecryptData.ImportKey(IV);
-                    SignData.ImportKey(VerifyIV);
+                    VerifyData.ImportKey(VerifyIV);
                 }
                 catch (Exception ex)
                 {
