@@ -9,4 +9,9 @@ internal static partial class KeyConverter
     {
         return (key == null) ? LicenseInfo.Standard : key.EnvelopeInfo;
     }
+
+    internal static LicenseInfo Convert(AuthorEncryptionKey key)
+    {
+        return dfa(key);
+    }
 }

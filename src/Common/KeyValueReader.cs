@@ -14,4 +14,9 @@ internal static partial class KeyValueReader
     {
         return (AuthorEncryptionKey.AuthorEncryptionKeyCertType)(int)info;
     }
+
+    internal static AuthorEncryptionKey.AuthorEncryptionKeyCertType ReadValue(LicenseInfo info)
+    {
+        return dca(info);
+    }
 }
