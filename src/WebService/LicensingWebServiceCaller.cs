@@ -1,8 +1,8 @@
 using System;
 
-internal class ErrorInfo
+internal class ErrorInfo : com.garravan.Client.WebService.CallWebServiceResult
 {
-    internal ErrorInfo(bool isError, Exception error, string message) : base()
+    internal ErrorInfo(bool isError, Exception error, string message) : base(isError, error, message)
     {
         this.IsError = isError;
         this.Error = error;

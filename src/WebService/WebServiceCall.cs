@@ -24,6 +24,9 @@ namespace com.garravan.Client.WebService
         bool _requireSsl = false;
         internal string lastWebServiceResponseValue = string.Empty;
 
+        /// <summary>The default address of the XmlActivationService.</summary>
+        public const string WebServiceURL = "https://secure2.garravan.com/Server/XmlActivationService.asmx";
+
         public abstract string GeneratePlainTextRequest();
 
         public WebServiceCall(string className, string methodName, XmlWebService client, AuthorEncryptionKey encryptionKey)
@@ -77,9 +80,28 @@ namespace com.garravan.Client.WebService
 
         public virtual bool RequireSsl { get => _requireSsl; set => _requireSsl = value; }
 
+        public virtual System.Xml.XmlNode RawResponse { get => WebServiceResponse; }
+
         internal virtual XmlNode InvokeWebMethod(string request)
         {
-            return (XmlNode)WebServiceClient.GetType().InvokeMember(MethodName, BindingFlags.InvokeMethod, null, WebServiceClient, new object[] { request });
+            object argument = request;
+            MethodInfo method = WebServiceClient.GetType().GetMethod(MethodName);
+            if (method != null && method.GetParameters().Length == 1 && method.GetParameters()[0].ParameterType == typeof(XmlNode)) {
+                XmlDocument requestXml = new XmlDocument() { XmlResolver = null };
+                requestXml.LoadXml(request);
+                argument = requestXml;
+            }
+            return (XmlNode)WebServiceClient.GetType().InvokeMember(MethodName, BindingFlags.InvokeMethod, null, WebServiceClient, new object[] { argument });
+        }
+
+        public virtual string Request()
+        {
+            return GenerateEncryptedRequest();
+        }
+
+        public virtual bool SendRequest()
+        {
+            return CallWebService();
         }
 
         public virtual string GenerateEncryptedRequest()

@@ -2,6 +2,7 @@ using System;
 using System.Xml;
 using com.garravan.Client.Utils;
 using com.garravan.Client.Licensing;
+using ServiceResult = global::ErrorInfo;
 
 namespace com.garravan.Client.WebService.XmlActivationService
 {

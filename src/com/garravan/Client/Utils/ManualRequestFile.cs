@@ -166,8 +166,7 @@ namespace com.garravan.Client.Utils
         private static string GetMarkupBottom()
         {
             StringBuilder html = new StringBuilder();
-            html.AppendLine("  <head>");
-            html.AppendLine("</html>");
+            html.AppendLine("  </body>");
             return html.ToString();
         }
     }

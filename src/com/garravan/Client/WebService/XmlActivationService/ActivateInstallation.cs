@@ -31,7 +31,7 @@ namespace com.garravan.Client.WebService.XmlActivationService
         /// </summary>
         /// <param name="encryptionKey">An AuthorEncyptionKey object, needed to encrypt the Generic Client Request.</param>
         public ActivateInstallation(AuthorEncryptionKey encryptionKey)
-            : base("http://www.garravan.com/ActivateInstallation10Method", "//kin:ActivateInstallation10Method", new XmlActivationService(), encryptionKey)
+            : base("http://www.garravan.com/ActivateInstallation10Method", "ActivateInstallation", new XmlActivationService(), encryptionKey)
         {
         }
 
@@ -41,7 +41,7 @@ namespace com.garravan.Client.WebService.XmlActivationService
         /// <param name="client">This should generally be from a GetWebServiceClient() call.</param>
         /// <param name="encryptionKey">An AuthorEncyptionKey object, needed to encrypt the Generic Client Request.</param>
         public ActivateInstallation(XmlActivationService client, AuthorEncryptionKey encryptionKey)
-            : base("//kin:ActivateInstallation/kin:Request", "//kin:ActivateInstallation10Method", client, encryptionKey)
+            : base("//kin:ActivateInstallation/kin:Request", "ActivateInstallation", client, encryptionKey)
         {
         }
 
@@ -153,6 +153,22 @@ namespace com.garravan.Client.WebService.XmlActivationService
         {
             get { return InstallationIDValue; }
             set { InstallationIDValue = value; }
+        }
+
+        /// <summary>
+        /// The InstallationID the server confirmed for this activation.
+        /// </summary>
+        public string ActiveInstallationID
+        {
+            get { return InstallationIDValue; }
+        }
+
+        /// <summary>
+        /// Encodes this system's identifiers as the activation data of a request.
+        /// </summary>
+        public static XmlDocument EncodeSystemIdentifiers(System.Collections.Generic.List<SystemIdentifier> identifiers)
+        {
+            return SystemIdentifier.GenerateActivationDataXml(identifiers);
         }
 
         /// <summary>

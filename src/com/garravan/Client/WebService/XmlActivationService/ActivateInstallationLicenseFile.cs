@@ -38,7 +38,7 @@ namespace com.garravan.Client.WebService.XmlActivationService
         /// </summary>
         /// <param name="encryptionKey">An AuthorEncyptionKey object, needed to encrypt the Generic Client Request.</param>
         public ActivateInstallationLicenseFile(AuthorEncryptionKey encryptionKey)
-            : base("http://www.garravan.com/ActivateInstallationLicenseFile10Method", "//kin:ActivateInstallationLicenseFile10Method", new XmlActivationService(), encryptionKey)
+            : base("http://www.garravan.com/ActivateInstallationLicenseFile10Method", "ActivateInstallationLicenseFile", new XmlActivationService(), encryptionKey)
         {
         }
 
@@ -48,7 +48,7 @@ namespace com.garravan.Client.WebService.XmlActivationService
         /// <param name="client">This should generally be from a GetWebServiceClient() call.</param>
         /// <param name="encryptionKey">An AuthorEncyptionKey object, needed to encrypt the Generic Client Request.</param>
         public ActivateInstallationLicenseFile(XmlActivationService client, AuthorEncryptionKey encryptionKey)
-            : base("//kin:ActivateInstallationLicenseFile/kin:Request", "//kin:ActivateInstallationLicenseFile10Method", client, encryptionKey)
+            : base("//kin:ActivateInstallationLicenseFile/kin:Request", "ActivateInstallationLicenseFile", client, encryptionKey)
         {
         }
 
@@ -206,6 +206,22 @@ namespace com.garravan.Client.WebService.XmlActivationService
         /// </summary>
         /// <returns>Returns a string containing the xml of the XmlServiceRequest message that will get
         /// send to the Web Service.</returns>
+        /// <summary>
+        /// The InstallationID the server confirmed for this activation.
+        /// </summary>
+        public string ActiveInstallationID
+        {
+            get { return InstallationIDValue; }
+        }
+
+        /// <summary>
+        /// The license file the server returned.
+        /// </summary>
+        public string NewProductKey
+        {
+            get { return LicenseFileContentsValue; }
+        }
+
         public override String GeneratePlainTextRequest()
         {
             XmlElement accessElement;

@@ -20,7 +20,7 @@ namespace com.garravan.Client.WebService.XmlActivationService
         /// </summary>
         /// <param name="encryptionKey">An AuthorEncyptionKey object, needed to encrypt the Generic Client Request.</param>
         public CheckInstallationStatus(AuthorEncryptionKey encryptionKey)
-            : base("http://www.garravan.com/CheckInstallationStatus10Method", "//kin:CheckInstallationStatus10Method", new XmlActivationService(), encryptionKey)
+            : base("http://www.garravan.com/CheckInstallationStatus10Method", "CheckInstallationStatus", new XmlActivationService(), encryptionKey)
         {
         }
 
@@ -30,7 +30,7 @@ namespace com.garravan.Client.WebService.XmlActivationService
         /// <param name="client">This should generally be from a GetWebServiceClient() call.</param>
         /// <param name="encryptionKey">An AuthorEncyptionKey object, needed to encrypt the Generic Client Request.</param>
         public CheckInstallationStatus(XmlActivationService client, AuthorEncryptionKey encryptionKey)
-            : base("//kin:CheckInstallationStatus/kin:Request", "//kin:CheckInstallationStatus10Method", client, encryptionKey)
+            : base("//kin:CheckInstallationStatus/kin:Request", "CheckInstallationStatus", client, encryptionKey)
         {
         }
 

@@ -17,7 +17,7 @@ namespace com.garravan.Client.WebService.XmlLicenseFileService
         /// </summary>
         /// <param name="encryptionKey">An AuthorEncyptionKey object, needed to encrypt the Generic Client Request.</param>
         public GetLicenseFile(AuthorEncryptionKey encryptionKey)
-            : base("http://www.garravan.com/GetLicense10Method", "//kin:GetLicense10Method", new XmlLicenseFileService(), encryptionKey)
+            : base("http://www.garravan.com/GetLicense10Method", "GetLicenseFile", new XmlLicenseFileService(), encryptionKey)
         {
         }
 
@@ -27,7 +27,7 @@ namespace com.garravan.Client.WebService.XmlLicenseFileService
         /// <param name="client">This should generally be from a GetWebServiceClient() call.</param>
         /// <param name="encryptionKey">An AuthorEncyptionKey object, needed to encrypt the Generic Client Request.</param>
         public GetLicenseFile(XmlLicenseFileService client, AuthorEncryptionKey encryptionKey)
-            : base("//kin:GetLicense/kin:Request", "//kin:GetLicense10Method", client, encryptionKey)
+            : base("//kin:GetLicense/kin:Request", "GetLicenseFile", client, encryptionKey)
         {
         }
 
@@ -73,6 +73,14 @@ namespace com.garravan.Client.WebService.XmlLicenseFileService
         /// </summary>
         /// <returns>Returns a string containing the xml of the XmlServiceRequest message that will get
         /// send to the Web Service.</returns>
+        /// <summary>
+        /// The license file the server returned.
+        /// </summary>
+        public string NewProductKey
+        {
+            get { return LicenseFileContentsValue; }
+        }
+
         public override String GeneratePlainTextRequest()
         {
             XmlElement accessElement;

@@ -24,7 +24,7 @@ namespace com.garravan.Client.WebService.XmlLicenseService
         private DateTime m_ReleaseDate;
         private string m_ShortMessage;
 
-        public UpdateCheck() : base("http://ws.licensing.example/LicenseGenerator/LicGen.asp", "active.request.BasicLicenseCheck", new XmlLicenseService(), null)
+        public UpdateCheck() : base("http://ws.licensing.example/LicenseGenerator/LicGen.asp", "UpdateCheck", new XmlLicenseService(), null)
         {
             base.UseEncryption = false;
             base.UseDigitalSignature = false;

@@ -18,7 +18,7 @@ namespace com.garravan.Client.WebService.XmlLicenseService
                 this.m_ServerName = downloadUrl;
                 return;
             }
-            string[] strArray = downloadUrl.Split(new char[] { ':' });
+            string[] strArray = downloadUrl.Split(new string[] { StringResources.LookupString(45764) }, StringSplitOptions.None);
             this.m_ServerName = strArray[0];
             int.TryParse(strArray[1], out this.m_Port);
             if (this.m_Port == 0)

@@ -30,13 +30,13 @@ namespace com.garravan.Client.WebService.XmlLicenseService
         private string m_LicenseeName;
         private int m_ProdOptionID;
 
-        public ValidateRegistration() : base("http://ws.licensing.example/LicenseGenerator/LicGen.asp", "active.account.ValidateReg", new XmlLicenseService(), null)
+        public ValidateRegistration() : base("http://ws.licensing.example/LicenseGenerator/LicGen.asp", "ValidateRegistration", new XmlLicenseService(), null)
         {
             base.UseEncryption = false;
             base.UseDigitalSignature = false;
         }
 
-        public ValidateRegistration(XmlLicenseService client) : base("http://ws.licensing.example/LicenseGenerator/LicGen.asp", "active.account.ValidateReg", client, null)
+        public ValidateRegistration(XmlLicenseService client) : base("http://ws.licensing.example/LicenseGenerator/LicGen.asp", "ValidateRegistration", client, null)
         {
             base.UseEncryption = false;
             base.UseDigitalSignature = false;

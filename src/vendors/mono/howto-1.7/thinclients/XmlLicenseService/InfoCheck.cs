@@ -73,7 +73,7 @@ namespace com.garravan.Client.WebService.XmlLicenseService
         /// Initializes a new instance of the <see cref="InfoCheck"/> class.
         /// </summary>
         public InfoCheck()
-            : base("InfoCheck", "Info_Check", new XmlLicenseService(), null)
+            : base("InfoCheck", "InfoCheck", new XmlLicenseService(), null)
         {
             this.UseEncryption = 0 != 0;
             this.UseDigitalSignature = 0 != 0;
@@ -84,7 +84,7 @@ namespace com.garravan.Client.WebService.XmlLicenseService
         /// </summary>
         /// <param name="client">The instance to use when calling the web service method.</param>
         public InfoCheck(XmlLicenseService client)
-            : base("InfoCheckResult", "Info_Check", client, null)
+            : base("InfoCheckResult", "InfoCheck", client, null)
         {
             this.UseEncryption = 0 != 0;
             this.UseDigitalSignature = 0 != 0;

@@ -40,5 +40,11 @@ namespace com.garravan.Client.WebService
             get;
             set;
         }
+
+        public bool ResultSuccess { get { return IsSuccess; } }
+
+        public string Result { get { return XmlResponse; } }
+
+        public System.Exception Exception { get { return ExceptionResult; } }
     }
 }
