@@ -13,7 +13,8 @@
 //     <WebServiceResponse><ResultSet>Refused</ResultSet><ResultCode>3241</ResultCode>
 //     <ErrorMessage>License authorization is prohibited.</ErrorMessage>[<SessionCode>..</SessionCode>]
 //     </WebServiceResponse>
-//     The SessionCode is echoed when the request carries one in plain text. Per method the result code
+//     The session code is echoed when the request carries one in plain text (SessionCode, or the
+//     GUID WebServiceCall writes as RequestType). Per method the result code
 //     also stands under the name that method's client reads:
 //       Info_Check[_S], Register[_S], Update_Registration[_S]          result_code
 //       Update_Check[_S], Validate_Registration[_S]                    ResultCode
@@ -143,7 +144,12 @@ namespace Stubs
                     XmlDocument doc = new XmlDocument() { XmlResolver = null };
                     doc.LoadXml(WebUtility.UrlDecode(pair.Substring(5)));
                     XmlNodeList nodes = doc.GetElementsByTagName("SessionCode");
-                    return nodes.Count > 0 ? nodes[0].InnerText : "";
+                    if (nodes.Count > 0)
+                        return nodes[0].InnerText;
+                    // WebServiceCall.AppendSessionCode writes the session code (a GUID) as RequestType.
+                    nodes = doc.GetElementsByTagName("RequestType");
+                    Guid guid;
+                    return nodes.Count > 0 && Guid.TryParse(nodes[0].InnerText, out guid) ? nodes[0].InnerText : "";
                 }
                 catch (Exception) { return ""; }
             }
