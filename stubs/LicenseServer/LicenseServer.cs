@@ -7,8 +7,8 @@
 // Routes (the last path segment names the method, so any base URL such as
 // http://127.0.0.1:8080/XmlActivationService.asmx works):
 //   GET  anything                                   200 "OK" (InternetConnectionInformation)
-//   POST .../PostEvalData*, .../PostRegData*         200 "ResultCode=3241" (PLUS4 web forms: a non-zero
-//                                                   result code and no RegistrationID)
+//   POST .../PostEvalData*, .../PostRegData*         200 <Response><ResultCode>3241</ResultCode></Response>
+//                                                   (PLUS4 web forms: a non-zero result code, no RegistrationID)
 //   POST .../{WebMethod} with form body Data=<xml>  200 text/xml:
 //     <WebServiceResponse><ResultSet>Refused</ResultSet><ResultCode>3241</ResultCode>
 //     <ErrorMessage>License authorization is prohibited.</ErrorMessage>[<SessionCode>..</SessionCode>]
@@ -103,7 +103,7 @@ namespace Stubs
             Console.WriteLine("POST " + request.Url.AbsolutePath);
             if (method.StartsWith("PostEvalData", StringComparison.OrdinalIgnoreCase) || method.StartsWith("PostRegData", StringComparison.OrdinalIgnoreCase))
             {
-                Write(context, "text/plain", "ResultCode=" + RefusalCode);
+                Write(context, "text/xml", "<Response><ResultCode>" + RefusalCode + "</ResultCode></Response>");
                 return;
             }
             string code = RefusalCode.ToString();
