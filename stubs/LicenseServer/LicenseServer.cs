@@ -45,6 +45,9 @@ namespace Stubs
 
         public int Port { get; }
 
+        /// <summary>Where each request is noted (Program sets the console); null notes nothing.</summary>
+        public TextWriter Log { get; set; }
+
         private LicenseServer(int port)
         {
             Port = port == 0 ? FreePort() : port;
@@ -87,7 +90,7 @@ namespace Stubs
             }
         }
 
-        private static void Answer(HttpListenerContext context)
+        private void Answer(HttpListenerContext context)
         {
             HttpListenerRequest request = context.Request;
             string path = request.Url.AbsolutePath.TrimEnd('/');
@@ -100,7 +103,7 @@ namespace Stubs
             string body;
             using (StreamReader reader = new StreamReader(request.InputStream, request.ContentEncoding ?? Encoding.UTF8))
                 body = reader.ReadToEnd();
-            Console.WriteLine("POST " + request.Url.AbsolutePath);
+            Log?.WriteLine("POST " + request.Url.AbsolutePath + " refused");
             if (method.StartsWith("PostEvalData", StringComparison.OrdinalIgnoreCase) || method.StartsWith("PostRegData", StringComparison.OrdinalIgnoreCase))
             {
                 Write(context, "text/xml", "<Response><ResultCode>" + RefusalCode + "</ResultCode></Response>");
@@ -173,6 +176,7 @@ namespace Stubs
             int port = args.Length > 0 ? int.Parse(args[0]) : 8080;
             using (LicenseServer server = LicenseServer.Start(port))
             {
+                server.Log = Console.Out;
                 Console.WriteLine("Stand-in licence server (refuses every request) on " + server.Url + "; Ctrl+C stops it.");
                 Thread.Sleep(Timeout.Infinite);
             }
