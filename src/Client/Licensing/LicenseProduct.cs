@@ -17,7 +17,7 @@ namespace com.garravan.Client.Licensing
 			_ProductName = "";
 
 			XmlIntReader.Read(node, "ProductID", ref _ProductID);
-			XmlStringReader.Read(node, "CustomData", ref _CustomData, false);
+			XmlStringReader.Read(node, "License/CustomData", ref _CustomData, false);
 			XmlStringReader.Read(node, "ProductName", ref _ProductName, true);
 		}
 
@@ -31,6 +31,14 @@ namespace com.garravan.Client.Licensing
 			{
 				EnsureEditable();
 				_ProductID = value;
+			}
+		}
+
+		internal int ID
+		{
+			get
+			{
+				return ProductID;
 			}
 		}
 
@@ -60,10 +68,16 @@ namespace com.garravan.Client.Licensing
 			}
 		}
 
+		internal XmlDocument ToXml()
+		{
+			return BuildXml();
+		}
+
 		internal virtual XmlDocument BuildXml()
 		{
 			XmlDocument doc = TemplateLoader.Load("License");
 
+			XmlIntElementWriter.Write(ref doc, "ProductID", _ProductID);
 			if (!string.IsNullOrEmpty(ProductName))
 			{
 				ElementWriter.Write(ref doc, "ProductName", ProductName);
