@@ -8,6 +8,7 @@ namespace Example
         private static void Main()
         {
             Identifiers.Run();
+            Web.Run(Stubs.LicenseServer.Start(0).Url);
         }
     }
 }
