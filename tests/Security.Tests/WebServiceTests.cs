@@ -49,11 +49,14 @@ namespace Security.Tests
         [Fact]
         public void ManualActivationRequestAndResponseAreRefusedWithoutTheAuthorKey()
         {
-            ActivateInstallation call = new ActivateInstallation(RefusedKey()) { LicenseID = 1, Password = "pw" };
+            AuthorEncryptionKey key = RefusedKey();
+            ActivateInstallation call = new ActivateInstallation(key) { LicenseID = 1, Password = "pw" };
             Assert.Equal("", call.Request());
-            Assert.NotEqual(LicenseError.ERROR_NONE, call.LastError.ErrorNumber);
+            Assert.Equal(key.LastError.ErrorNumber, call.LastError.ErrorNumber);
+            call.LastError = new LicenseError();
             string response = "<WebServiceResponse><ResultSet>x</ResultSet><ResultCode>0</ResultCode></WebServiceResponse>";
             Assert.False(call.ProcessResponse(ref response));
+            Assert.Equal(key.LastError.ErrorNumber, call.LastError.ErrorNumber);
             string notXml = "Refused";
             Assert.False(call.ProcessResponse(ref notXml));
             Assert.Equal(LicenseError.ERROR_WEBSERVICE_RETURNED_FAILURE, call.LastError.ErrorNumber);
