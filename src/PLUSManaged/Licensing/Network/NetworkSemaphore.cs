@@ -148,7 +148,7 @@ namespace com.garravan.Client.Licensing.Network {
 			if (!System.Runtime.InteropServices.RuntimeInformation.IsOSPlatform(System.Runtime.InteropServices.OSPlatform.Windows)) {
 				throw new System.PlatformNotSupportedException();
 			}
-			_semaphorePath = kc.dle(semaphoreDirectory);
+			_semaphorePath = com.garravan.Client.Utils.IOHelper.ToUncPath(semaphoreDirectory);
 			if (semaphoreDirectory.IndexOf(StringResources.LookupString(802)) == 0) {
 				string text = System.IO.Path.GetPathRoot(_semaphorePath);
 				_serverName = text.Remove(text.LastIndexOf(StringResources.LookupString(805)));
@@ -231,7 +231,7 @@ namespace com.garravan.Client.Licensing.Network {
 		public virtual void Close() {
 			if (_isOpen) {
 				if (_fileLock != null) {
-					kd.dlg(_fileLock);
+					_fileLock.Unlock();
 				}
 				_isOpen = LookupTables.GetInt(0) != 0;
 				_semaphoreFileName = "";
@@ -296,8 +296,8 @@ namespace com.garravan.Client.Licensing.Network {
 			}
 			string text3 = System.IO.Path.Combine(_semaphorePath, text2);
 			_fileLock = new com.garravan.Client.Utils.FileLock(text3, LookupTables.GetInt(3) != 0, (com.garravan.Client.Utils.FileLock.FileLockDeleteMode)LookupTables.GetInt(2));
-			if (!ke.dli(_fileLock)) {
-				_lastError = new LicenseError(LookupTables.GetInt(1166), kf.dlk(_fileLock));
+			if (!_fileLock.Lock()) {
+				_lastError = new LicenseError(LookupTables.GetInt(1166), _fileLock.LastException);
 				return LookupTables.GetInt(0) != 0;
 			}
 			_semaphoreFileName = text3;
@@ -451,7 +451,7 @@ namespace com.garravan.Client.Licensing.Network {
 						flag = LookupTables.GetInt(0) != 0;
 					}
 				}
-				if (flag && !kg.dlm(_fileLock)) {
+				if (flag && !_fileLock.IsLocked) {
 					flag = LookupTables.GetInt(0) != 0;
 				}
 				if (!flag) {

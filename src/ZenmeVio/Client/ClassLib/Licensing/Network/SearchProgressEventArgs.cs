@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using com.garravan.Client.Encryption;
-using com.garravan.Client.Encryption.Cryptography.Xml;
 
 namespace com.garravan.Client.Licensing.Network
 {
