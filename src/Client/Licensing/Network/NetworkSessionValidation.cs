@@ -39,9 +39,9 @@ namespace com.garravan.Client.Licensing.Network
             // Setup the validator to require all matching identifiers
             SystemIdentifierValidator.RequiredMatches = -1;
             // Set the authorized identifiers to the ones from the session
-            SystemIdentifierValidator.AuthorizedIdentifiers = IdentifierListBuilder.Build(LicenseInfoReader.GetInfo(Session));
+            SystemIdentifierValidator.AuthorizedIdentifiers = Session.Certificate.AuthorizedIdentifiers;
             // Set the current identifiers to the ones from the session
-            SystemIdentifierValidator.CurrentIdentifiers = CurrentIdentifierReader.GetIdentifiers(Session);
+            SystemIdentifierValidator.CurrentIdentifiers = Session.CurrentIdentifiers;
         }
         /// <summary>
         /// Constructor that takes a required Session and an optional SystemIdentifier validator.
@@ -83,9 +83,9 @@ namespace com.garravan.Client.Licensing.Network
                 // Setup the validator to require all matching identifiers
                 SystemIdentifierValidator.RequiredMatches = -1;
                 // Set the authorized identifiers to the ones from the session
-                SystemIdentifierValidator.AuthorizedIdentifiers = IdentifierListBuilder.Build(LicenseInfoReader.GetInfo(Session));
+                SystemIdentifierValidator.AuthorizedIdentifiers = Session.Certificate.AuthorizedIdentifiers;
                 // Set the current identifiers to the ones from the session
-                SystemIdentifierValidator.CurrentIdentifiers = CurrentIdentifierReader.GetIdentifiers(Session);
+                SystemIdentifierValidator.CurrentIdentifiers = Session.CurrentIdentifiers;
             }
         }
         /// <summary>
@@ -113,7 +113,7 @@ namespace com.garravan.Client.Licensing.Network
             // Check the synchronization time
             #region Check synchronization time
             // Get the difference from the synchronization time
-            System.TimeSpan diff = now.Subtract(SyncTimeReader.GetSyncTime(LicenseInfoReader.GetInfo(Session)));
+            System.TimeSpan diff = now.Subtract(Session.Certificate.LastPollDate);
             // If the difference is below the allowed amount
             if ((int)diff.TotalMinutes < LookupTables.GetDouble(280) * _dateTimeThresholdMinutes)
             {
@@ -125,7 +125,7 @@ namespace com.garravan.Client.Licensing.Network
             // Check the server time
             #region Check server time
             // Get the server time
-            System.DateTime serverTime = ServerTimeReader.GetServerTime(LicenseInfoReader.GetInfo(Session));
+            System.DateTime serverTime = Session.Certificate.AllocatedUntilDate;
             // Get the difference
             diff = serverTime.Subtract(System.DateTime.UtcNow);
             // If the server time lies in the past
@@ -140,10 +140,10 @@ namespace com.garravan.Client.Licensing.Network
             #region Check client identifier
             if (_useCertificatePathValidation)
             {
-                if (LicenseStateChecker.RequiresCheck(LicenseInfoReader.GetInfo(Session)))
+                if (Session.Certificate.CheckedOut)
                 {
                     // If the client identifier doesn't match the licensed one
-                    if (ClientIdentifierReader.GetIdentifier(Session) != IdentifierHasher.GetHash(LicenseInfoReader.GetInfo(Session)))
+                    if (Session.CertificatePath != Session.Certificate.CertificatePath)
                     {
                         lastError = new LicenseError(LookupTables.GetInt(1169));
                         return false;

@@ -154,7 +154,7 @@ namespace com.garravan.Client.Licensing.Network
             call.ComputerName = computerName;
 
             if (this.CurrentIdentifiers.Count > 0)
-                call.ActivationData = IdentifierXml.FromSystemIdentifierList(this.CurrentIdentifiers);
+                call.ActivationData = SystemIdentifier.GenerateActivationDataXml(this.CurrentIdentifiers);
 
             call.LicenseID = licenseId;
 
@@ -205,7 +205,7 @@ namespace com.garravan.Client.Licensing.Network
             call.AlwaysIncludeCertificatePath = m_alwaysSaveCertificate;
 
             if (this.CurrentIdentifiers.Count > 0)
-                call.ActivationData = IdentifierXml.FromSystemIdentifierList(this.CurrentIdentifiers);
+                call.ActivationData = SystemIdentifier.GenerateActivationDataXml(this.CurrentIdentifiers);
 
             call.SessionID = this.m_certificate.SessionID;
 
@@ -256,7 +256,7 @@ namespace com.garravan.Client.Licensing.Network
             call.UseEncryption = m_useEncryption;
             call.UseDigitalSignature = m_useSignatures;
 
-            if (call.Execute())
+            if (call.CallWebService())
             {
                 ClearSession();
                 return true;
@@ -302,7 +302,7 @@ namespace com.garravan.Client.Licensing.Network
             call.CertificatePath = m_certificatePath;
 
             if (this.CurrentIdentifiers.Count > 0)
-                call.ActivationData = IdentifierXml.FromSystemIdentifierList(this.CurrentIdentifiers);
+                call.ActivationData = SystemIdentifier.GenerateActivationDataXml(this.CurrentIdentifiers);
             
             call.RequestedCheckoutDuration = requestedCheckoutDuration;
             call.SessionID = this.m_certificate.SessionID;
@@ -357,7 +357,7 @@ namespace com.garravan.Client.Licensing.Network
             call.SessionID = m_certificate.SessionID;
 
             if (this.CurrentIdentifiers.Count > 0)
-                call.ActivationData = IdentifierXml.FromSystemIdentifierList(this.CurrentIdentifiers);
+                call.ActivationData = SystemIdentifier.GenerateActivationDataXml(this.CurrentIdentifiers);
 
             if (!DoWebServiceCall(call))
                 return false;
@@ -384,7 +384,7 @@ namespace com.garravan.Client.Licensing.Network
             m_currentIdentifiers.Clear();
 
             foreach (SystemIdentifierAlgorithm tmpSystemIdentifierAlgorithm in m_identifierAlgorithms)
-                foreach (SystemIdentifier tmpSystemIdentifier in SystemIdentifierAlgorithmFactory.GetIdentifier(tmpSystemIdentifierAlgorithm))
+                foreach (SystemIdentifier tmpSystemIdentifier in tmpSystemIdentifierAlgorithm.GetIdentifiers())
                     m_currentIdentifiers.Add(tmpSystemIdentifier);
         }
 
@@ -405,7 +405,7 @@ namespace com.garravan.Client.Licensing.Network
         public void LockCertificate()
         {
             if (File.Exists(this.CertificatePath))
-                m_certificateLock.OpenExclusive();
+                m_certificateLock.Lock();
         }
 
         /// <summary>
@@ -413,7 +413,7 @@ namespace com.garravan.Client.Licensing.Network
         /// </summary>
         public void UnlockCertificate()
         {
-            m_certificateLock.Close();
+            m_certificateLock.Unlock();
         }
 
         /// <summary>
@@ -509,16 +509,16 @@ namespace com.garravan.Client.Licensing.Network
             call.UseEncryption = m_useEncryption;
             call.UseDigitalSignature = m_useSignatures;
 
-            if (!call.Execute())
+            if (!call.CallWebService())
             {
                 this.m_lastError = call.LastError;
-                this.lastWebServiceResponse = call.ProducedResponse.InnerXml;
+                this.lastWebServiceResponse = call.WebServiceResponse?.InnerXml;
                 return false;
             }
             else
             {
-                this.lastWebServiceResponse = call.ProducedResponse.InnerXml;
-                this.m_certificate = call.SessionCertificate;
+                this.lastWebServiceResponse = call.WebServiceResponse.InnerXml;
+                this.m_certificate = call.Certificate;
                 return true;
             }
         }

@@ -337,13 +337,13 @@ namespace com.garravan.Client.Licensing.Network
             SystemIdentifier systemIdentifier = default(SystemIdentifier);
             foreach (XmlNode node in doc.GetElementsByTagName(StringResources.LookupString(105)))
             {
-                if (UnifiedDigitalIdentifier.TryFromXml(node.OuterXml, ref systemIdentifier))
+                if (SystemIdentifier.TryParse(node.OuterXml, out systemIdentifier))
                     this.m_authorizedIdentifiers.Add(systemIdentifier);
             }
 
             if (errorCode != 0)
             {
-                this.m_lastError = new LicenseError(LookupTables.GetInt(11), errorCode, new Exception(StringResources.LookupString(90) + errorCode.ToString() + StringResources.LookupString(93) + NetworkServiceErrorClassifier.GetDescription(errorCode)));
+                this.m_lastError = new LicenseError(LookupTables.GetInt(11), errorCode, new Exception(StringResources.LookupString(90) + errorCode.ToString() + StringResources.LookupString(93) + LicenseError.GetWebServiceErrorMessage(errorCode)));
             }
         }
         #endregion
