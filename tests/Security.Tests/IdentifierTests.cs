@@ -15,6 +15,7 @@ namespace Security.Tests
             {
                 new ComputerNameIdentifierAlgorithm(), new DomainNameIdentifierAlgorithm(), new UserNameIdentifierAlgorithm(),
                 new ServerHostNameIdentifierAlgorithm(), new NicIdentifierAlgorithm(), new TpmIdentifierAlgorithm(),
+                new HardDiskVolumeSerialIdentifierAlgorithm(HardDiskVolumeSerialFilterType.OperatingSystemRootVolume),
             };
             List<SystemIdentifier> identifiers = algorithms.SelectMany(a => a.GetIdentifiers()).ToList();
             identifiers.AddRange(new LicenseIDIdentifierAlgorithm().GetIdentifier(1234));
@@ -26,11 +27,12 @@ namespace Security.Tests
         public void ThisMachinesIdentifiersAreGathered()
         {
             List<SystemIdentifier> ids = GatherHere();
-            foreach (string type in new[] { "ComputerName", "DomainName", "UserName", "ServerHostName", "NicIdentifier", "TpmIdentifier", "LicenseIDIdentifier", "Seat" })
+            foreach (string type in new[] { "ComputerName", "DomainName", "UserName", "ServerHostName", "NicIdentifier", "TpmIdentifier", "HardDiskVolumeSerial", "LicenseIDIdentifier", "Seat" })
             {
                 Assert.Contains(ids, id => id.Type == type && !string.IsNullOrEmpty(id.Value));
             }
             Assert.Equal(Environment.MachineName, ids.First(id => id is ComputerNameIdentifier).Value);
+            Assert.Equal("HardDiskVolumeSerial_root", ids.Single(id => id is HardDiskVolumeSerialIdentifier).Name);
         }
 
         [Fact]
@@ -101,6 +103,9 @@ namespace Security.Tests
             Assert.Throws<PlatformNotSupportedException>(() => new MacSerialNumberIdentifierAlgorithm().GetIdentifiers());
             Assert.Throws<PlatformNotSupportedException>(() => new HardDiskVolumeSerialIdentifierAlgorithm().GetIdentifiers(HardDiskVolumeSerialFilterType.WmiFixedOnly));
             Assert.Equal(InfoRequest.Linux, PlatformDetector.GetPlatform());
+            List<SystemIdentifier> volumes = new HardDiskVolumeSerialIdentifierAlgorithm().GetIdentifiers();
+            Assert.Contains(volumes, id => id.Name == "HardDiskVolumeSerial_root-proc");
+            Assert.Contains(volumes, id => id.Name == "HardDiskVolumeSerial_root");
         }
 
         [Fact]
