@@ -8,6 +8,7 @@ namespace Example
         private static void Main()
         {
             Identifiers.Run();
+            Encryption.Run();
         }
     }
 }
