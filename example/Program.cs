@@ -8,6 +8,8 @@ namespace Example
         private static void Main()
         {
             Identifiers.Run();
+            Encryption.Run();
+            Web.Run(Stubs.LicenseServer.Start(0).Url);
         }
     }
 }
