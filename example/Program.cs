@@ -9,6 +9,7 @@ namespace Example
         {
             Identifiers.Run();
             Encryption.Run();
+            License.Run();
             Web.Run(Stubs.LicenseServer.Start(0).Url);
         }
     }
