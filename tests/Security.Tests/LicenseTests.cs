@@ -173,6 +173,13 @@ namespace Security.Tests
             Assert.Equal(0, written);
             Assert.False(license.Aliases[2].WriteAlias("<ProductKey/>"));
             Assert.Equal(LicenseErrorEnum.WriteFailed, license.Aliases[2].LastError.Code);
+
+            // An alias not written from the signed license is refused at the key check, its date unread.
+            LicenseAlias unsigned = new LicenseFileSystemAlias(Path.Combine(dir, "unsigned.dat"), key, true);
+            Assert.True(unsigned.WriteAlias("<ProductKey><Key><LastUpdated>2020-01-01T00:00:00Z</LastUpdated></Key></ProductKey>"));
+            Assert.False(unsigned.CheckAlias());
+            Assert.Equal(LicenseError.ERROR_INVALID_CLIENT_KEY, unsigned.LastError.Code);
+            Assert.Equal(DateTime.MinValue, unsigned.LastUpdated);
         }
 
         class AcceptedAlias : LicenseAlias
