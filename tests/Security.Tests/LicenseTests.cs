@@ -155,10 +155,11 @@ namespace Security.Tests
             license.AddAlias(new LicenseFileSystemAlias(Path.Combine(dir, "missing.dat"), key, true));
             license.AddAlias(new LicenseFileSystemAlias(tampered, key, true));
             license.AddAlias(new LicenseImageAlias(tampered, key, true));
+            license.AddAlias(new LicenseWindowsRegistryAlias(@"Software\Security.Tests", key, true, "License"));
 
             int toCheck, valid;
             Assert.False(license.CheckAliases(out toCheck, out valid));
-            Assert.Equal(3, toCheck);
+            Assert.Equal(4, toCheck);
             Assert.Equal(0, valid);
             foreach (LicenseAlias alias in license.Aliases)
                 Assert.Equal(LicenseErrorEnum.ReadFailed, alias.LastError.Code);
