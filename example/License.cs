@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using com.garravan.Client.Licensing;
 using com.garravan.Client.Utils;
+using com.garravan.Client.Utils.SystemComponent;
 
 namespace Example
 {
@@ -55,6 +56,11 @@ internal static class License
         Print("SystemIdentifierValidation (this machine's own)", new SystemIdentifierValidation(license.CurrentIdentifiers, license.CurrentIdentifiers, SystemIdentifierValidation.REQUIRE_EXACT_MATCH));
         Print("SystemClockValidation", new SystemClockValidation());
         Print("RemoteSessionValidation", new RemoteSessionValidation());
+        // The virtual-machine check reads the system components from WMI on Windows (empty elsewhere).
+        SystemComponentInformation components = new SystemComponentInformation();
+        Console.WriteLine("System components (WMI): processors [{0}], BIOS versions [{1}], computer model '{2}'",
+            string.Join(", ", components.ProcessorInformation.Names), string.Join(", ", components.BIOSInformation.Versions),
+            components.ComputerSystemInformation.Model);
         VirtualMachineValidation vm = new VirtualMachineValidation();
         Print("VirtualMachineValidation", vm);
         Console.WriteLine("  virtual machine: {0}", vm.Type);
