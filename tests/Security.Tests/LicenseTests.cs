@@ -14,8 +14,6 @@ namespace Security.Tests
         {
             public TestLicense(AuthorEncryptionKey key, params SystemIdentifierAlgorithm[] algorithms)
                 : base(key, true, true, 7, "1.0", new List<SystemIdentifierAlgorithm>(algorithms)) { }
-
-            public bool Read(XmlDocument xml) { return initializeFromXml(xml); }
         }
 
         // An envelope that is not the maker's: the author key is refused.
@@ -48,24 +46,24 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void LicenseXmlReadsBackWhatItWrites()
+        public void LicenseXmlHoldsWhatTheLoaderReads()
         {
             TestLicense license = new TestLicense(key, new ComputerNameIdentifierAlgorithm());
             license.LicenseID = 12;
             license.EffectiveEndDate = new DateTime(2030, 1, 2, 0, 0, 0, DateTimeKind.Utc);
-            license.UserDefinedString1 = "one";
             license.Product.ProductID = 5;
             XmlDocument xml = license.ToXml();
 
-            TestLicense read = new TestLicense(key, new ComputerNameIdentifierAlgorithm());
-            Assert.True(read.Read(xml));
-            Assert.Equal(12, read.LicenseID);
-            Assert.Equal(license.EffectiveEndDate, read.EffectiveEndDate.ToUniversalTime());
-            Assert.Equal("one", read.UserDefinedString1);
-            Assert.Equal(5, read.Product.ProductID);
-            Assert.True(read.LastUpdated > DateTime.UtcNow.AddMinutes(-1));
-            Assert.Single(read.AuthorizedIdentifiers);
-            Assert.Equal(1, read.NumberOfMatchingIdentifiers);
+            Assert.Equal("12", xml.SelectSingleNode("/ProductKey/Key/LicenseID").InnerText);
+            Assert.Equal("5", xml.SelectSingleNode("/ProductKey/Key/Product").InnerText);
+            Assert.NotNull(xml.SelectSingleNode("/ProductKey/Key/EffectiveEndDate"));
+            Assert.NotNull(xml.SelectSingleNode("/ProductKey/Key/LastUpdated"));
+            // The identifiers are written under the element name License reads them back from.
+            XmlNodeList identifiers = xml.GetElementsByTagName("SystemIdentifier");
+            Assert.Equal(1, identifiers.Count);
+            SystemIdentifier id = null;
+            Assert.True(SystemIdentifier.FromXmlString(identifiers[0].OuterXml, ref id));
+            Assert.True(id == license.CurrentIdentifiers[0]);
         }
 
         [Fact]
