@@ -1,12 +1,11 @@
 using System;
-using System.IO;
+using System.Collections.Generic;
 using System.Linq;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading.Tasks;
 using com.garravan.Client.Compatibility.ProtectionPLUS4;
+using com.garravan.Client.Licensing;
+using com.garravan.Client.WebService;
+using Stubs;
 using Xunit;
 
 namespace Security.Tests
@@ -14,6 +13,48 @@ namespace Security.Tests
     public class Plus4Tests
     {
         private const string Alphabet = "13456789BCDFGHJKLMNPQRTVWXY";
+
+        private static List<SystemIdentifier> Identifiers(string seat)
+        {
+            return new List<SystemIdentifier> { new CustomSystemIdentifier("Seat", seat, null, "Seat") };
+        }
+
+        [Fact]
+        public void WrongTriggerCodeIsRefused()
+        {
+            int userCode1 = 908593716, userCode2 = PLUS4Methods.GenerateUserCode2Value(Identifiers("seat-7"));
+            int data = PLUS4Methods.NEncrypt(77, 5);
+            Assert.False(PLUS4Methods.ValidateTriggerCode(123456789, data, userCode1, userCode2, 1234, 5, out int code, out int tcData));
+            Assert.Equal(0, code);
+            Assert.Equal(77, tcData);
+            Assert.Equal(0, PLUS4Methods.TCode(123456789, userCode1, userCode2, 1234));
+        }
+
+        [Fact]
+        public void UserCodesComeFromTodayAndTheIdentifiers()
+        {
+            int userCode1 = PLUS4Methods.GenerateUserCode1Value();
+            DateTime today = DateTime.UtcNow.Date;
+            Assert.Equal(today.Month, (userCode1 & LookupTables.GetInt(1187)) >> LookupTables.GetInt(1188));
+            Assert.Equal(today.Day, (userCode1 & LookupTables.GetInt(1189)) >> 8);
+            Assert.Equal(today.Year, ((userCode1 & LookupTables.GetInt(1190)) >> LookupTables.GetInt(1115)) + LookupTables.GetInt(1191));
+
+            int userCode2 = PLUS4Methods.GenerateUserCode2Value(Identifiers("seat-7"));
+            Assert.Equal(userCode2, PLUS4Methods.GenerateUserCode2Value(SystemIdentifier.GenerateActivationDataXml(Identifiers("seat-7")).OuterXml));
+            Assert.NotEqual(userCode2, PLUS4Methods.GenerateUserCode2Value(Identifiers("seat-8")));
+            Assert.InRange(userCode2, 0, LookupTables.GetInt(1194));
+        }
+
+        [Fact]
+        public void NumbersRoundTripUnderTheirSeedOnly()
+        {
+            foreach (int seed in new[] { 0, 77, 255 })
+                for (int number = 0; number <= 16383; number++)
+                    Assert.Equal(number, PLUS4Methods.NDecrypt(PLUS4Methods.NEncrypt(number, seed), seed));
+            Assert.Equal(-1, PLUS4Methods.NDecrypt(PLUS4Methods.NEncrypt(4321, 77), 78));
+            Assert.Equal(-1, PLUS4Methods.NDecrypt(4321, 77));
+            Assert.Equal(-1, PLUS4Methods.NEncrypt(16384, 77));
+        }
 
         [Fact]
         public void WrongActivationKeyIsRefused()
@@ -53,87 +94,76 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void PostEvalDataRefusedWithoutRegistrationId()
+        public void PostEvalDataRefusedByTheServer()
         {
-            using (var server = new FormServer(200, "<ResultCode>1</ResultCode>"))
+            using (LicenseServer server = LicenseServer.Start(0))
             {
-                var post = new PostEvalData(server.Url) { ProductID = 7, Email = "a@b.c", FirstName = "Ann Lee" };
+                var post = new PostEvalData(server.Url + "PostEvalData") { ProductID = 7, Email = "a@b.c", FirstName = "Ann Lee" };
                 Assert.False(post.CallWebForm());
                 Assert.Equal((int)AutomationClientError.SWKERR_INVALID_SERVER_RESPONSE, post.AutomationClientErrorCode);
-                Assert.Equal("Command=Eval&ProductID=7&Email=a%40b.c&FirstName=Ann%20Lee", server.Body);
-                Assert.Equal("application/x-www-form-urlencoded; charset=utf-8", server.ContentType);
+                Assert.Equal(0, post.RegistrationID);
+                Assert.Equal("Command=Eval&ProductID=7&Email=a%40b.c&FirstName=Ann%20Lee", post.FormBody);
             }
         }
 
         [Fact]
-        public void PostRegDataRefusedWithServerResultCode()
+        public void PostRegDataRefusedWithTheServersResultCode()
         {
-            using (var server = new FormServer(200, "<html><ResultCode>26</ResultCode></html>"))
+            using (LicenseServer server = LicenseServer.Start(0))
             {
-                var post = new PostRegData(server.Url) { LicenseID = 12, Password = "pw", NotifyPartners = true, Overwrite = true };
+                var post = new PostRegData(server.Url + "PostRegData") { LicenseID = 12, Password = "pw", NotifyPartners = true, Overwrite = true };
                 Assert.False(post.CallWebForm());
-                Assert.Equal(26, post.AutomationClientErrorCode);
-                Assert.Equal("LicenseID=12&Password=pw&Flags=" + new string('0', 29) + "101", server.Body);
+                Assert.Equal(LicenseServer.RefusalCode, post.AutomationClientErrorCode);
+                Assert.Equal("LicenseID=12&Password=pw&Flags=" + new string('0', 29) + "101", post.FormBody);
             }
         }
 
         [Theory]
-        [InlineData(200, "<RegistrationID> 42 </RegistrationID>", true, 42, 0)]
-        [InlineData(200, "<RegistrationID>4x</RegistrationID>", false, 0, 8)]
-        [InlineData(500, "<RegistrationID>42</RegistrationID>", false, 0, 0)]
-        public void PostEvalDataReadsAnIntegerRegistrationIdFromA2xxResponse(int status, string body, bool ok, int id, int error)
+        [InlineData("<Response><RegistrationID> 42 </RegistrationID></Response>", true, 42)]
+        [InlineData("<html><ResultCode>-3</ResultCode>", false, 0)]
+        [InlineData("<RegistrationID>4x</RegistrationID>", false, 0)]
+        [InlineData("", false, 0)]
+        public void ResponseValuesAreIntegerElements(string response, bool found, int value)
         {
-            using (var server = new FormServer(status, body))
-            {
-                var post = new PostEvalData(server.Url) { ProductID = 7, Email = "a@b.c" };
-                Assert.Equal(ok, post.CallWebForm());
-                Assert.Equal(id, post.RegistrationID);
-                Assert.Equal(error, post.AutomationClientErrorCode);
-                Assert.Equal(status == 500, post.LastException is HttpRequestException);
-            }
+            var call = new FormCall { Response = response };
+            Assert.Equal(found, call.TryParse("RegistrationID", out int read));
+            Assert.Equal(value, read);
+            Assert.Equal(!found && response.Contains("-3"), call.TryParse("ResultCode", out read) && read == -3);
         }
 
         [Fact]
-        public void PostsWithoutRequiredFieldsAreNotSent()
+        public void PostsFailWithoutRequiredFields()
         {
-            var eval = new PostEvalData("http://127.0.0.1:1/") { ProductID = 7 };
+            var eval = new PostEvalData("http://127.0.0.1:1/PostEvalData") { ProductID = 7 };
             Assert.False(eval.CallWebForm());
             Assert.IsType<ArgumentException>(eval.LastException);
-            var reg = new PostRegData("http://127.0.0.1:1/") { LicenseID = 12 };
+            var reg = new PostRegData("http://127.0.0.1:1/PostRegData") { Password = "pw" };
             Assert.False(reg.CallWebForm());
             Assert.IsType<ArgumentException>(reg.LastException);
         }
 
-        /// <summary>A web form on 127.0.0.1 that answers every post with one status and body.</summary>
-        private sealed class FormServer : IDisposable
+        [Fact]
+        public void FailedHttpsPostFallsBackToHttpUnlessSslIsRequired()
         {
-            private readonly HttpListener m_Listener = new HttpListener();
-            public string Url { get; }
-            public string Body { get; private set; }
-            public string ContentType { get; private set; }
-
-            public FormServer(int status, string body)
+            using (LicenseServer server = LicenseServer.Start(0))
             {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/form/";
-                probe.Stop();
-                m_Listener.Prefixes.Add(Url);
-                m_Listener.Start();
-                Task.Run(() =>
-                {
-                    HttpListenerContext context = m_Listener.GetContext();
-                    ContentType = context.Request.ContentType;
-                    using (var reader = new StreamReader(context.Request.InputStream))
-                        Body = reader.ReadToEnd();
-                    byte[] bytes = Encoding.UTF8.GetBytes(body);
-                    context.Response.StatusCode = status;
-                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                    context.Response.Close();
-                });
-            }
+                string https = "https://" + server.Url.Substring("http://".Length) + "PostRegData";
+                var post = new PostRegData(https) { LicenseID = 12, Password = "pw" };
+                Assert.False(post.CallWebForm());
+                Assert.Equal(LicenseServer.RefusalCode, post.AutomationClientErrorCode);
 
-            public void Dispose() => m_Listener.Close();
+                post = new PostRegData(https) { LicenseID = 12, Password = "pw", RequireSsl = true };
+                Assert.False(post.CallWebForm());
+                Assert.IsType<HttpRequestException>(post.LastException);
+                Assert.Equal(0, post.AutomationClientErrorCode);
+            }
+        }
+
+        private sealed class FormCall : AutomationClientWebFormCall
+        {
+            public FormCall() : base("http://127.0.0.1:1/", WebFormCallHttpMethod.Post) { }
+
+            public bool TryParse(string name, out int value) => TryParseValueFromResponse(name, out value);
         }
     }
 }

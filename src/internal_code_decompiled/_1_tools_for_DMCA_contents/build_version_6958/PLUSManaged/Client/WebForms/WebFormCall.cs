@@ -181,12 +181,12 @@ namespace com.garravan.Client.WebService
                     {
                         if (Method == WebFormCallHttpMethod.Get)
                         {
-                            httpResponse = httpClient.GetAsync(webFormUrl).Result;
+                            httpResponse = httpClient.GetAsync(webFormUrl).GetAwaiter().GetResult();
                         }
                         else
                         {
                             var stringContent = new StringContent(FormBody, ContentEncoding, StringResources.LookupString(38244));
-                            httpResponse = httpClient.PostAsync(webFormUrl, stringContent).Result;
+                            httpResponse = httpClient.PostAsync(webFormUrl, stringContent).GetAwaiter().GetResult();
                         }
 
                         // If an error occurred, an exception will fire.
