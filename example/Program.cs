@@ -10,6 +10,7 @@ namespace Example
             Identifiers.Run();
             Encryption.Run();
             Web.Run(Stubs.LicenseServer.Start(0).Url);
+            Plus4.Run();
         }
     }
 }

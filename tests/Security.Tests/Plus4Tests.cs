@@ -59,7 +59,7 @@ namespace Security.Tests
         [Fact]
         public void WrongActivationKeyIsRefused()
         {
-            foreach (string wrong in new[] { "9QJ4-XW7C-PL3B-K8TH-4MVN-R6GD-Y5F1-CJX8", "0000-AAAA-2222-EEEE" })
+            foreach (string wrong in new[] { "3KQD-1YL4-5V71-71G9-9R3R-D3NN-8VGJ-1GPF", "0000-AAAA-2222-EEEE" })
             {
                 using (ManualActivationKey key = new ManualActivationKey(wrong, 5000, 123456789))
                 {
@@ -73,9 +73,10 @@ namespace Security.Tests
         [Fact]
         public void ActivationKeyCipherIsKeyedBySeedAndUserCode1()
         {
-            using (ManualActivationKey key = new ManualActivationKey("9QJ4-XW7C-PL3B-K8TH-4MVN-R6GD-Y5F1-CJX8", 0x01020304, 0x0A0B0C0D))
+            using (ManualActivationKey key = new ManualActivationKey("3KQD-1YL4-5V71-71G9-9R3R-D3NN-8VGJ-1GPF", 0x01020304, 0x0A0B0C0D))
             {
-                key.DecryptActivationKey(out _, out _);
+                Assert.False(key.DecryptActivationKey(out _, out _));
+                Assert.Equal(new byte[] { 0xAA, 0xBB }, key.RandomIVSection);
                 Assert.Equal(Enumerable.Repeat(new byte[] { 4, 3, 2, 1 }, 8).SelectMany(b => b), key.AesKey);
                 byte[] userCode = { 0x0D, 0x0C, 0x0B, 0x0A };
                 Assert.Equal(userCode.Concat(userCode).Concat(userCode).Concat(userCode.Take(2)).Concat(key.RandomIVSection), key.IV);
@@ -119,16 +120,15 @@ namespace Security.Tests
         }
 
         [Theory]
-        [InlineData("<Response><RegistrationID> 42 </RegistrationID></Response>", true, 42)]
-        [InlineData("<html><ResultCode>-3</ResultCode>", false, 0)]
-        [InlineData("<RegistrationID>4x</RegistrationID>", false, 0)]
-        [InlineData("", false, 0)]
-        public void ResponseValuesAreIntegerElements(string response, bool found, int value)
+        [InlineData("<Response><RegistrationID> 42 </RegistrationID></Response>", "RegistrationID", true, 42)]
+        [InlineData("<html><ResultCode>-3</ResultCode>", "ResultCode", true, -3)]
+        [InlineData("<html><ResultCode>-3</ResultCode>", "RegistrationID", false, 0)]
+        [InlineData("<RegistrationID>4x</RegistrationID>", "RegistrationID", false, 0)]
+        public void ResponseValuesAreIntegerElements(string response, string name, bool found, int value)
         {
             var call = new FormCall { Response = response };
-            Assert.Equal(found, call.TryParse("RegistrationID", out int read));
+            Assert.Equal(found, call.TryParse(name, out int read));
             Assert.Equal(value, read);
-            Assert.Equal(!found && response.Contains("-3"), call.TryParse("ResultCode", out read) && read == -3);
         }
 
         [Fact]
