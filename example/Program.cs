@@ -11,6 +11,7 @@ namespace Example
             Encryption.Run();
             License.Run();
             Web.Run(Stubs.LicenseServer.Start(0).Url);
+            Plus4.Run();
         }
     }
 }
