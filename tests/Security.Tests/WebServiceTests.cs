@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -25,38 +26,44 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void SignedCallsStopAtTheAuthorKeyCheck()
+        public void OnlineLicenseCallsStopAtTheAuthorKeyCheck()
         {
             AuthorEncryptionKey key = RefusedKey();
             Assert.NotEqual(LicenseError.ERROR_NONE, key.LastError.ErrorNumber);
-            XmlActivationService client = new XmlActivationService() { Url = server.Url + "XmlActivationService.asmx" };
-            WebServiceCall[] calls =
+            License license = new License(key, true, true, 7, "1.0", new List<SystemIdentifierAlgorithm>());
+            string url = server.Url + "XmlActivationService.asmx";
+            string content = "";
+            // Status, refresh, deactivation and the counter need the installation a license was activated as.
+            Assert.False(license.CheckInstallationStatus(url));
+            Assert.Equal(ErrorCodes.RefreshRequestWithoutInstallationCode, license.LastError.Code);
+            license = new InstalledLicense(key) { InstallationID = "installation" };
+            Func<bool>[] calls =
             {
-                new ActivateInstallation(client, key) { LicenseID = 1, Password = "pw" },
-                new ActivateInstallationLicenseFile(client, key) { LicenseID = 1, Password = "pw" },
-                new CheckInstallationStatus(client, key) { InstallationID = "id" },
-                new DeactivateInstallation(client, key) { InstallationID = "id" },
-                new DecrementLicenseCounter(client, key) { InstallationID = "id" },
-                new GetLicenseFile(new XmlLicenseFileService() { Url = client.Url }, key) { InstallationID = "id" },
+                () => license.ActivateOnline(1, "pw", url),
+                () => license.ActivateInstallationLicenseFile(1, "pw", url, ref content),
+                () => license.CheckInstallationStatus(url),
+                () => license.RefreshLicense(url, ref content),
+                () => license.DeactivateInstallation(url),
+                () => license.DecrementLicenseCounter(url, 1),
             };
-            foreach (WebServiceCall call in calls)
+            foreach (Func<bool> call in calls)
             {
-                Assert.False(call.SendRequest());
-                Assert.Equal(key.LastError.ErrorNumber, call.LastError.ErrorNumber);
+                Assert.False(call());
+                Assert.Equal(key.LastError.ErrorNumber, license.LastError.ErrorNumber);
             }
+            Assert.Equal("", content);
         }
 
         [Fact]
         public void ManualActivationRequestAndResponseAreRefusedWithoutTheAuthorKey()
         {
             AuthorEncryptionKey key = RefusedKey();
+            License license = new License(key, true, true, 7, "1.0", new List<SystemIdentifierAlgorithm>());
+            Assert.Equal("", license.GetActivationRequest(1, "pw"));
+            Assert.Equal(key.LastError.ErrorNumber, license.LastError.ErrorNumber);
+            Assert.False(license.ProcessActivationResponse("<WebServiceResponse><ResultSet>x</ResultSet><ResultCode>0</ResultCode></WebServiceResponse>"));
+            Assert.Equal(key.LastError.ErrorNumber, license.LastError.ErrorNumber);
             ActivateInstallation call = new ActivateInstallation(key) { LicenseID = 1, Password = "pw" };
-            Assert.Equal("", call.Request());
-            Assert.Equal(key.LastError.ErrorNumber, call.LastError.ErrorNumber);
-            call.LastError = new LicenseError();
-            string response = "<WebServiceResponse><ResultSet>x</ResultSet><ResultCode>0</ResultCode></WebServiceResponse>";
-            Assert.False(call.ProcessResponse(ref response));
-            Assert.Equal(key.LastError.ErrorNumber, call.LastError.ErrorNumber);
             string notXml = "Refused";
             Assert.False(call.ProcessResponse(ref notXml));
             Assert.Equal(LicenseError.ERROR_WEBSERVICE_RETURNED_FAILURE, call.LastError.ErrorNumber);
@@ -156,6 +163,11 @@ namespace Security.Tests
             UpdateCheck call = new UpdateCheck() { LicenseID = 1, ProductUpdateName = "App", LanguageCode = "en", CurrentVersion = "1.0" };
             call.WebServiceClient.Url = url;
             return call;
+        }
+
+        private sealed class InstalledLicense : WritableLicense
+        {
+            public InstalledLicense(AuthorEncryptionKey key) : base(key, true, true, 7, "1.0", new List<SystemIdentifierAlgorithm>()) { }
         }
 
         private static AuthorEncryptionKey RefusedKey()
