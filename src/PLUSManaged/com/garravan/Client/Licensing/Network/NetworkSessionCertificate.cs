@@ -315,12 +315,12 @@ namespace com.garravan.Client.Licensing.Network
             ElementValueReader.ReadValue(doc.DocumentElement, StringResources.LookupString(7520), ref customerErrorCode);
             ElementValueReader.ReadValue(doc.DocumentElement, StringResources.LookupString(7700), ref m_sessionId);
             ElementValueReader.ReadValue(doc.DocumentElement, StringResources.LookupString(8174), ref m_computerName);
-            XmlDateTimeReader.ReadValue(doc.DocumentElement, StringResources.LookupString(7986), ref m_lastPollDate);
-            XmlDateTimeReader.ReadValue(doc.DocumentElement, StringResources.LookupString(7861), ref m_allocatedDate);
-            XmlDateTimeReader.ReadValue(doc.DocumentElement, StringResources.LookupString(7908), ref m_allocatedUntilDate);
+            DateTimeXmlReader.Read(doc.DocumentElement, StringResources.LookupString(7986), ref m_lastPollDate);
+            DateTimeXmlReader.Read(doc.DocumentElement, StringResources.LookupString(7861), ref m_allocatedDate);
+            DateTimeXmlReader.Read(doc.DocumentElement, StringResources.LookupString(7908), ref m_allocatedUntilDate);
             XmlIntReader.ReadValue(doc.DocumentElement, StringResources.LookupString(8072), ref m_totalSeats);
             XmlIntReader.ReadValue(doc.DocumentElement, StringResources.LookupString(7738), ref m_seatsAvailable);
-            XmlBooleanReader.ReadValue(doc.DocumentElement, StringResources.LookupString(7946), ref m_checkedOut);
+            XmlBoolReader.Read(doc.DocumentElement, StringResources.LookupString(7946), ref m_checkedOut);
             XmlIntReader.ReadValue(doc.DocumentElement, StringResources.LookupString(8134), ref m_pollFrequency);
             XmlIntReader.ReadValue(doc.DocumentElement, StringResources.LookupString(31), ref m_pollRetryCount);
             XmlIntReader.ReadValue(doc.DocumentElement, StringResources.LookupString(7457), ref m_pollRetryFrequency);
@@ -328,8 +328,8 @@ namespace com.garravan.Client.Licensing.Network
             XmlIntReader.ReadValue(doc.DocumentElement, StringResources.LookupString(8115), ref m_licenseId);
             XmlIntReader.ReadValue(doc.DocumentElement, StringResources.LookupString(7785), ref m_productId);
             XmlIntReader.ReadValue(doc.DocumentElement, StringResources.LookupString(7421), ref m_productOptionId);
-            XmlDecimalReader.ReadValue(doc.DocumentElement, StringResources.LookupString(8032), ref m_checkoutDurationMinimum);
-            XmlDecimalReader.ReadValue(doc.DocumentElement, StringResources.LookupString(7671), ref m_checkoutDurationMaximum);
+            TokenHelper.GetDecimalNode(doc.DocumentElement, StringResources.LookupString(8032), ref m_checkoutDurationMinimum);
+            TokenHelper.GetDecimalNode(doc.DocumentElement, StringResources.LookupString(7671), ref m_checkoutDurationMaximum);
             ElementValueReader.ReadValue(doc.DocumentElement, StringResources.LookupString(7506), ref m_certificatePath);
 
             this.m_authorizedIdentifiers.Clear();
