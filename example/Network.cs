@@ -6,34 +6,35 @@ using com.garravan.Client.Licensing.Network;
 using com.garravan.Client.Utils;
 using com.garravan.Client.WebService.XmlNetworkFloatingService;
 
-/// <summary>
-/// A network floating session opened against the stand-in licence server (refused), and a file-based
-/// network semaphore (it serves Windows file shares).
-/// </summary>
-internal static class Network
+namespace Example
 {
-    public static void Run(string url)
+    // A network floating session opened against the stand-in licence server (stubs/LicenseServer), e.g.
+    // Network.Run("http://127.0.0.1:8080/"): refused; then a file-based network semaphore (Windows file shares).
+    internal static class Network
     {
-        Console.WriteLine("== Network floating session and network semaphore");
-        using (AuthorEncryptionKey key = new AuthorEncryptionKey("not a key", "not an envelope"))
+        public static void Run(string url)
         {
-            string certificatePath = Path.Combine(Path.GetTempPath(), "example-network-session.xml");
-            NetworkSession session = new NetworkSession(key, false, false, new List<SystemIdentifierAlgorithm>(), certificatePath, false);
-            XmlNetworkFloatingService client = new XmlNetworkFloatingService();
-            client.Url = url + "XmlNetworkFloatingService.asmx";
-            bool opened = session.OpenSession(1, "password", client);
-            Console.WriteLine("OpenSession: {0}, error {1} ({2})", opened, session.LastError.ErrorNumber, session.LastError.ErrorString);
-            Console.WriteLine("The server answered: {0}", session.LastWebServiceResponse);
-        }
+            Console.WriteLine("== Network floating session against " + url);
+            using (AuthorEncryptionKey key = new AuthorEncryptionKey("not a key", "not an envelope"))
+            {
+                string certificatePath = Path.Combine(Path.GetTempPath(), "example-network-session.xml");
+                NetworkSession session = new NetworkSession(key, false, false, new List<SystemIdentifierAlgorithm>(), certificatePath, false);
+                XmlNetworkFloatingService client = new XmlNetworkFloatingService() { Url = url + "XmlNetworkFloatingService.asmx" };
+                bool opened = session.OpenSession(1, "password", client);
+                Console.WriteLine("OpenSession: " + opened + ", error " + session.LastError.ErrorNumber + " (" + session.LastError.ErrorString + ")");
+                Console.WriteLine("The server answered: " + session.LastWebServiceResponse);
+            }
 
-        try
-        {
-            NetworkSemaphore semaphore = new NetworkSemaphore(Path.GetTempPath(), "seat", 2, false, 10, false);
-            Console.WriteLine("NetworkSemaphore created: Open() = {0}", semaphore.Open());
-        }
-        catch (PlatformNotSupportedException ex)
-        {
-            Console.WriteLine("NetworkSemaphore: {0}", ex.Message);
+            Console.WriteLine("== Network semaphore");
+            try
+            {
+                NetworkSemaphore semaphore = new NetworkSemaphore(Path.GetTempPath(), "seat", 2, false, 10, false);
+                Console.WriteLine("Open: " + semaphore.Open() + ", seats active " + semaphore.SeatsActive);
+            }
+            catch (PlatformNotSupportedException ex)
+            {
+                Console.WriteLine("NetworkSemaphore: " + ex.Message);
+            }
         }
     }
 }

@@ -12,6 +12,7 @@ namespace Example
             License.Run();
             Web.Run(Stubs.LicenseServer.Start(0).Url);
             Plus4.Run();
+            Network.Run(Stubs.LicenseServer.Start(0).Url);
         }
     }
 }
