@@ -39,22 +39,22 @@ namespace com.garravan.Client.Utils
 
         internal RsaHelper PrimaryKey
         {
-            get { return (licenseEnvelope == null) ? EncryptData : PrimaryKeyAccessor.Get(licenseEnvelope); }
+            get { return (licenseEnvelope == null) ? EncryptData : licenseEnvelope.PrimaryKey; }
         }
 
         internal RsaHelper PrimaryIv
         {
-            get { return (licenseEnvelope == null) ? DecryptData : SecondaryKeyAccessor.Get(licenseEnvelope); }
+            get { return (licenseEnvelope == null) ? DecryptData : licenseEnvelope.SecondaryKey; }
         }
 
         internal RsaHelper SecondaryKey
         {
-            get { return (licenseEnvelope == null) ? SignData : PrimaryIvAccessor.Get(licenseEnvelope); }
+            get { return (licenseEnvelope == null) ? SignData : licenseEnvelope.PrimaryExtendedKey; }
         }
 
         internal RsaHelper SecondaryIv
         {
-            get { return (licenseEnvelope == null) ? VerifyData : SecondaryIvAccessor.Get(licenseEnvelope); }
+            get { return (licenseEnvelope == null) ? VerifyData : licenseEnvelope.SecondaryExtendedKey; }
         }
 
         /// <summary>
@@ -70,7 +70,7 @@ namespace com.garravan.Client.Utils
         /// </summary>
         public string EncryptionKeyID
         {
-            get { return (licenseEnvelope == null) ? EncryptKeyID : KeyIdReader.GetKeyId(licenseEnvelope); }
+            get { return (licenseEnvelope == null) ? EncryptKeyID : (licenseEnvelope.ResponseData ?? string.Empty); }
         }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace com.garravan.Client.Utils
         /// </summary>
         public bool IsEvaluation
         {
-            get { return (licenseEnvelope == null) ? false : EvaluationCheck.IsEvaluation(licenseEnvelope); }
+            get { return (licenseEnvelope == null) ? false : licenseEnvelope.HasTimestamp; }
         }
 
         /// <summary>
@@ -94,7 +94,7 @@ namespace com.garravan.Client.Utils
         /// </summary>
         public bool IsEvaluationExpired
         {
-            get { return (licenseEnvelope == null) ? false : EvaluationExpiryCheck.IsExpired(licenseEnvelope); }
+            get { return (licenseEnvelope == null) ? false : licenseEnvelope.IsTimestampExpired; }
         }
 
         /// <summary>
@@ -200,10 +200,10 @@ namespace com.garravan.Client.Utils
             licenseEnvelope.SetUnencryptedEnvelope(envelopeKey);
             if (!licenseEnvelope.IsActivated(envelope))
             {
-                LastErrorInfo = LicenseFactory.CreateError(licenseEnvelope);
+                LastErrorInfo = licenseEnvelope.LastError ?? new LicenseError(LookupTables.GetInt(219));
                 return;
             }
-            if (EvaluationCheck.IsEvaluation(licenseEnvelope))
+            if (licenseEnvelope.HasTimestamp)
                 LastErrorInfo = new LicenseError(LookupTables.GetInt(14));
         }
 
@@ -317,7 +317,7 @@ namespace com.garravan.Client.Utils
         {
             if (licenseEnvelope != null)
             {
-                LicenseDisposer.Dispose(licenseEnvelope);
+                licenseEnvelope.Clear();
                 licenseEnvelope = null;
             }
 
@@ -345,7 +345,7 @@ namespace com.garravan.Client.Utils
                 {
                     if (licenseEnvelope != null)
                     {
-                        LicenseFinalizer.Dispose(licenseEnvelope);
+                        licenseEnvelope.Dispose();
                         licenseEnvelope = null;
                     }
 
