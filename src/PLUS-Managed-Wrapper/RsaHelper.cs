@@ -100,13 +100,13 @@ internal class RsaHelper : IDisposable {
     }
 
     internal String ExportKey(bool includePrivateParameters) {
-        return KeyExporter.dmm(this.rsa, includePrivateParameters);
+        return this.rsa.ToXmlString(includePrivateParameters);
     }
 
     internal void ImportKey(String keyXml) {
         this.rsa.Dispose();
         this.rsa = CreateKey(LookupTables.GetInt(22));
-        KeyImporter.dmo(this.rsa, keyXml);
+        this.rsa.FromXmlString(keyXml);
     }
 
     internal static string ExportNewKeyPair(int keyLength) {
@@ -116,7 +116,7 @@ internal class RsaHelper : IDisposable {
     internal static String GenerateKeyXml(int keyLength, bool includePrivateParameters) {
         RSA provider = CreateKey(keyLength);
         try {
-            return KeyExporter.dmm(provider, includePrivateParameters);
+            return provider.ToXmlString(includePrivateParameters);
         } finally {
             if (provider != null) {
                 provider.Dispose();
@@ -128,7 +128,7 @@ internal class RsaHelper : IDisposable {
     internal static String GenerateKeyXmlWithStore(int keyLength, bool includePrivateParameters, KeyStoreLocation storeLocation) {
         RSA provider = CreateKeyWithStore(keyLength, storeLocation);
         try {
-            return KeyExporter.dmm(provider, includePrivateParameters);
+            return provider.ToXmlString(includePrivateParameters);
         } finally {
             if (provider != null) {
                 provider.Dispose();
@@ -210,7 +210,7 @@ internal class RsaHelper : IDisposable {
         xmlUrlResolver.Credentials = System.Net.CredentialCache.DefaultCredentials;
         XmlDsigC14NTransform xmlDsigC14NTransform = new XmlDsigC14NTransform(LookupTables.GetInt(0) != 0) { Resolver = xmlUrlResolver };
         xmlDsigC14NTransform.LoadInput(document);
-        using (MemoryStream memoryStream = (MemoryStream)XmlCanonicalizer.dmq(xmlDsigC14NTransform)) {
+        using (MemoryStream memoryStream = (MemoryStream)xmlDsigC14NTransform.GetOutput()) {
             return this.TextEncoding.GetString(memoryStream.ToArray());
         }
     }
@@ -233,8 +233,8 @@ internal class RsaHelper : IDisposable {
         EncryptedData encryptedData = new EncryptedData();
         encryptedData.Type = StringResources.LookupString(623);
         encryptedData.Id = elementName;
-        CipherDataLocator.dms(encryptedData).CipherValue = cipherValue;
-        XmlElementEncryptor.dmu(xmlElement, encryptedData, LookupTables.GetInt(0) != 0);
+        encryptedData.CipherData.CipherValue = cipherValue;
+        EncryptedXml.ReplaceElement(xmlElement, encryptedData, LookupTables.GetInt(0) != 0);
     }
 
     internal void EncryptXmlNodes(ref System.Xml.XmlDocument document) {

@@ -43,7 +43,7 @@ namespace com.garravan.Client.Encryption
             output.LoadXml(InputDocument.InnerXml);
 
             // Legacy certificates are signed and then encrypted with a generated AES key
-            if (KeyIdentity.czw(EncryptionKey) == AuthorEncryptionKey.AuthorEncryptionKeyCertType.LWS)
+            if (KeyValueReader.dca(KeyConverter.dfa(EncryptionKey)) == AuthorEncryptionKey.AuthorEncryptionKeyCertType.LWS)
             {
                 if (ProcessLegacySignatureAndEncryption(ref output) == false)
                 {
@@ -97,7 +97,7 @@ namespace com.garravan.Client.Encryption
                 return false;
             }
 
-            if (EnvironmentCheck.dna())
+            if (Type.GetType("Mono.Runtime") != null)
             {
                 XmlNodeList nodes =
                     output.DocumentElement.GetElementsByTagName(StringResources.LookupString(1225));
@@ -142,8 +142,8 @@ namespace com.garravan.Client.Encryption
             {
                 using (AesSymmetricCipher aesInfo = new AesSymmetricCipher())
                 {
-                    byte[] aesKey = Convert.FromBase64String(CipherEncoder.dnc(aesInfo));
-                    byte[] aesIv = Convert.FromBase64String(CipherKeyReader.dne(aesInfo));
+                    byte[] aesKey = aesInfo.IV;
+                    byte[] aesIv = aesInfo.Key;
                     byte[] aesIvAndKey = new byte[aesIv.Length + aesKey.Length];
                     Array.Copy(aesIv, aesIvAndKey, aesIv.Length);
                     Array.Copy(aesKey, 0, aesIvAndKey, aesIv.Length, aesKey.Length);
@@ -189,7 +189,7 @@ namespace com.garravan.Client.Encryption
                 return false;
             }
 
-            if (EnvironmentCheck.dna())
+            if (Type.GetType("Mono.Runtime") != null)
             {
                 XmlNodeList nodes =
                     output.DocumentElement.GetElementsByTagName(StringResources.LookupString(1325));
