@@ -82,8 +82,8 @@ namespace com.garravan.Client.Utils {
                     ProcessRunner runner = new ProcessRunner();
                     runner.Arguments = file;
                     runner.FileName = StringResources.LookupString(42240);
-                    runner.SearchPaths = SearchPathProvider.GetSearchPaths(OsFamily.Linux);
-                    ProcessExecutor.Run(runner);
+                    runner.SearchPaths = ProcessRunner.GetSearchPaths(OsFamily.Linux);
+                    runner.RunWithTimeout();
 
                     if (ProcessOutputReader.ReadOutput(runner).Trim().EndsWith(DeviceShortName, StringComparison.Ordinal)) {
                         driveLetter = Path.GetFileName(file);

@@ -139,9 +139,9 @@ internal static class PlatformInfo
         ProcessRunner runner = new ProcessRunner
         {
             FileName = StringResources.LookupString(41339),
-            SearchPaths = SearchPathProvider.GetSearchPaths((OsFamily)LookupTables.GetInt(3))
+            SearchPaths = ProcessRunner.GetSearchPaths((OsFamily)LookupTables.GetInt(3))
         };
-        ProcessExecutor.Run(runner);
+        runner.RunWithTimeout();
         string output = ProcessOutputReader.GetOutput(runner).Trim();
 
         if (output == StringResources.LookupString(41314))

@@ -18,7 +18,7 @@ namespace com.garravan.Client.Licensing
 			lastError = new LicenseError(0);
 			if (LookupTables.GetInt(20) == (int)PlatformDetector.GetPlatformType())
 			{
-				if (NativeMethods.GetSystemMetrics(LookupTables.GetInt(220)) != 0)
+				if (RegistryNative.GetSystemMetrics(LookupTables.GetInt(220)) != 0)
 				{
 					rType |= RemoteSessionTypes.TerminalServices;
 					lastError = new LicenseError(LookupTables.GetInt(1162));

@@ -257,7 +257,7 @@ namespace com.garravan.Client.Licensing
                 runner.Arguments = "-n machdep.cpu.features";
                 runner.TimeoutMs = 15000;
 
-                ProcessExecutor.Run(runner);
+                runner.RunWithTimeout();
 
                 if (!string.IsNullOrEmpty(ProcessOutputReader.ReadOutput(runner)))
                 {

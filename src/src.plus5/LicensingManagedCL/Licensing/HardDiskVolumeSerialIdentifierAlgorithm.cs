@@ -75,12 +75,12 @@ namespace com.garravan.Client.Licensing
                             }
 
                             identifier = (HardDiskVolumeSerialIdentifier)GetIdentifier(driveName);
-                            if (String.IsNullOrEmpty(IdentifierValues.GetValue(identifier)))
+                            if (String.IsNullOrEmpty(identifier.Value))
                             {
                                 continue;
                             }
 
-                            string value = IdentifierValues.GetValue(identifier);
+                            string value = identifier.Value;
                             if (!String.Equals(value, "SYSTEM_DRV", StringComparison.OrdinalIgnoreCase))
                                 result.Add(identifier);
                         }
@@ -114,7 +114,7 @@ namespace com.garravan.Client.Licensing
             }
             else if (PlatformDetector.GetPlatform() == InfoRequest.Mac)
             {
-                String serialNumber = HostInfo.GetSerialNumber();
+                String serialNumber = LineExtractor.ExtractLine();
                 HardDiskVolumeSerialIdentifier hids = new HardDiskVolumeSerialIdentifier(String.Format(m_NameFormat, "HDVSERIAL"), serialNumber);
                 return hids;
             }
@@ -122,7 +122,7 @@ namespace com.garravan.Client.Licensing
             {
                 BitUtilities drv = new BitUtilities(drive);
 
-                return new HardDiskVolumeSerialIdentifier(String.Format(m_NameFormat, VolumeLabelReader.GetVolumeLabel(drv)), VolumeSerialReader.GetSerialNumber(drv));
+                return new HardDiskVolumeSerialIdentifier(String.Format(m_NameFormat, drv.EscapedMountPath), drv.DriveLabel);
             }
         }
 
@@ -134,7 +134,7 @@ namespace com.garravan.Client.Licensing
             uint amountOfTimeMs = 0;
             uint flags = 0;
 
-            VolumeInformation.GetVolumeInformation(drive, volumeName, (uint)volumeName.Capacity, ref serialNumber, ref amountOfTimeMs, ref flags, fileSystemName, (uint)fileSystemName.Capacity);
+            RegistryNative.GetVolumeInformation(drive, volumeName, (uint)volumeName.Capacity, ref serialNumber, ref amountOfTimeMs, ref flags, fileSystemName, (uint)fileSystemName.Capacity);
 
             return serialNumber.ToString();
         }

@@ -910,7 +910,7 @@ namespace com.garravan.Client.Licensing
             XmlDocument xmlDoc = base.ToXml();
             XmlElement root = (XmlElement)xmlDoc.DocumentElement.SelectSingleNode(StringResources.LookupString(706));
 
-            DateTimeXmlWriter.Write(ref xmlDoc, ref root, StringResources.LookupString(822), DateTime.UtcNow);
+            XmlUtil.AppendNewChild(ref xmlDoc, ref root, StringResources.LookupString(822), DateTime.UtcNow);
 
             if (CurrentIdentifiers.Count > 0)
             {

@@ -13,7 +13,7 @@ internal class LineExtractor
         ProcessRunner process = new ProcessRunner();
         process.FileName = StringResources.LookupString(42620);
         process.Arguments = StringResources.LookupString(42535);
-        BlockWriter.ddc(process);
+        process.RunCapturingOutput();
         if (string.IsNullOrEmpty(ProcessOutputReader.dcw(process)))
         {
             return string.Empty;

@@ -139,7 +139,7 @@ namespace com.garravan.Client.WebService.XmlActivationService
             if (!base.ProcessResponse(ref response))
                 return false;
 
-            XmlUtils.GetDateTimeChildElement(response, "ExpirationDate", ref ExpirationDateValue, false);
+            TokenHelper.GetDateTimeNode(response, "ExpirationDate", ref ExpirationDateValue, false);
             return true;
         }
     }

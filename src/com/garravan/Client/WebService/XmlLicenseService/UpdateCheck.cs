@@ -88,7 +88,7 @@ namespace com.garravan.Client.WebService.XmlLicenseService
             ElementValueReader.ReadValue(base.WebServiceResponse, StringResources.LookupString(45522), ref this.m_LicenseUpdate);
             ElementValueReader.ReadValue(base.WebServiceResponse, StringResources.LookupString(45530), ref this.m_InformationUrl);
             ElementValueReader.ReadValue(base.WebServiceResponse, StringResources.LookupString(45504), ref this.m_LatestVersion);
-            XmlDateReader.ReadDate(base.WebServiceResponse, StringResources.LookupString(45607), ref this.m_ReleaseDate);
+            TokenHelper.GetDateTimeNode(base.WebServiceResponse, StringResources.LookupString(45607), ref this.m_ReleaseDate);
             ElementValueReader.ReadValue(base.WebServiceResponse, StringResources.LookupString(45610), ref this.m_ShortMessage);
             return true;
         }
