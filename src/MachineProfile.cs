@@ -85,7 +85,7 @@ namespace com.garravan.Client.Utils {
                     runner.SearchPaths = ProcessRunner.GetSearchPaths(OsFamily.Linux);
                     runner.RunWithTimeout();
 
-                    if (ProcessOutputReader.ReadOutput(runner).Trim().EndsWith(DeviceShortName, StringComparison.Ordinal)) {
+                    if (runner.Output.Trim().EndsWith(DeviceShortName, StringComparison.Ordinal)) {
                         driveLetter = Path.GetFileName(file);
                         driveLabel = driveLetter;
                         break;

@@ -5,11 +5,6 @@ using System.Xml;
 /// </summary>
 internal static partial class CertificateAppender
 {
-    internal static XmlElement Append(ref XmlDocument doc, ref XmlElement parent, XmlDocument child)
-    {
-        return XmlUtil.AppendNewChild(ref doc, ref parent, child);
-    }
-
     internal static XmlElement AddInnerXmlAsSoapElement(ref XmlDocument doc, ref XmlElement parent, XmlDocument child)
     {
         return XmlUtil.AppendNewChild(ref doc, ref parent, child);

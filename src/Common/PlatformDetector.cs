@@ -7,14 +7,4 @@ internal static partial class PlatformDetector
     {
         return PlatformInfo.PlatformKind;
     }
-
-    internal static InfoRequest GetPlatformType()
-    {
-        return PlatformInfo.PlatformKind;
-    }
-
-    internal static OSType GetOSType()
-    {
-        return PlatformInfo.PlatformKind;
-    }
 }

@@ -1,7 +1,7 @@
 using System.Xml;
 
 /// <summary>
-/// Reads and writes the values of WebServiceCall's requests and responses (see TokenHelper and XmlUtilities).
+/// Reads the values of WebServiceCall's requests and responses (see TokenHelper).
 /// </summary>
 internal static partial class XmlNodeHelper
 {
@@ -15,15 +15,5 @@ internal static partial class XmlNodeHelper
     {
         value = 0;
         TokenHelper.GetInt32Node(node, name, ref value);
-    }
-
-    internal static void SetXmlNodeValue(ref XmlDocument doc, string name, string value)
-    {
-        XmlUtilities.SetChildNodeValue(ref doc, name, value);
-    }
-
-    internal static void SetXmlNodeValue(ref XmlDocument doc, ref XmlElement parent, string name, string value)
-    {
-        XmlUtilities.SetChildNodeValue(ref doc, ref parent, name, value);
     }
 }

@@ -304,9 +304,9 @@ namespace com.garravan.Client.WebService
             }
             XmlElement sessionNode = (XmlElement)xml.DocumentElement.SelectSingleNode("/Request");
             if (sessionNode == null)
-                XmlNodeHelper.SetXmlNodeValue(ref xml, "RequestType", SessionCode);
+                XmlUtilities.SetChildNodeValue(ref xml, "RequestType", SessionCode);
             else
-                XmlNodeHelper.SetXmlNodeValue(ref xml, ref sessionNode, "RequestType", SessionCode);
+                XmlUtilities.SetChildNodeValue(ref xml, ref sessionNode, "RequestType", SessionCode);
             return xml.OuterXml;
         }
 

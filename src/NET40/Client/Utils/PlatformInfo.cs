@@ -142,7 +142,7 @@ internal static class PlatformInfo
             SearchPaths = ProcessRunner.GetSearchPaths((OsFamily)LookupTables.GetInt(3))
         };
         runner.RunWithTimeout();
-        string output = ProcessOutputReader.GetOutput(runner).Trim();
+        string output = runner.Output.Trim();
 
         if (output == StringResources.LookupString(41314))
             return (InfoRequest)LookupTables.GetInt(2);

@@ -16,7 +16,7 @@ namespace com.garravan.Client.Licensing
 		public override bool Validate ()
 		{
 			lastError = new LicenseError(0);
-			if (LookupTables.GetInt(20) == (int)PlatformDetector.GetPlatformType())
+			if (LookupTables.GetInt(20) == (int)PlatformInfo.PlatformKind)
 			{
 				if (RegistryNative.GetSystemMetrics(LookupTables.GetInt(220)) != 0)
 				{

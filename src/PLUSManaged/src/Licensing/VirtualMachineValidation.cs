@@ -71,7 +71,7 @@ namespace com.garravan.Client.Licensing
         /// </summary>
         public VirtualMachineValidation()
         {
-            if (PlatformDetector.GetOSType() == OSType.Windows)
+            if (PlatformInfo.PlatformKind == OSType.Windows)
                 systemInfo = new SystemComponentInformation();
         }
 
@@ -94,7 +94,7 @@ namespace com.garravan.Client.Licensing
 
             lastError = new LicenseError(LicenseError.RESULT_SUCCESS);
 
-            switch (PlatformDetector.GetOSType())
+            switch (PlatformInfo.PlatformKind)
             {
                 case OSType.Windows:
                     isValid = CheckWindows();
@@ -259,9 +259,9 @@ namespace com.garravan.Client.Licensing
 
                 runner.RunWithTimeout();
 
-                if (!string.IsNullOrEmpty(ProcessOutputReader.ReadOutput(runner)))
+                if (!string.IsNullOrEmpty(runner.Output))
                 {
-                    string stdout = ProcessOutputReader.ReadOutput(runner).ToUpperInvariant();
+                    string stdout = runner.Output.ToUpperInvariant();
 
                     if (stdout.Contains("VMM"))
                     {

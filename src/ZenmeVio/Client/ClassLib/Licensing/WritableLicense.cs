@@ -914,7 +914,7 @@ namespace com.garravan.Client.Licensing
 
             if (CurrentIdentifiers.Count > 0)
             {
-                CertificateAppender.Append(ref xmlDoc, ref root, IdentifierXml.Format(CurrentIdentifiers));
+                XmlUtil.AppendNewChild(ref xmlDoc, ref root, IdentifierXml.Format(CurrentIdentifiers));
             }
 
             return xmlDoc;

@@ -14,12 +14,12 @@ internal class LineExtractor
         process.FileName = StringResources.LookupString(42620);
         process.Arguments = StringResources.LookupString(42535);
         process.RunCapturingOutput();
-        if (string.IsNullOrEmpty(ProcessOutputReader.dcw(process)))
+        if (string.IsNullOrEmpty(process.Output))
         {
             return string.Empty;
         }
 
-        string output = ProcessOutputReader.dcw(process);
+        string output = process.Output;
         int start = output.IndexOf(StringResources.LookupString(42589));
         if (start == -1)
         {

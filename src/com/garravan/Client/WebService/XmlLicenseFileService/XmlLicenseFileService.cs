@@ -35,10 +35,10 @@ namespace com.garravan.Client.WebService.XmlLicenseFileService
             if (ResultChecker.IsSuccess(result))
             {
                 License = new XmlDocument();
-                License.LoadXml(ResultBodyReader.GetResponseXml(result));
+                License.LoadXml(result.XmlResponse);
                 return License;
             }
-            throw ResultExceptionFactory.CreateException(result);
+            throw result.ExceptionResult;
         }
     }
 }

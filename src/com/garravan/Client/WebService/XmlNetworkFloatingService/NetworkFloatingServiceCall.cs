@@ -111,10 +111,10 @@ namespace com.garravan.Client.WebService.XmlNetworkFloatingService
 
             try
             {
-                XmlDocument document = XMLHelper.generateBaseXmlDocument("XmlNetworkFloatingService");
+                XmlDocument document = XmlUtil.CreateDocument("XmlNetworkFloatingService");
 
-                XMLHelper.addElementToDocument(ref document, "MethodName", MethodName);
-                XMLHelper.addElementToDocument(ref document, "EncryptionKey", AuthorEncryptionKey.GetEncryptionKeyFromAuthorEncryptionKey(EncryptionKey));
+                XmlUtil.AppendToRoot(ref document, "MethodName", MethodName);
+                XmlUtil.AppendToRoot(ref document, "EncryptionKey", AuthorEncryptionKey.GetEncryptionKeyFromAuthorEncryptionKey(EncryptionKey));
 
                 command = document.CreateElement("Command");
                 document.DocumentElement.AppendChild(command);
@@ -123,7 +123,7 @@ namespace com.garravan.Client.WebService.XmlNetworkFloatingService
 
                 if (m_CallType == NetworkFloatingServiceCallType.OpenSession)
                 {
-                    XMLHelper.addElementToDocument(ref document, ref command, "LicenseID", LicenseID);
+                    XmlUtil.AppendNewChild(ref document, ref command, "LicenseID", LicenseID);
                     XMLHelper.addElementToDocument(ref document, ref command, "Password", Password);
 
                     if (false == String.IsNullOrEmpty(ComputerName))
@@ -137,7 +137,7 @@ namespace com.garravan.Client.WebService.XmlNetworkFloatingService
 
                     if (NetworkFloatingServiceCallType.CheckoutSession == m_CallType)
                     {
-                        XMLHelper.addElementToDocument(ref document, ref command, "RequestedCheckoutDuration", RequestedCheckoutDuration);
+                        XmlUtil.AppendNewChild(ref document, ref command, "RequestedCheckoutDuration", RequestedCheckoutDuration);
                     }
 
                     if (NetworkFloatingServiceCallType.CheckoutSession != m_CallType && NetworkFloatingServiceCallType.PollSession != m_CallType)
@@ -155,7 +155,7 @@ namespace com.garravan.Client.WebService.XmlNetworkFloatingService
 
                 if (null != this.ActivationData)
                 {
-                    XMLHelper.addElementToDocument(ref document, ref command, this.ActivationData);
+                    XmlUtil.AppendNewChild(ref document, ref command, this.ActivationData);
                 }
 
                 return document.InnerXml;

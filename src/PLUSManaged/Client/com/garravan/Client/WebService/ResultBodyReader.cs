@@ -14,10 +14,5 @@ namespace com.garravan.Client.WebService
         {
             return result.XmlResponse;
         }
-
-        internal static string GetResponseXml(CallWebServiceResult result)
-        {
-            return result.XmlResponse;
-        }
     }
 }

@@ -9,10 +9,5 @@ namespace com.garravan.Client.WebService
         {
             return result.ExceptionResult;
         }
-
-        internal static System.Exception CreateException(CallWebServiceResult result)
-        {
-            return result.ExceptionResult;
-        }
     }
 }
