@@ -139,10 +139,10 @@ internal static class PlatformInfo
         ProcessRunner runner = new ProcessRunner
         {
             FileName = StringResources.LookupString(41339),
-            SearchPaths = SearchPathProvider.GetSearchPaths((OsFamily)LookupTables.GetInt(3))
+            SearchPaths = ProcessRunner.GetSearchPaths((OsFamily)LookupTables.GetInt(3))
         };
-        ProcessExecutor.Run(runner);
-        string output = ProcessOutputReader.GetOutput(runner).Trim();
+        runner.RunWithTimeout();
+        string output = runner.Output.Trim();
 
         if (output == StringResources.LookupString(41314))
             return (InfoRequest)LookupTables.GetInt(2);

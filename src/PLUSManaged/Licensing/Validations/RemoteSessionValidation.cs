@@ -16,9 +16,9 @@ namespace com.garravan.Client.Licensing
 		public override bool Validate ()
 		{
 			lastError = new LicenseError(0);
-			if (LookupTables.GetInt(20) == (int)PlatformDetector.GetPlatformType())
+			if (LookupTables.GetInt(20) == (int)PlatformInfo.PlatformKind)
 			{
-				if (NativeMethods.GetSystemMetrics(LookupTables.GetInt(220)) != 0)
+				if (RegistryNative.GetSystemMetrics(LookupTables.GetInt(220)) != 0)
 				{
 					rType |= RemoteSessionTypes.TerminalServices;
 					lastError = new LicenseError(LookupTables.GetInt(1162));

@@ -13,13 +13,13 @@ internal class LineExtractor
         ProcessRunner process = new ProcessRunner();
         process.FileName = StringResources.LookupString(42620);
         process.Arguments = StringResources.LookupString(42535);
-        BlockWriter.ddc(process);
-        if (string.IsNullOrEmpty(ProcessOutputReader.dcw(process)))
+        process.RunCapturingOutput();
+        if (string.IsNullOrEmpty(process.Output))
         {
             return string.Empty;
         }
 
-        string output = ProcessOutputReader.dcw(process);
+        string output = process.Output;
         int start = output.IndexOf(StringResources.LookupString(42589));
         if (start == -1)
         {
