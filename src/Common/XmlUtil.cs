@@ -3,7 +3,7 @@ using System.Xml;
 
 /// <summary>
 /// Builds XML documents: the one writer behind ElementWriter, XmlIntElementWriter, XmlElementWriter,
-/// IntElementWriter, DateTimeXmlWriter, CertificateAppender, TemplateLoader, XmlDocumentMerger,
+/// IntElementWriter, CertificateAppender, TemplateLoader, XmlDocumentMerger,
 /// XmlUtilities and XMLHelper.
 /// </summary>
 internal static partial class XmlUtil
