@@ -4,6 +4,7 @@ using System.IO;
 using System.Xml;
 using com.garravan.Client.Licensing;
 using com.garravan.Client.Utils;
+using com.garravan.Client.Utils.SystemComponent;
 using Xunit;
 
 namespace Security.Tests
@@ -136,6 +137,14 @@ namespace Security.Tests
             bool result = vm.Validate();
             Assert.Equal(!result, vm.IsVirtual);
             Assert.Equal(result ? LicenseError.ERROR_NONE : LicenseError.ERROR_VIRTUAL_MACHINE_DETECTED, vm.LastError.Code);
+        }
+
+        [Fact]
+        public void SystemComponentsAreDescribedWhereWmiAnswers()
+        {
+            SystemComponentInformation info = new SystemComponentInformation();
+            Assert.Equal(OperatingSystem.IsWindows(), info.ProcessorInformation.Names.Count > 0);
+            Assert.Equal(OperatingSystem.IsWindows(), info.BIOSInformation.Versions.Count > 0);
         }
 
         [Fact]
