@@ -81,6 +81,7 @@ namespace Security.Tests
             license.EffectiveEndDate = DateTime.UtcNow.AddDays(-1);
             Assert.False(validation.Validate());
             Assert.Equal(LicenseError.ERROR_LICENSE_EXPIRED, validation.LastError.Code);
+            Assert.Equal("License is expired.", validation.LastError.ErrorString);
 
             license.EffectiveEndDate = DateTime.UtcNow.AddDays(30);
             license.SignatureDate = DateTime.UtcNow.AddDays(2);

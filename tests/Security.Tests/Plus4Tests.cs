@@ -71,6 +71,15 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void ActivationKeyIsShownInGroupsOfFour()
+        {
+            using (ManualActivationKey key = new ManualActivationKey("13456789BCDF", 1, 1))
+            {
+                Assert.Equal("1345-6789-BCDF-", key.ActivationKeyFormatted);
+            }
+        }
+
+        [Fact]
         public void ActivationKeyCipherIsKeyedBySeedAndUserCode1()
         {
             using (ManualActivationKey key = new ManualActivationKey("3KQD-1YL4-5V71-71G9-9R3R-D3NN-8VGJ-1GPF", 0x01020304, 0x0A0B0C0D))
