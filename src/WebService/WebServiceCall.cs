@@ -282,7 +282,7 @@ namespace com.garravan.Client.WebService
 
         protected virtual string AppendSessionCode(string xml)
         {
-            if (SessionCodeValidation == SessionValidation.None || (string.IsNullOrEmpty(SessionCode) && SessionCodeValidation != SessionValidation.Required))
+            if (string.IsNullOrEmpty(xml) || SessionCodeValidation == SessionValidation.None || (string.IsNullOrEmpty(SessionCode) && SessionCodeValidation != SessionValidation.Required))
                 return xml;
             XmlDocument tmpXml = new XmlDocument() { XmlResolver = null };
             tmpXml.LoadXml(xml);

@@ -88,6 +88,10 @@ namespace Security.Tests
                 Assert.Equal(LicenseError.ERROR_WEBSERVICE_RETURNED_FAILURE, call.LastError.ErrorNumber);
                 Assert.Equal(LicenseServer.RefusalCode, call.LastError.ExtendedErrorNumber);
             }
+            UpdateCheck unnamed = NewUpdateCheck(client.Url);
+            unnamed.ProductUpdateName = "";
+            Assert.False(unnamed.CallWebService());
+            Assert.Equal(LicenseError.ERROR_INVALID_ARGUMENTS, unnamed.LastError.ErrorNumber);
         }
 
         [Fact]
