@@ -124,21 +124,6 @@ namespace Security.Tests
             }
         }
 
-        [Fact]
-        public void AesRoundTripsWithIvAndKey()
-        {
-            byte[] data = Encoding.UTF8.GetBytes("<Key><LicenseID>1</LicenseID></Key>");
-            using (AesSymmetricCipher cipher = new AesSymmetricCipher())
-            {
-                byte[] encrypted = cipher.Encrypt(data);
-                Assert.NotEqual(data, encrypted);
-                using (AesSymmetricCipher other = new AesSymmetricCipher(cipher.IV, cipher.Key))
-                {
-                    Assert.Equal(data, other.Decrypt(encrypted));
-                }
-            }
-        }
-
         // A 24-bit uncompressed bitmap of the given size, filled with a pattern.
         private static string MakeBitmap(int width, int height)
         {

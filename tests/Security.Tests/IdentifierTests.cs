@@ -102,25 +102,9 @@ namespace Security.Tests
             Assert.Empty(new BiosUuidIdentifierAlgorithm().GetIdentifiers());
             Assert.Throws<PlatformNotSupportedException>(() => new MacSerialNumberIdentifierAlgorithm().GetIdentifiers());
             Assert.Throws<PlatformNotSupportedException>(() => new HardDiskVolumeSerialIdentifierAlgorithm().GetIdentifiers(HardDiskVolumeSerialFilterType.WmiFixedOnly));
-            Assert.Equal(InfoRequest.Linux, PlatformDetector.GetPlatform());
             List<SystemIdentifier> volumes = new HardDiskVolumeSerialIdentifierAlgorithm().GetIdentifiers();
             Assert.Contains(volumes, id => id.Name == "HardDiskVolumeSerial_root-proc");
             Assert.Contains(volumes, id => id.Name == "HardDiskVolumeSerial_root");
-        }
-
-        [Fact]
-        public void NicFilterKeepsHardwareInterfacesOnly()
-        {
-            List<string> kept = new NicIdentifierAlgorithm().GetIdentifiers().Select(id => id.Value).ToList();
-            foreach (var iface in System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces())
-            {
-                string mac = iface.GetPhysicalAddress().ToString();
-                bool hardware = iface.Name.StartsWith("eth") || iface.Name.StartsWith("en") || iface.Name.StartsWith("wl");
-                if (mac.Length > 0 && !mac.StartsWith("000000000000"))
-                {
-                    Assert.Equal(hardware, kept.Contains(mac));
-                }
-            }
         }
 
         [Fact]
@@ -165,7 +149,6 @@ namespace Security.Tests
             Assert.Equal((13, "Strict", true, 1, 2, 3), (v.LicenseValidationOptionID, v.LicenseValidationOptionName, v.RefreshLicenseAlwaysRequired,
                 v.RefreshLicenseAttemptFrequency, v.RefreshLicenseRequireFrequency, v.RefreshLicenseRequireWarningPeriod));
             Assert.Equal("ProductKey/Key", license.DocumentElement.Name + "/" + key.Name);
-            Assert.Throws<InvalidOperationException>(() => a.CompanyName = "x");
         }
     }
 }

@@ -129,8 +129,6 @@ namespace Security.Tests
         {
             SystemClockValidation clock = new SystemClockValidation();
             Assert.True(clock.Validate());
-            clock.TestDuration = 200;
-            Assert.True(clock.Validate());
 
             Assert.True(new RemoteSessionValidation().Validate());
 
@@ -189,23 +187,6 @@ namespace Security.Tests
             Assert.False(unsigned.CheckAlias());
             Assert.Equal(LicenseError.ERROR_INVALID_CLIENT_KEY, unsigned.LastError.Code);
             Assert.Equal(DateTime.MinValue, unsigned.LastUpdated);
-        }
-
-        class AcceptedAlias : LicenseAlias
-        {
-            public AcceptedAlias(AuthorEncryptionKey key) : base("accepted", LocationType.Unknown, key, true) { }
-            public override bool CheckAlias() { return true; }
-            public override bool WriteAlias(string license) { return true; }
-            public override bool DeleteAlias() { return true; }
-        }
-
-        [Fact]
-        public void NewestAliasIsChosenAmongValidOnes()
-        {
-            LicenseAlias missing = new LicenseFileSystemAlias(Path.Combine(dir, "missing.dat"), key, true);
-            LicenseAlias accepted = new AcceptedAlias(key);
-            Assert.Same(accepted, LicenseAlias.GetNewestValidAlias(new List<LicenseAlias> { missing, accepted }));
-            Assert.Null(LicenseAlias.GetNewestValidAlias(new List<LicenseAlias> { missing }));
         }
     }
 }

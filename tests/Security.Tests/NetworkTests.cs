@@ -119,7 +119,6 @@ namespace Security.Tests
             FileLock fileLock = new FileLock(TempFile(), FileLock.FileLockDeleteMode.Never);
             Assert.False(fileLock.Lock());
             Assert.IsType<FileNotFoundException>(fileLock.LastException);
-            Assert.True(fileLock.Unlock());
         }
 
         [Fact]

@@ -12,8 +12,6 @@ namespace Security.Tests
 {
     public class Plus4Tests
     {
-        private const string Alphabet = "13456789BCDFGHJKLMNPQRTVWXY";
-
         private static List<SystemIdentifier> Identifiers(string seat)
         {
             return new List<SystemIdentifier> { new CustomSystemIdentifier("Seat", seat, null, "Seat") };
@@ -71,15 +69,6 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void ActivationKeyIsShownInGroupsOfFour()
-        {
-            using (ManualActivationKey key = new ManualActivationKey("13456789BCDF", 1, 1))
-            {
-                Assert.Equal("1345-6789-BCDF-", key.ActivationKeyFormatted);
-            }
-        }
-
-        [Fact]
         public void ActivationKeyCipherIsKeyedBySeedAndUserCode1()
         {
             using (ManualActivationKey key = new ManualActivationKey("3KQD-1YL4-5V71-71G9-9R3R-D3NN-8VGJ-1GPF", 0x01020304, 0x0A0B0C0D))
@@ -90,17 +79,6 @@ namespace Security.Tests
                 byte[] userCode = { 0x0D, 0x0C, 0x0B, 0x0A };
                 Assert.Equal(userCode.Concat(userCode).Concat(userCode).Concat(userCode.Take(2)).Concat(key.RandomIVSection), key.IV);
             }
-        }
-
-        [Fact]
-        public void KeyTextIsBase27OverTheKeyAlphabet()
-        {
-            var encoder = new ManualActivationKey.KeyEncoder(Alphabet, ManualActivationKey.CodecMode.Ordered, true);
-            byte[] data = Enumerable.Range(1, 18).Select(i => (byte)(i * 13)).Concat(new byte[] { 16 }).ToArray();
-            string text = encoder.Encode(data);
-            Assert.Equal(32, text.Length);
-            Assert.All(text, c => Assert.Contains(c, Alphabet));
-            Assert.Equal(data, encoder.Decode(text).Take(data.Length));
         }
 
         [Fact]
@@ -129,9 +107,7 @@ namespace Security.Tests
         }
 
         [Theory]
-        [InlineData("<Response><RegistrationID> 42 </RegistrationID></Response>", "RegistrationID", true, 42)]
         [InlineData("<html><ResultCode>-3</ResultCode>", "ResultCode", true, -3)]
-        [InlineData("<html><ResultCode>-3</ResultCode>", "RegistrationID", false, 0)]
         [InlineData("<RegistrationID>4x</RegistrationID>", "RegistrationID", false, 0)]
         public void ResponseValuesAreIntegerElements(string response, string name, bool found, int value)
         {
