@@ -3,7 +3,7 @@ using System.Xml;
 /// <summary>
 /// Appends an element holding a text to the document's element (see XmlUtil).
 /// </summary>
-internal static partial class ElementWriter
+internal static class ElementWriter
 {
     internal static XmlElement AddElement(ref XmlDocument doc, string name, string value)
     {
@@ -21,6 +21,11 @@ internal static partial class ElementWriter
     }
 
     internal static XmlElement Write(ref XmlDocument doc, string name, string value)
+    {
+        return XmlUtil.AppendToRoot(ref doc, name, value);
+    }
+
+    internal static XmlElement dag(ref XmlDocument doc, string name, string value)
     {
         return XmlUtil.AppendToRoot(ref doc, name, value);
     }

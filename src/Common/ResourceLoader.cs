@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
@@ -33,10 +32,6 @@ internal static class ResourceLoader
         {
             foreach (KeyValuePair<int, string> entry in entries)
             {
-                if (table.Position > entry.Key)
-                {
-                    throw new InvalidDataException("String table entry at " + entry.Key + " overlaps the one before it.");
-                }
                 while (table.Position < entry.Key)
                 {
                     writer.Write((byte)0);

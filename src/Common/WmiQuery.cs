@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using System.Management;
 
 /// <summary>
-/// Runs WMI queries (Windows only) and returns each result row as property name / value pairs.
+/// Runs WMI queries (Windows only) and returns each result row as property name / value pairs
+/// (the properties WMI leaves null are left out).
 /// </summary>
 internal sealed partial class WmiQuery : IDisposable
 {
@@ -18,7 +19,10 @@ internal sealed partial class WmiQuery : IDisposable
                 Dictionary<string, string> row = new Dictionary<string, string>();
                 foreach (PropertyData property in result.Properties)
                 {
-                    row[property.Name] = property.Value == null ? null : property.Value.ToString();
+                    if (property.Value != null)
+                    {
+                        row[property.Name] = property.Value.ToString();
+                    }
                 }
                 rows.Add(row);
                 result.Dispose();

@@ -56,11 +56,6 @@ internal static partial class XmlUtil
         return element;
     }
 
-    internal static XmlElement AppendNewChild(ref XmlDocument doc, ref XmlElement parent, string name, int value)
-    {
-        return AppendNewChild(ref doc, ref parent, name, XmlConvert.ToString(value));
-    }
-
     internal static XmlElement AppendNewChild(ref XmlDocument doc, ref XmlElement parent, string name, decimal value)
     {
         return AppendNewChild(ref doc, ref parent, name, XmlConvert.ToString(value));

@@ -39,6 +39,7 @@ internal partial class LicenseEnvelope
 
     /// <summary>
     /// The maker's key that verifies the envelope's Signature element.
+    /// A placeholder for the maker's key, which is not part of this library, so every envelope is refused.
     /// </summary>
     internal string GetSignatureVerificationKey()
     {
@@ -47,6 +48,7 @@ internal partial class LicenseEnvelope
 
     /// <summary>
     /// The maker's key that verifies the envelope's KeyValue element.
+    /// A placeholder for the maker's key, which is not part of this library, so every envelope is refused.
     /// </summary>
     internal string GetKeyValueVerificationKey()
     {

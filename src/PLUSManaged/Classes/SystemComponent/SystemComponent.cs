@@ -33,10 +33,6 @@ namespace com.garravan.Client.Utils.SystemComponent
 								while (enumerator2.MoveNext())
 								{
 									System.Collections.Generic.KeyValuePair<string, string> current2 = enumerator2.Current;
-									if (current2.Value == null)
-									{
-										continue;
-									}
 									try
 									{
 										if (string.IsNullOrEmpty(current2.Value))

@@ -910,10 +910,9 @@ namespace com.garravan.Client.Licensing
             XmlDocument xmlDoc = base.ToXml();
             XmlElement root = (XmlElement)xmlDoc.DocumentElement.SelectSingleNode(StringResources.LookupString(706));
 
-            XmlUtil.AppendNewChild(ref xmlDoc, ref root, StringResources.LookupString(822), DateTime.UtcNow);
-
             if (CurrentIdentifiers.Count > 0)
             {
+                XmlUtil.AppendNewChild(ref xmlDoc, ref root, StringResources.LookupString(822), DateTime.UtcNow);
                 XmlUtil.AppendNewChild(ref xmlDoc, ref root, IdentifierXml.Format(CurrentIdentifiers));
             }
 

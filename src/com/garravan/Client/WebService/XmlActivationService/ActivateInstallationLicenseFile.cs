@@ -201,12 +201,6 @@ namespace com.garravan.Client.WebService.XmlActivationService
         }
 
         /// <summary>
-        /// Generates the actual text of the XmlServiceRequest.  Most users of this class will
-        /// not need this method.
-        /// </summary>
-        /// <returns>Returns a string containing the xml of the XmlServiceRequest message that will get
-        /// send to the Web Service.</returns>
-        /// <summary>
         /// The InstallationID the server confirmed for this activation.
         /// </summary>
         public string ActiveInstallationID
@@ -222,6 +216,12 @@ namespace com.garravan.Client.WebService.XmlActivationService
             get { return LicenseFileContentsValue; }
         }
 
+        /// <summary>
+        /// Generates the actual text of the XmlServiceRequest.  Most users of this class will
+        /// not need this method.
+        /// </summary>
+        /// <returns>Returns a string containing the xml of the XmlServiceRequest message that will get
+        /// send to the Web Service.</returns>
         public override String GeneratePlainTextRequest()
         {
             XmlElement accessElement;

@@ -68,12 +68,6 @@ namespace com.garravan.Client.WebService.XmlLicenseFileService
         }
 
         /// <summary>
-        /// Generates the actual text of the XmlServiceRequest.  Most users of this class will
-        /// not need this method.
-        /// </summary>
-        /// <returns>Returns a string containing the xml of the XmlServiceRequest message that will get
-        /// send to the Web Service.</returns>
-        /// <summary>
         /// The license file the server returned.
         /// </summary>
         public string NewProductKey
@@ -81,6 +75,12 @@ namespace com.garravan.Client.WebService.XmlLicenseFileService
             get { return LicenseFileContentsValue; }
         }
 
+        /// <summary>
+        /// Generates the actual text of the XmlServiceRequest.  Most users of this class will
+        /// not need this method.
+        /// </summary>
+        /// <returns>Returns a string containing the xml of the XmlServiceRequest message that will get
+        /// send to the Web Service.</returns>
         public override String GeneratePlainTextRequest()
         {
             XmlElement accessElement;

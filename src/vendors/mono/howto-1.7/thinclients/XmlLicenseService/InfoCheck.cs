@@ -2,7 +2,6 @@ namespace com.garravan.Client.WebService.XmlLicenseService
 {
     using System;
     using System.Xml;
-    using com.garravan.Client.Utils;
 
     /// <summary>
     /// This class determines certain information about the specified license.
