@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Xml;
 using com.garravan.Client.Licensing;
+using com.garravan.Client.Utils;
 using Xunit;
 
 namespace Security.Tests
@@ -105,6 +107,20 @@ namespace Security.Tests
             List<SystemIdentifier> volumes = new HardDiskVolumeSerialIdentifierAlgorithm().GetIdentifiers();
             Assert.Contains(volumes, id => id.Name == "HardDiskVolumeSerial_root-proc");
             Assert.Contains(volumes, id => id.Name == "HardDiskVolumeSerial_root");
+        }
+
+        [Fact]
+        public void CommandsFillingTheirPipesOrOverrunningTheTimeoutDoNotHang()
+        {
+            ProcessRunner runner = new ProcessRunner { FileName = "sh", Arguments = "-c \"head -c 200000 /dev/zero >&2; echo done\"" };
+            Assert.True(Task.Run(runner.RunWithTimeout).Wait(20000));
+            Assert.Equal("done", runner.Output.Trim());
+            CommandProcessor processor = new CommandProcessor { Command = "sh", Arguments = runner.Arguments };
+            Assert.True(Task.Run(processor.Run).Wait(20000));
+            Assert.Equal("done", processor.StandardOutput.Trim());
+
+            Assert.True(Task.Run(new ProcessRunner { FileName = "sleep", Arguments = "60", TimeoutMs = 500 }.RunWithTimeout).Wait(20000));
+            Assert.True(Task.Run(new CommandProcessor { Command = "sleep", Arguments = "60", TimeOutSeconds = 1 }.Run).Wait(20000));
         }
 
         [Fact]

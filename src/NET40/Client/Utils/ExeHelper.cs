@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Security.Permissions;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 
 class ProcessRunner
 {
@@ -93,11 +94,17 @@ class ProcessRunner
         {
             using (StreamReader sr = p.StandardOutput)
             {
+                Task<string> error = p.StandardError.ReadToEndAsync();
+                Task<string> output = sr.ReadToEndAsync();
                 if (_timeout > 0)
-                    p.WaitForExit(_timeout);
+                {
+                    if (!p.WaitForExit(_timeout))
+                        p.Kill(true);
+                }
                 else
                     p.WaitForExit();
-                _output = sr.ReadToEnd();
+                _output = output.Result;
+                _error = error.Result;
             }
         }
     }

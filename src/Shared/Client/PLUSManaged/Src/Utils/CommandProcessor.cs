@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Security.Permissions;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace com.garravan.Client.Utils
 {
@@ -145,11 +146,17 @@ namespace com.garravan.Client.Utils
 			{
 				using (StreamReader reader = ProcessObj.StandardOutput)
 				{
+					Task<string> error = ProcessObj.StandardError.ReadToEndAsync();
+					Task<string> output = reader.ReadToEndAsync();
 					if (m_TimeOutSeconds > 0)
-						ProcessObj.WaitForExit(m_TimeOutSeconds * 1000);
+					{
+						if (!ProcessObj.WaitForExit(m_TimeOutSeconds * 1000))
+							ProcessObj.Kill(true);
+					}
 					else
 						ProcessObj.WaitForExit();
-					m_StandardOutput = reader.ReadToEnd();
+					m_StandardOutput = output.Result;
+					m_StandardError = error.Result;
 				}
 			}
 		}
