@@ -63,6 +63,7 @@ namespace com.garravan.Client.Utils {
                 fileLockStream = new FileStream(lockedFilePath, allowCreateNew ? FileMode.OpenOrCreate : FileMode.Open);
                 fileLockStream.Lock(0, fileLockStream.Length);
             } catch (Exception ex) {
+                fileLockStream?.Dispose();
                 fileLockStream = null;
                 lastException = ex;
                 return success;

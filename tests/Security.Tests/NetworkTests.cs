@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Xml;
 using com.garravan.Client.Licensing;
@@ -111,6 +112,19 @@ namespace Security.Tests
             Assert.True(fileLock.Unlock());
             Assert.False(fileLock.IsLocked);
             Assert.False(File.Exists(path));
+
+            File.WriteAllText(path, "seat");
+            string holdLock = "-c \"import fcntl,sys; f=open(sys.argv[1],'r+'); fcntl.lockf(f, fcntl.LOCK_EX); print(1, flush=True); sys.stdin.read()\" " + path;
+            using (Process holder = Process.Start(new ProcessStartInfo("python3", holdLock) { RedirectStandardInput = true, RedirectStandardOutput = true }))
+            {
+                holder.StandardOutput.ReadLine();
+                fileLock = new FileLock(path);
+                Assert.False(fileLock.Lock());
+                Assert.IsType<IOException>(fileLock.LastException);
+                holder.StandardInput.Close();
+                holder.WaitForExit();
+            }
+            new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
         }
 
         [Fact]
