@@ -188,9 +188,9 @@ internal class RsaHelper : IDisposable {
                 Array.Copy(data, i * blockSize, block, LookupTables.GetInt(0), length);
                 byte[] processed;
                 if (mode == CipherMode.Encrypt) {
-                    processed = provider.Encrypt(block, RSAEncryptionPadding.OaepSHA1);
+                    processed = provider.Encrypt(block, this.useOaep ? RSAEncryptionPadding.OaepSHA1 : RSAEncryptionPadding.Pkcs1);
                 } else if (mode == CipherMode.Decrypt) {
-                    processed = provider.Decrypt(block, RSAEncryptionPadding.OaepSHA1);
+                    processed = provider.Decrypt(block, this.useOaep ? RSAEncryptionPadding.OaepSHA1 : RSAEncryptionPadding.Pkcs1);
                 } else {
                     return null;
                 }
@@ -206,9 +206,7 @@ internal class RsaHelper : IDisposable {
     }
 
     internal string CanonicalizeXml(System.Xml.XmlDocument document) {
-        XmlUrlResolver xmlUrlResolver = new XmlUrlResolver();
-        xmlUrlResolver.Credentials = System.Net.CredentialCache.DefaultCredentials;
-        XmlDsigC14NTransform xmlDsigC14NTransform = new XmlDsigC14NTransform(LookupTables.GetInt(0) != 0) { Resolver = xmlUrlResolver };
+        XmlDsigC14NTransform xmlDsigC14NTransform = new XmlDsigC14NTransform(LookupTables.GetInt(0) != 0) { Resolver = null };
         xmlDsigC14NTransform.LoadInput(document);
         using (MemoryStream memoryStream = (MemoryStream)xmlDsigC14NTransform.GetOutput()) {
             return this.TextEncoding.GetString(memoryStream.ToArray());

@@ -121,6 +121,13 @@ namespace Security.Tests
                 bytes[5] ^= 1;
                 cipherValue.InnerText = Convert.ToBase64String(bytes);
                 Assert.ThrowsAny<CryptographicException>(() => key.EncryptElements(ref tampered, true));
+
+                key.UseOaep = false;
+                using (RSA peer = RSA.Create())
+                {
+                    peer.FromXmlString(key.ExportKey(true));
+                    Assert.Equal("seat", Encoding.UTF8.GetString(peer.Decrypt(Convert.FromBase64String(key.Encrypt("seat")), RSAEncryptionPadding.Pkcs1)));
+                }
             }
         }
 
