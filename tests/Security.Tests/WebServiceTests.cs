@@ -134,6 +134,7 @@ namespace Security.Tests
         {
             Assert.True(new InternetConnectionInformation(server.Url).IsConnected);
             Assert.False(new InternetConnectionInformation(ClosedUrl(), 5000).IsConnected);
+            Assert.True(new InternetConnectionInformation(ClosedUrl(), 5000, new WebProxy(server.Url)).ProxyRequired);
         }
 
         [Theory]
