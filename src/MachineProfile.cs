@@ -10,7 +10,7 @@ namespace com.garravan.Client.Utils {
         private string computerId = "";
         private string driveLabel = "";
         private string computerName = "";
-        private string path = @"C:\";
+        private string path = StringResources.LookupString(42476);
         private string driveLetter = "";
 
         internal MachineProfile() {
@@ -85,7 +85,7 @@ namespace com.garravan.Client.Utils {
                     runner.SearchPaths = ProcessRunner.GetSearchPaths(OsFamily.Linux);
                     runner.RunWithTimeout();
 
-                    if (runner.Output.Trim().EndsWith(DeviceShortName, StringComparison.Ordinal)) {
+                    if (!string.IsNullOrEmpty(DeviceShortName) && runner.Output.Trim().EndsWith(DeviceShortName, StringComparison.Ordinal)) {
                         driveLetter = Path.GetFileName(file);
                         driveLabel = driveLetter;
                         break;

@@ -35,6 +35,7 @@ namespace Security.Tests
             }
             Assert.Equal(Environment.MachineName, ids.First(id => id is ComputerNameIdentifier).Value);
             Assert.Equal("HardDiskVolumeSerial_root", ids.Single(id => id is HardDiskVolumeSerialIdentifier).Name);
+            Assert.Equal(new MachineProfile("/").DriveLabel, new MachineProfile().DriveLabel);
         }
 
         [Fact]

@@ -94,7 +94,7 @@ namespace com.garravan.Client.Utils
 					commandProcessor.Command = "readlink";
 					commandProcessor.Directories = CommandProcessor.GeneratePredefinedDirectoryList(PredefinedCommandDirectorySets.UnixBin);
 					commandProcessor.Run();
-					if (commandProcessor.StandardOutput.Trim().EndsWith(VolumeName, StringComparison.Ordinal))
+					if (!string.IsNullOrEmpty(VolumeName) && commandProcessor.StandardOutput.Trim().EndsWith(VolumeName, StringComparison.Ordinal))
 					{
 						m_VolumeUuid = System.IO.Path.GetFileName(filePath);
 						m_IdentifierData = m_VolumeUuid;
