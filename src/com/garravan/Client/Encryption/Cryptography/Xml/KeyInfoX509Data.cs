@@ -76,10 +76,9 @@ internal static class RegistryNative
             return false;
         }
         System.UIntPtr key = System.UIntPtr.Zero;
-        uint num = 0u;
         try
         {
-            if (RegCreateKeyEx((view == RegistryHive2.CurrentUser) ? CurrentUserKey : LocalMachineKey, subKeyName, 0u, null, 0u, AllAccess, System.IntPtr.Zero, out key, out num) != 0)
+            if (RegOpenKeyEx((view == RegistryHive2.CurrentUser) ? CurrentUserKey : LocalMachineKey, subKeyName, 0u, ReadAccess, out key) != 0)
             {
                 return false;
             }

@@ -41,7 +41,11 @@ internal class NativeSecurity
         {
             try
             {
-                uint num = SetNamedSecurityInfo(serviceName, SecurityObjectType.Service, SecurityInformation.Dacl, System.IntPtr.Zero, System.IntPtr.Zero, SecurityDescriptor, System.IntPtr.Zero);
+                if (!GetSecurityDescriptorDacl(SecurityDescriptor, out bool daclPresent, out System.IntPtr Dacl, out bool daclDefaulted))
+                {
+                    throw new Win32Exception(Marshal.GetLastWin32Error());
+                }
+                uint num = SetNamedSecurityInfo(serviceName, SecurityObjectType.Service, SecurityInformation.Dacl, System.IntPtr.Zero, System.IntPtr.Zero, Dacl, System.IntPtr.Zero);
                 if (num != 0)
                 {
                     throw new Win32Exception((int)num);
@@ -61,6 +65,9 @@ internal class NativeSecurity
 
     [DllImport("advapi32.dll", CharSet = CharSet.Auto, SetLastError = true)]
     private static extern int ConvertStringSecurityDescriptorToSecurityDescriptor(string strSD, uint dwRevisionv, out System.IntPtr securityDescriptor, System.IntPtr securityDescriptorSize);
+
+    [DllImport("advapi32.dll", SetLastError = true)]
+    private static extern bool GetSecurityDescriptorDacl(System.IntPtr pSecurityDescriptor, out bool bDaclPresent, out System.IntPtr pDacl, out bool bDaclDefaulted);
 
     [DllImport("kernel32.dll", SetLastError = true)]
     private static extern bool LocalFree(System.IntPtr hMem);
