@@ -41,7 +41,7 @@ namespace com.garravan.Client.WebService.XmlActivationService
         /// <param name="client">This should generally be from a GetWebServiceClient() call.</param>
         /// <param name="encryptionKey">An AuthorEncyptionKey object, needed to encrypt the Generic Client Request.</param>
         public ActivateInstallation(XmlActivationService client, AuthorEncryptionKey encryptionKey)
-            : base("//kin:ActivateInstallation/kin:Request", "ActivateInstallation", client, encryptionKey)
+            : base("http://www.garravan.com/ActivateInstallation10Method", "ActivateInstallation", client, encryptionKey)
         {
         }
 
@@ -185,7 +185,7 @@ namespace com.garravan.Client.WebService.XmlActivationService
         /// </summary>
         public Version ProductVersionNumber
         {
-            get { return new Version(ProductVersionValue); }
+            get { return string.IsNullOrEmpty(ProductVersionValue) ? null : new Version(ProductVersionValue); }
             set { ProductVersionValue = value.ToString(); }
         }
 

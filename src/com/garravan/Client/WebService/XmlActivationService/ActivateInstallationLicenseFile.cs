@@ -48,7 +48,7 @@ namespace com.garravan.Client.WebService.XmlActivationService
         /// <param name="client">This should generally be from a GetWebServiceClient() call.</param>
         /// <param name="encryptionKey">An AuthorEncyptionKey object, needed to encrypt the Generic Client Request.</param>
         public ActivateInstallationLicenseFile(XmlActivationService client, AuthorEncryptionKey encryptionKey)
-            : base("//kin:ActivateInstallationLicenseFile/kin:Request", "ActivateInstallationLicenseFile", client, encryptionKey)
+            : base("http://www.garravan.com/ActivateInstallationLicenseFile10Method", "ActivateInstallationLicenseFile", client, encryptionKey)
         {
         }
 
@@ -177,7 +177,7 @@ namespace com.garravan.Client.WebService.XmlActivationService
         /// </summary>
         public Version ProductVersionNumber
         {
-            get { return new Version(ProductVersionValue); }
+            get { return string.IsNullOrEmpty(ProductVersionValue) ? null : new Version(ProductVersionValue); }
             set { ProductVersionValue = value.ToString(); }
         }
 

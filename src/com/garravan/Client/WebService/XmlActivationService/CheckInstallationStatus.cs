@@ -30,7 +30,7 @@ namespace com.garravan.Client.WebService.XmlActivationService
         /// <param name="client">This should generally be from a GetWebServiceClient() call.</param>
         /// <param name="encryptionKey">An AuthorEncyptionKey object, needed to encrypt the Generic Client Request.</param>
         public CheckInstallationStatus(XmlActivationService client, AuthorEncryptionKey encryptionKey)
-            : base("//kin:CheckInstallationStatus/kin:Request", "CheckInstallationStatus", client, encryptionKey)
+            : base("http://www.garravan.com/CheckInstallationStatus10Method", "CheckInstallationStatus", client, encryptionKey)
         {
         }
 
@@ -57,7 +57,7 @@ namespace com.garravan.Client.WebService.XmlActivationService
         /// </summary>
         public Version ProductVersionNumber
         {
-            get { return new Version(ProductVersionValue); }
+            get { return string.IsNullOrEmpty(ProductVersionValue) ? null : new Version(ProductVersionValue); }
             set { ProductVersionValue = value.ToString(); }
         }
 

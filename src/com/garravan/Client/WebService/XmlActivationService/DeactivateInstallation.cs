@@ -28,7 +28,7 @@ namespace com.garravan.Client.WebService.XmlActivationService
         /// <param name="client">This should generally be from a GetWebServiceClient() call.</param>
         /// <param name="encryptionKey">An AuthorEncyptionKey object, needed to encrypt the Generic Client Request.</param>
         public DeactivateInstallation(XmlActivationService client, AuthorEncryptionKey encryptionKey)
-            : base("//kin:DeactivateInstallation/kin:Request", "DeactivateInstallation", client, encryptionKey)
+            : base("http://www.garravan.com/DeactivateInstallation10Method", "DeactivateInstallation", client, encryptionKey)
         {
         }
 

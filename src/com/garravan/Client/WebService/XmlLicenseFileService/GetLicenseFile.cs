@@ -27,7 +27,7 @@ namespace com.garravan.Client.WebService.XmlLicenseFileService
         /// <param name="client">This should generally be from a GetWebServiceClient() call.</param>
         /// <param name="encryptionKey">An AuthorEncyptionKey object, needed to encrypt the Generic Client Request.</param>
         public GetLicenseFile(XmlLicenseFileService client, AuthorEncryptionKey encryptionKey)
-            : base("//kin:GetLicense/kin:Request", "GetLicenseFile", client, encryptionKey)
+            : base("http://www.garravan.com/GetLicense10Method", "GetLicenseFile", client, encryptionKey)
         {
         }
 
@@ -63,7 +63,7 @@ namespace com.garravan.Client.WebService.XmlLicenseFileService
         /// </summary>
         public Version ProductVersionNumber
         {
-            get { return new Version(ProductVersionValue); }
+            get { return string.IsNullOrEmpty(ProductVersionValue) ? null : new Version(ProductVersionValue); }
             set { ProductVersionValue = value.ToString(); }
         }
 

@@ -35,6 +35,10 @@ namespace com.garravan.Client.WebService.XmlLicenseService
                 {
                     this.m_Port = 80;
                 }
+                else if (this.m_ServerName.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
+                {
+                    this.m_Port = 443;
+                }
             }
             if (strArray.Length >= 3)
             {
