@@ -69,7 +69,7 @@ namespace com.garravan.Client.Utils {
                     msgProxy.BypassProxyOnLocal = false;
                     msgProxy.Credentials = proxy.Credentials;
                     msgHandler.Proxy = (IWebProxy)msgProxy;
-                    testResult_ProxyAddress = msgProxy.Address.ToString();
+                    testResult_ProxyAddress = msgProxy.Address?.ToString();
                 }
 
                 msgHandler.DefaultProxyCredentials = proxy.Credentials;

@@ -125,6 +125,7 @@ namespace Security.Tests
                 holder.WaitForExit();
             }
             new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+            File.Delete(path);
         }
 
         [Fact]
