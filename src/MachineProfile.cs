@@ -77,7 +77,7 @@ namespace com.garravan.Client.Utils {
                 }
             }
 
-            if (Directory.Exists(IdentifierDirectory)) {
+            if (!string.IsNullOrEmpty(DeviceShortName) && Directory.Exists(IdentifierDirectory)) {
                 foreach (string file in Directory.GetFiles(IdentifierDirectory)) {
                     ProcessRunner runner = new ProcessRunner();
                     runner.Arguments = file;
@@ -85,7 +85,7 @@ namespace com.garravan.Client.Utils {
                     runner.SearchPaths = ProcessRunner.GetSearchPaths(OsFamily.Linux);
                     runner.RunWithTimeout();
 
-                    if (!string.IsNullOrEmpty(DeviceShortName) && runner.Output.Trim().EndsWith(DeviceShortName, StringComparison.Ordinal)) {
+                    if (runner.Output.Trim().EndsWith(DeviceShortName, StringComparison.Ordinal)) {
                         driveLetter = Path.GetFileName(file);
                         driveLabel = driveLetter;
                         break;

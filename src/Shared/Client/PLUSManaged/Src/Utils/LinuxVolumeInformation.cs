@@ -85,7 +85,7 @@ namespace com.garravan.Client.Utils
 				}
 			}
 
-			if (Directory.Exists(DeviceByUuidDirectoryPath))
+			if (!string.IsNullOrEmpty(VolumeName) && Directory.Exists(DeviceByUuidDirectoryPath))
 			{
 				foreach (string filePath in Directory.GetFiles(DeviceByUuidDirectoryPath))
 				{
@@ -94,7 +94,7 @@ namespace com.garravan.Client.Utils
 					commandProcessor.Command = "readlink";
 					commandProcessor.Directories = CommandProcessor.GeneratePredefinedDirectoryList(PredefinedCommandDirectorySets.UnixBin);
 					commandProcessor.Run();
-					if (!string.IsNullOrEmpty(VolumeName) && commandProcessor.StandardOutput.Trim().EndsWith(VolumeName, StringComparison.Ordinal))
+					if (commandProcessor.StandardOutput.Trim().EndsWith(VolumeName, StringComparison.Ordinal))
 					{
 						m_VolumeUuid = System.IO.Path.GetFileName(filePath);
 						m_IdentifierData = m_VolumeUuid;
