@@ -1,22 +1,18 @@
 using System.Xml;
 
 /// <summary>
-/// Reads an element's text (see TokenHelper).
+/// Reads the text of a node's child element.
 /// </summary>
-internal static partial class ElementValueReader
+internal static class ElementValueReader
 {
-    internal static void ReadValue(XmlNode node, string name, ref string value)
+    internal static bool GetChildText(XmlNode parent, string name, ref string value)
     {
-        TokenHelper.GetStringNode(node, name, ref value);
-    }
-
-    internal static void GetInnerText(XmlNode node, string name, ref string value)
-    {
-        TokenHelper.GetStringNode(node, name, ref value);
-    }
-
-    internal static void GetInnerTextChildElement(XmlNode node, string name, ref string value)
-    {
-        TokenHelper.GetStringNode(node, name, ref value);
+        XmlNode node = parent.SelectSingleNode(name);
+        if (node == null)
+        {
+            return false;
+        }
+        value = node.InnerText;
+        return true;
     }
 }

@@ -5,13 +5,8 @@ using com.garravan.Client.Utils;
 /// </summary>
 internal static partial class KeyConverter
 {
-    internal static LicenseInfo dfa(AuthorEncryptionKey key)
-    {
-        return (key == null) ? LicenseInfo.Standard : key.EnvelopeInfo;
-    }
-
     internal static LicenseInfo Convert(AuthorEncryptionKey key)
     {
-        return dfa(key);
+        return (key == null) ? LicenseInfo.Standard : key.EnvelopeInfo;
     }
 }

@@ -10,13 +10,8 @@ internal static partial class KeyValueReader
         return (envelope == null) ? LicenseInfo.Standard : envelope.LicenseInformation;
     }
 
-    internal static AuthorEncryptionKey.AuthorEncryptionKeyCertType dca(LicenseInfo info)
-    {
-        return (AuthorEncryptionKey.AuthorEncryptionKeyCertType)(int)info;
-    }
-
     internal static AuthorEncryptionKey.AuthorEncryptionKeyCertType ReadValue(LicenseInfo info)
     {
-        return dca(info);
+        return (AuthorEncryptionKey.AuthorEncryptionKeyCertType)(int)info;
     }
 }

@@ -11,7 +11,7 @@ using System.Text.RegularExpressions;
 /// </summary>
 internal static class ResourceLoader
 {
-    internal static Stream czi(Stream resource)
+    internal static Stream ToStringTable(Stream resource)
     {
         SortedDictionary<int, string> entries = new SortedDictionary<int, string>();
         using (StreamReader reader = new StreamReader(resource, Encoding.UTF8))

@@ -219,9 +219,9 @@ internal class RsaHelper : IDisposable {
         using (SHA1CryptoServiceProvider cryptoServiceProvider = new SHA1CryptoServiceProvider()) {
             System.Xml.XmlAttribute xmlAttribute = document.CreateAttribute(StringResources.LookupString(415));
             xmlAttribute.Value = StringResources.LookupString(467);
-            xmlElement = ElementWriter.dag(ref document, StringResources.LookupString(566), "");
+            xmlElement = XmlUtil.AppendToRoot(ref document, StringResources.LookupString(566), "");
             xmlElement.Attributes.Append(xmlAttribute);
-            XmlElementWriter.dai(ref document, ref xmlElement, StringResources.LookupString(484), System.Convert.ToBase64String(this.rsa.SignHash(cryptoServiceProvider.ComputeHash(this.TextEncoding.GetBytes(s.ToCharArray())), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1)));
+            XmlUtil.AppendNewChild(ref document, ref xmlElement, StringResources.LookupString(484), System.Convert.ToBase64String(this.rsa.SignHash(cryptoServiceProvider.ComputeHash(this.TextEncoding.GetBytes(s.ToCharArray())), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1)));
         }
     }
 

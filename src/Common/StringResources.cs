@@ -16,7 +16,7 @@ internal sealed class StringResources
 
         private ResourceTable()
         {
-            Stream stream = ResourceLoader.czi(System.Reflection.IntrospectionExtensions.GetTypeInfo(typeof(ResourceTable)).Assembly.GetManifestResourceStream(decoder(0)));
+            Stream stream = ResourceLoader.ToStringTable(System.Reflection.IntrospectionExtensions.GetTypeInfo(typeof(ResourceTable)).Assembly.GetManifestResourceStream(decoder(0)));
             using (BinaryReader reader = new BinaryReader(stream))
             {
                 Int64 length = stream.Length;

@@ -3,8 +3,7 @@ using System.Globalization;
 using System.Xml;
 
 /// <summary>
-/// Reads values from XML: the one reader behind XmlStringReader, XmlIntReader, XmlBoolReader,
-/// ElementValueReader, DateTimeXmlReader and XmlUtilities. A name is looked up
+/// Reads values from XML. A name is looked up
 /// among the descendants of the node it is given ("Author/CompanyName" is a path below it, "/a/b" a path
 /// from the document's root); where no such element is found, the value is left as it was.
 /// </summary>

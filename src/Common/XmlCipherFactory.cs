@@ -5,7 +5,7 @@ using com.garravan.Client.Utils;
 /// </summary>
 internal static partial class XmlCipherFactory
 {
-    internal static RsaHelper dhc(AuthorEncryptionKey key)
+    internal static RsaHelper GetClientKey(AuthorEncryptionKey key)
     {
         return key.PrimaryKey;
     }

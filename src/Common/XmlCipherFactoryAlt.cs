@@ -5,7 +5,7 @@ using com.garravan.Client.Utils;
 /// </summary>
 internal static partial class XmlCipherFactoryAlt
 {
-    internal static RsaHelper dhe(AuthorEncryptionKey key)
+    internal static RsaHelper GetServerKey(AuthorEncryptionKey key)
     {
         return key.PrimaryIv;
     }

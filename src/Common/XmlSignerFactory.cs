@@ -5,7 +5,7 @@ using com.garravan.Client.Utils;
 /// </summary>
 internal static partial class XmlSignerFactory
 {
-    internal static RsaHelper dmw(AuthorEncryptionKey key)
+    internal static RsaHelper GetExtendedClientKey(AuthorEncryptionKey key)
     {
         return key.SecondaryKey;
     }

@@ -5,7 +5,7 @@ using com.garravan.Client.Utils;
 /// </summary>
 internal static partial class XmlSignerFactoryAlt
 {
-    internal static RsaHelper dmy(AuthorEncryptionKey key)
+    internal static RsaHelper GetExtendedServerKey(AuthorEncryptionKey key)
     {
         return key.SecondaryIv;
     }

@@ -2,9 +2,7 @@ using System;
 using System.Xml;
 
 /// <summary>
-/// Builds XML documents: the one writer behind ElementWriter, XmlIntElementWriter, XmlElementWriter,
-/// IntElementWriter, CertificateAppender, TemplateLoader, XmlDocumentMerger,
-/// XmlUtilities and XMLHelper.
+/// Builds XML documents.
 /// </summary>
 internal static partial class XmlUtil
 {

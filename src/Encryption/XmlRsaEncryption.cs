@@ -43,7 +43,7 @@ namespace com.garravan.Client.Encryption
             output.LoadXml(InputDocument.InnerXml);
 
             // Legacy certificates are signed and then encrypted with a generated AES key
-            if (KeyValueReader.dca(KeyConverter.dfa(EncryptionKey)) == AuthorEncryptionKey.AuthorEncryptionKeyCertType.LWS)
+            if (KeyValueReader.ReadValue(KeyConverter.Convert(EncryptionKey)) == AuthorEncryptionKey.AuthorEncryptionKeyCertType.LWS)
             {
                 if (ProcessLegacySignatureAndEncryption(ref output) == false)
                 {
@@ -80,11 +80,11 @@ namespace com.garravan.Client.Encryption
             if (EncryptionOptions == XmlRsaEncryptionOptions.DecryptWithAuthorKeyOnly
                 || EncryptionOptions == XmlRsaEncryptionOptions.EncryptWithBothKeys)
             {
-                encryption = XmlCipherFactoryAlt.dhe(EncryptionKey);
+                encryption = XmlCipherFactoryAlt.GetServerKey(EncryptionKey);
             }
             else
             {
-                encryption = XmlCipherFactory.dhc(EncryptionKey);
+                encryption = XmlCipherFactory.GetClientKey(EncryptionKey);
             }
 
             try
@@ -131,11 +131,11 @@ namespace com.garravan.Client.Encryption
             if (EncryptionOptions == XmlRsaEncryptionOptions.DecryptWithAuthorKeyOnly
                 || EncryptionOptions == XmlRsaEncryptionOptions.EncryptWithBothKeys)
             {
-                encryption = XmlSignerFactoryAlt.dmy(EncryptionKey);
+                encryption = XmlSignerFactoryAlt.GetExtendedServerKey(EncryptionKey);
             }
             else
             {
-                encryption = XmlSignerFactory.dmw(EncryptionKey);
+                encryption = XmlSignerFactory.GetExtendedClientKey(EncryptionKey);
             }
 
             try
@@ -147,7 +147,7 @@ namespace com.garravan.Client.Encryption
                     byte[] aesIvAndKey = new byte[aesIv.Length + aesKey.Length];
                     Array.Copy(aesIv, aesIvAndKey, aesIv.Length);
                     Array.Copy(aesKey, 0, aesIvAndKey, aesIv.Length, aesKey.Length);
-                    ElementWriter.dag(ref output, StringResources.LookupString(1217), Convert.ToBase64String(aesIvAndKey));
+                    XmlUtil.AppendToRoot(ref output, StringResources.LookupString(1217), Convert.ToBase64String(aesIvAndKey));
 
                     // Sign the document
                     if (SignatureOptions != XmlRsaSignatureOptions.DontSign)
@@ -156,11 +156,11 @@ namespace com.garravan.Client.Encryption
                         {
                             if (SignatureOptions == XmlRsaSignatureOptions.VerifyWithAuthorKeyOnly)
                             {
-                                XmlSignerFactoryAlt.dmy(EncryptionKey).SignXmlDocument(ref output);
+                                XmlSignerFactoryAlt.GetExtendedServerKey(EncryptionKey).SignXmlDocument(ref output);
                             }
                             else
                             {
-                                XmlSignerFactory.dmw(EncryptionKey).SignXmlDocument(ref output);
+                                XmlSignerFactory.GetExtendedClientKey(EncryptionKey).SignXmlDocument(ref output);
                             }
                         }
                         catch (Exception ex)
@@ -223,11 +223,11 @@ namespace com.garravan.Client.Encryption
             {
                 if (SignatureOptions == XmlRsaSignatureOptions.VerifyWithAuthorKeyOnly)
                 {
-                    XmlCipherFactoryAlt.dhe(EncryptionKey).SignXmlDocument(ref output);
+                    XmlCipherFactoryAlt.GetServerKey(EncryptionKey).SignXmlDocument(ref output);
                 }
                 else
                 {
-                    XmlCipherFactory.dhc(EncryptionKey).SignXmlDocument(ref output);
+                    XmlCipherFactory.GetClientKey(EncryptionKey).SignXmlDocument(ref output);
                 }
             }
             catch (Exception ex)
@@ -296,7 +296,7 @@ namespace com.garravan.Client.Encryption
 
 			// Legacy documents are first processed the legacy way - if that fails, the
 			//  EnvelopeUpgradeBehavior option decides whether to continue the current way
-			if (KeyValueReader.dca(KeyConverter.dfa(EncryptionKey)) == AuthorEncryptionKey.AuthorEncryptionKeyCertType.LWS
+			if (KeyValueReader.ReadValue(KeyConverter.Convert(EncryptionKey)) == AuthorEncryptionKey.AuthorEncryptionKeyCertType.LWS
 				&& InputDocument.OuterXml.Contains(StringResources.LookupString(1095)))
 			{
 				if (ProcessLegacyDecryption(ref output) == false)
@@ -352,11 +352,11 @@ namespace com.garravan.Client.Encryption
 			if (EncryptionOptions == XmlRsaEncryptionOptions.DecryptWithAuthorKeyOnly
 				|| EncryptionOptions == XmlRsaEncryptionOptions.EncryptWithAuthorKeyOnly)
 			{
-				encryptionType = XmlCipherFactory.dhc(EncryptionKey);
+				encryptionType = XmlCipherFactory.GetClientKey(EncryptionKey);
 			}
 			else
 			{
-				encryptionType = XmlCipherFactoryAlt.dhe(EncryptionKey);
+				encryptionType = XmlCipherFactoryAlt.GetServerKey(EncryptionKey);
 			}
 
 			// Perform the decryption
@@ -386,11 +386,11 @@ namespace com.garravan.Client.Encryption
 			if (EncryptionOptions == XmlRsaEncryptionOptions.DecryptWithAuthorKeyOnly
 				|| EncryptionOptions == XmlRsaEncryptionOptions.EncryptWithAuthorKeyOnly)
 			{
-				encryptionPublicType = XmlSignerFactory.dmw(EncryptionKey);
+				encryptionPublicType = XmlSignerFactory.GetExtendedClientKey(EncryptionKey);
 			}
 			else
 			{
-				encryptionPublicType = XmlSignerFactoryAlt.dmy(EncryptionKey);
+				encryptionPublicType = XmlSignerFactoryAlt.GetExtendedServerKey(EncryptionKey);
 			}
 
 			// Perform the decryption
@@ -405,7 +405,7 @@ namespace com.garravan.Client.Encryption
 			}
 
 			string legacyCertName = String.Empty;
-			ElementValueReader.czu(output.DocumentElement, PPLUSXmlNodeNames.EncryptedData_Node, ref legacyCertName);
+			ElementValueReader.GetChildText(output.DocumentElement, PPLUSXmlNodeNames.EncryptedData_Node, ref legacyCertName);
 
 			try
 			{
@@ -512,11 +512,11 @@ namespace com.garravan.Client.Encryption
 			RsaHelper signatureType;
 			if (SignatureOptions == XmlRsaSignatureOptions.SignWithAuthorKeyOnly)
 			{
-				signatureType = XmlCipherFactory.dhc(EncryptionKey);
+				signatureType = XmlCipherFactory.GetClientKey(EncryptionKey);
 			}
 			else
 			{
-				signatureType = XmlCipherFactoryAlt.dhe(EncryptionKey);
+				signatureType = XmlCipherFactoryAlt.GetServerKey(EncryptionKey);
 			}
 
 			// Verify the signature
@@ -529,10 +529,10 @@ namespace com.garravan.Client.Encryption
 					authorPublicKeyVerifiedDocument = new XmlDocument();
 					authorPublicKeyVerifiedDocument.XmlResolver = null;
 					authorPublicKeyVerifiedDocument.LoadXml(output.OuterXml);
-					if (XmlCipherFactory.dhc(EncryptionKey).VerifyXmlSignature(output) == false)
+					if (XmlCipherFactory.GetClientKey(EncryptionKey).VerifyXmlSignature(output) == false)
 					{
 						output = authorPublicKeyVerifiedDocument;
-						if (XmlCipherFactoryAlt.dhe(EncryptionKey).VerifyXmlSignature(output) == false)
+						if (XmlCipherFactoryAlt.GetServerKey(EncryptionKey).VerifyXmlSignature(output) == false)
 						{
 							LastError = new LicenseError(LicenseError.Base64CodeType.Error_Verifying_Signature);
 							return false;
@@ -568,11 +568,11 @@ namespace com.garravan.Client.Encryption
 			RsaHelper signatureType;
 			if (SignatureOptions == XmlRsaSignatureOptions.SignWithAuthorKeyOnly)
 			{
-				signatureType = XmlSignerFactory.dmw(EncryptionKey);
+				signatureType = XmlSignerFactory.GetExtendedClientKey(EncryptionKey);
 			}
 			else
 			{
-				signatureType = XmlSignerFactoryAlt.dmy(EncryptionKey);
+				signatureType = XmlSignerFactoryAlt.GetExtendedServerKey(EncryptionKey);
 			}
 
 			// Verify the signature
@@ -585,10 +585,10 @@ namespace com.garravan.Client.Encryption
 					authorPublicKeyVerifiedDocument = new XmlDocument();
 					authorPublicKeyVerifiedDocument.XmlResolver = null;
 					authorPublicKeyVerifiedDocument.LoadXml(output.OuterXml);
-					if (XmlSignerFactory.dmw(EncryptionKey).VerifyXmlSignature(output) == false)
+					if (XmlSignerFactory.GetExtendedClientKey(EncryptionKey).VerifyXmlSignature(output) == false)
 					{
 						output = authorPublicKeyVerifiedDocument;
-						if (XmlSignerFactoryAlt.dmy(EncryptionKey).VerifyXmlSignature(output) == false)
+						if (XmlSignerFactoryAlt.GetExtendedServerKey(EncryptionKey).VerifyXmlSignature(output) == false)
 						{
 							LastError = new LicenseError(LicenseError.Base64CodeType.Error_Verifying_Signature);
 							return false;

@@ -186,7 +186,7 @@ namespace com.garravan.Client.Encryption
         /// </summary>
         public ProductKeyFormatVersion FormatVersion
         {
-            get { return (KeyValueReader.dca(KeyConverter.dfa(_encryptionKey)) == AuthorEncryptionKey.AuthorEncryptionKeyCertType.LWS) ? ProductKeyFormatVersion.Version2 : ProductKeyFormatVersion.Version1; }
+            get { return (KeyValueReader.ReadValue(KeyConverter.Convert(_encryptionKey)) == AuthorEncryptionKey.AuthorEncryptionKeyCertType.LWS) ? ProductKeyFormatVersion.Version2 : ProductKeyFormatVersion.Version1; }
         }
 
         /// <summary>

@@ -104,33 +104,33 @@ namespace com.garravan.Client.Licensing
 			supportEmail = "";
 			supportSite = "";
 			supportPhone = "";
-			XmlIntReader.ReadInt(node, StringResources.LookupString(61863), ref authorId);
-			XmlStringReader.ReadString(node, StringResources.LookupString(61928), ref companyName, true);
-			XmlStringReader.ReadString(node, StringResources.LookupString(62012), ref supportPhone, true);
-			XmlStringReader.ReadString(node, StringResources.LookupString(61953), ref supportEmail, true);
-			XmlStringReader.ReadString(node, StringResources.LookupString(62038), ref supportSite, true);
-			XmlStringReader.ReadString(node, StringResources.LookupString(62106), ref customData, false);
+			TokenHelper.GetInt32Node(node, StringResources.LookupString(61863), ref authorId);
+			TokenHelper.GetStringNode(node, StringResources.LookupString(61928), ref companyName, true);
+			TokenHelper.GetStringNode(node, StringResources.LookupString(62012), ref supportPhone, true);
+			TokenHelper.GetStringNode(node, StringResources.LookupString(61953), ref supportEmail, true);
+			TokenHelper.GetStringNode(node, StringResources.LookupString(62038), ref supportSite, true);
+			TokenHelper.GetStringNode(node, StringResources.LookupString(62106), ref customData, false);
 		}
 
 		internal virtual XmlDocument ToXml()
 		{
-			XmlDocument responseXmlDoc = TemplateLoader.Load(StringResources.LookupString(62178));
-			XmlIntElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(62169), AuthorID);
+			XmlDocument responseXmlDoc = XmlUtil.CreateDocument(StringResources.LookupString(62178));
+			XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(62169), AuthorID);
 			if (!string.IsNullOrEmpty(CompanyName))
 			{
-				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(62162), CompanyName);
+				XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(62162), CompanyName);
 			}
 			if (!string.IsNullOrEmpty(SupportEmail))
 			{
-				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(62158), SupportEmail);
+				XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(62158), SupportEmail);
 			}
 			if (!string.IsNullOrEmpty(SupportSite))
 			{
-				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(62267), SupportSite);
+				XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(62267), SupportSite);
 			}
 			if (!string.IsNullOrEmpty(SupportPhone))
 			{
-				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(62263), SupportPhone);
+				XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(62263), SupportPhone);
 			}
 			if (!string.IsNullOrEmpty(CustomData))
 			{
@@ -147,13 +147,13 @@ namespace com.garravan.Client.Licensing
 				}
 				if (flag)
 				{
-					XmlDocument xmlDocument2 = TemplateLoader.Load(StringResources.LookupString(62244));
-					XmlDocumentMerger.Merge(ref xmlDocument2, xmlDocument);
-					XmlDocumentMerger.Merge(ref responseXmlDoc, xmlDocument2);
+					XmlDocument xmlDocument2 = XmlUtil.CreateDocument(StringResources.LookupString(62244));
+					XmlUtil.CopyXmlInto(ref xmlDocument2, xmlDocument);
+					XmlUtil.CopyXmlInto(ref responseXmlDoc, xmlDocument2);
 				}
 				else
 				{
-					ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(62244), CustomData);
+					XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(62244), CustomData);
 				}
 			}
 			return responseXmlDoc;

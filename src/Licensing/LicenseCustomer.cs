@@ -291,81 +291,81 @@ namespace com.garravan.Client.Licensing
 			phone = "";
 			fax = "";
 			unregistered = true;
-			XmlIntReader.ReadInt(node, StringResources.LookupString(62239), ref customerId);
-			XmlStringReader.ReadString(node, StringResources.LookupString(62573), ref firstName, true);
-			XmlStringReader.ReadString(node, StringResources.LookupString(62490), ref address1, true);
-			XmlStringReader.ReadString(node, StringResources.LookupString(63056), ref postalCode, true);
-			XmlStringReader.ReadString(node, StringResources.LookupString(62713), ref address2, true);
-			XmlStringReader.ReadString(node, StringResources.LookupString(62420), ref companyName, true);
-			XmlStringReader.ReadString(node, StringResources.LookupString(62888), ref city, true);
-			XmlStringReader.ReadString(node, StringResources.LookupString(62641), ref stateProvince, true);
-			XmlStringReader.ReadString(node, StringResources.LookupString(62668), ref lastName, true);
-			XmlStringReader.ReadString(node, StringResources.LookupString(62308), ref country, true);
-			XmlStringReader.ReadString(node, StringResources.LookupString(62751), ref email, true);
-			XmlStringReader.ReadString(node, StringResources.LookupString(62340), ref phone, true);
-			XmlStringReader.ReadString(node, StringResources.LookupString(62390), ref fax, true);
-			XmlBoolReader.ReadBool(node, StringResources.LookupString(62912), ref unregistered);
-			XmlBoolReader.ReadBool(node, StringResources.LookupString(62831), ref notifyPartners);
-			XmlBoolReader.ReadBool(node, StringResources.LookupString(62999), ref notifyProducts);
-			XmlBoolReader.ReadBool(node, StringResources.LookupString(62855), ref excludeFromAll);
+			TokenHelper.GetInt32Node(node, StringResources.LookupString(62239), ref customerId);
+			TokenHelper.GetStringNode(node, StringResources.LookupString(62573), ref firstName, true);
+			TokenHelper.GetStringNode(node, StringResources.LookupString(62490), ref address1, true);
+			TokenHelper.GetStringNode(node, StringResources.LookupString(63056), ref postalCode, true);
+			TokenHelper.GetStringNode(node, StringResources.LookupString(62713), ref address2, true);
+			TokenHelper.GetStringNode(node, StringResources.LookupString(62420), ref companyName, true);
+			TokenHelper.GetStringNode(node, StringResources.LookupString(62888), ref city, true);
+			TokenHelper.GetStringNode(node, StringResources.LookupString(62641), ref stateProvince, true);
+			TokenHelper.GetStringNode(node, StringResources.LookupString(62668), ref lastName, true);
+			TokenHelper.GetStringNode(node, StringResources.LookupString(62308), ref country, true);
+			TokenHelper.GetStringNode(node, StringResources.LookupString(62751), ref email, true);
+			TokenHelper.GetStringNode(node, StringResources.LookupString(62340), ref phone, true);
+			TokenHelper.GetStringNode(node, StringResources.LookupString(62390), ref fax, true);
+			TokenHelper.GetBooleanNode(node, StringResources.LookupString(62912), ref unregistered);
+			TokenHelper.GetBooleanNode(node, StringResources.LookupString(62831), ref notifyPartners);
+			TokenHelper.GetBooleanNode(node, StringResources.LookupString(62999), ref notifyProducts);
+			TokenHelper.GetBooleanNode(node, StringResources.LookupString(62855), ref excludeFromAll);
 		}
 
 		internal virtual XmlDocument ToXml()
 		{
-			XmlDocument responseXmlDoc = TemplateLoader.Load(StringResources.LookupString(63141));
-			XmlIntElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(63134), CustomerID);
+			XmlDocument responseXmlDoc = XmlUtil.CreateDocument(StringResources.LookupString(63141));
+			XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(63134), CustomerID);
 			if (!string.IsNullOrEmpty(FirstName))
 			{
-				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(63113), FirstName);
+				XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(63113), FirstName);
 			}
 			if (!string.IsNullOrEmpty(LastName))
 			{
-				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(63107), LastName);
+				XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(63107), LastName);
 			}
 			if (!string.IsNullOrEmpty(CompanyName))
 			{
-				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(63228), CompanyName);
+				XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(63228), CompanyName);
 			}
 			if (!string.IsNullOrEmpty(Address1))
 			{
-				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(63208), Address1);
+				XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(63208), Address1);
 			}
 			if (!string.IsNullOrEmpty(Address2))
 			{
-				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(63201), Address2);
+				XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(63201), Address2);
 			}
 			if (!string.IsNullOrEmpty(City))
 			{
-				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(63194), City);
+				XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(63194), City);
 			}
 			if (!string.IsNullOrEmpty(StateProvince))
 			{
-				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(63199), StateProvince);
+				XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(63199), StateProvince);
 			}
 			if (!string.IsNullOrEmpty(PostalCode))
 			{
-				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(63181), PostalCode);
+				XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(63181), PostalCode);
 			}
 			if (!string.IsNullOrEmpty(Country))
 			{
-				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(63288), Country);
+				XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(63288), Country);
 			}
 			if (!string.IsNullOrEmpty(Email))
 			{
-				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(63280), Email);
+				XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(63280), Email);
 			}
 			if (!string.IsNullOrEmpty(Phone))
 			{
-				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(63286), Phone);
+				XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(63286), Phone);
 			}
 			if (!string.IsNullOrEmpty(Fax))
 			{
-				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(63276), Fax);
+				XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(63276), Fax);
 			}
-			ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(63264), Unregistered.ToString());
-			ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(63261), NotifyPartners.ToString());
-			ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(63244), NotifyProducts.ToString());
-			ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(63355), ExcludeFromAll.ToString());
+			XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(63264), Unregistered.ToString());
+			XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(63261), NotifyPartners.ToString());
+			XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(63244), NotifyProducts.ToString());
+			XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(63355), ExcludeFromAll.ToString());
 			return responseXmlDoc;
 		}
 	}

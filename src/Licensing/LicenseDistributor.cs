@@ -170,57 +170,57 @@ namespace com.garravan.Client.Licensing
 			address2 = "";
 			address3 = "";
 			country = "";
-			XmlIntReader.ReadInt(node, StringResources.LookupString(63400), ref distributorId);
-			ElementValueReader.ReadValue(node, StringResources.LookupString(63724), ref type);
-			XmlStringReader.ReadString(node, StringResources.LookupString(63748), ref companyName, true);
-			XmlStringReader.ReadString(node, StringResources.LookupString(63821), ref phone, true);
-			XmlStringReader.ReadString(node, StringResources.LookupString(63475), ref email, true);
-			XmlStringReader.ReadString(node, StringResources.LookupString(63499), ref webSite, true);
-			XmlStringReader.ReadString(node, StringResources.LookupString(63568), ref address1, true);
-			XmlStringReader.ReadString(node, StringResources.LookupString(63806), ref address2, true);
-			XmlStringReader.ReadString(node, StringResources.LookupString(63654), ref address3, true);
-			XmlStringReader.ReadString(node, StringResources.LookupString(63430), ref country, true);
+			TokenHelper.GetInt32Node(node, StringResources.LookupString(63400), ref distributorId);
+			TokenHelper.GetStringNode(node, StringResources.LookupString(63724), ref type);
+			TokenHelper.GetStringNode(node, StringResources.LookupString(63748), ref companyName, true);
+			TokenHelper.GetStringNode(node, StringResources.LookupString(63821), ref phone, true);
+			TokenHelper.GetStringNode(node, StringResources.LookupString(63475), ref email, true);
+			TokenHelper.GetStringNode(node, StringResources.LookupString(63499), ref webSite, true);
+			TokenHelper.GetStringNode(node, StringResources.LookupString(63568), ref address1, true);
+			TokenHelper.GetStringNode(node, StringResources.LookupString(63806), ref address2, true);
+			TokenHelper.GetStringNode(node, StringResources.LookupString(63654), ref address3, true);
+			TokenHelper.GetStringNode(node, StringResources.LookupString(63430), ref country, true);
 		}
 
 		internal virtual XmlDocument ToXml()
 		{
-			XmlDocument responseXmlDoc = TemplateLoader.Load(StringResources.LookupString(63888));
-			XmlIntElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(63884), DistributorID);
+			XmlDocument responseXmlDoc = XmlUtil.CreateDocument(StringResources.LookupString(63888));
+			XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(63884), DistributorID);
 			if (!string.IsNullOrEmpty(Type))
 			{
-				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(63994), Type);
+				XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(63994), Type);
 			}
 			if (!string.IsNullOrEmpty(CompanyName))
 			{
-				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(63999), CompanyName);
+				XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(63999), CompanyName);
 			}
 			if (!string.IsNullOrEmpty(Phone))
 			{
-				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(63977), Phone);
+				XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(63977), Phone);
 			}
 			if (!string.IsNullOrEmpty(Email))
 			{
-				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(63983), Email);
+				XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(63983), Email);
 			}
 			if (!string.IsNullOrEmpty(WebSite))
 			{
-				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(63973), WebSite);
+				XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(63973), WebSite);
 			}
 			if (!string.IsNullOrEmpty(Address1))
 			{
-				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(63965), Address1);
+				XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(63965), Address1);
 			}
 			if (!string.IsNullOrEmpty(Address2))
 			{
-				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(63958), Address2);
+				XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(63958), Address2);
 			}
 			if (!string.IsNullOrEmpty(Address3))
 			{
-				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(63951), Address3);
+				XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(63951), Address3);
 			}
 			if (!string.IsNullOrEmpty(Country))
 			{
-				ElementWriter.AddElement(ref responseXmlDoc, StringResources.LookupString(63943), Country);
+				XmlUtil.AppendToRoot(ref responseXmlDoc, StringResources.LookupString(63943), Country);
 			}
 			return responseXmlDoc;
 		}

@@ -14,8 +14,8 @@ namespace com.garravan.Client.Licensing
 		internal LicenseGroup(XmlNode node)
 		{
 			_LicenseGroupName = string.Empty;
-			XmlIntReader.Read(node, "LicenseGroupID", ref _LicenseGroupID);
-			XmlStringReader.Read(node, "LicenseGroupName", ref _LicenseGroupName, true);
+			TokenHelper.GetInt32Node(node, "LicenseGroupID", ref _LicenseGroupID);
+			TokenHelper.GetStringNode(node, "LicenseGroupName", ref _LicenseGroupName, true);
 		}
 
 		public int LicenseGroupID
@@ -51,15 +51,15 @@ namespace com.garravan.Client.Licensing
 
 		internal virtual XmlDocument BuildXml()
 		{
-			XmlDocument doc = TemplateLoader.Load("License");
+			XmlDocument doc = XmlUtil.CreateDocument("License");
 
 			if (LicenseGroupID > 0)
 			{
-				XmlIntElementWriter.Write(ref doc, "LicenseGroupID", _LicenseGroupID);
+				XmlUtil.AppendToRoot(ref doc, "LicenseGroupID", _LicenseGroupID);
 			}
 			if (!string.IsNullOrEmpty(LicenseGroupName))
 			{
-				ElementWriter.Write(ref doc, "LicenseGroupName", LicenseGroupName);
+				XmlUtil.AppendToRoot(ref doc, "LicenseGroupName", LicenseGroupName);
 			}
 
 			return doc;

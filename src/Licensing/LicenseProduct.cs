@@ -16,9 +16,9 @@ namespace com.garravan.Client.Licensing
 		{
 			_ProductName = "";
 
-			XmlIntReader.Read(node, "ProductID", ref _ProductID);
-			XmlStringReader.Read(node, "License/CustomData", ref _CustomData, false);
-			XmlStringReader.Read(node, "ProductName", ref _ProductName, true);
+			TokenHelper.GetInt32Node(node, "ProductID", ref _ProductID);
+			TokenHelper.GetStringNode(node, "License/CustomData", ref _CustomData, false);
+			TokenHelper.GetStringNode(node, "ProductName", ref _ProductName, true);
 		}
 
 		public int ProductID
@@ -75,16 +75,16 @@ namespace com.garravan.Client.Licensing
 
 		internal virtual XmlDocument BuildXml()
 		{
-			XmlDocument doc = TemplateLoader.Load("License");
+			XmlDocument doc = XmlUtil.CreateDocument("License");
 
-			XmlIntElementWriter.Write(ref doc, "ProductID", _ProductID);
+			XmlUtil.AppendToRoot(ref doc, "ProductID", _ProductID);
 			if (!string.IsNullOrEmpty(ProductName))
 			{
-				ElementWriter.Write(ref doc, "ProductName", ProductName);
+				XmlUtil.AppendToRoot(ref doc, "ProductName", ProductName);
 			}
 			else
 			{
-				ElementWriter.Write(ref doc, "ProductName", "1");
+				XmlUtil.AppendToRoot(ref doc, "ProductName", "1");
 			}
 			if (!string.IsNullOrEmpty(CustomData))
 			{
@@ -101,13 +101,13 @@ namespace com.garravan.Client.Licensing
 				}
 				if (!bFailed)
 				{
-					XmlDocument customDataDocument = TemplateLoader.Load("CustomData");
-					XmlDocumentMerger.Merge(ref customDataDocument, customDocument);
-					XmlDocumentMerger.Merge(ref doc, customDataDocument);
+					XmlDocument customDataDocument = XmlUtil.CreateDocument("CustomData");
+					XmlUtil.CopyXmlInto(ref customDataDocument, customDocument);
+					XmlUtil.CopyXmlInto(ref doc, customDataDocument);
 				}
 				else
 				{
-					ElementWriter.Write(ref doc, "CustomData", CustomData);
+					XmlUtil.AppendToRoot(ref doc, "CustomData", CustomData);
 				}
 			}
 

@@ -34,10 +34,10 @@ namespace com.garravan.Client.Licensing
 			m_optionName = "";
 			m_optionType = "";
 
-			XmlIntReader.Read( xmlNode, "PO_ProdOptionID", ref m_prodOptionID );
-			XmlStringReader.Read( xmlNode, "PO_Name", ref m_optionName, true );
-			XmlStringReader.Read( xmlNode, "PO_VendorValue", ref m_optionType, true );
-			XmlStringReader.Read( xmlNode, "PO_CustomData", ref m_customData, false );
+			TokenHelper.GetInt32Node( xmlNode, "PO_ProdOptionID", ref m_prodOptionID );
+			TokenHelper.GetStringNode( xmlNode, "PO_Name", ref m_optionName, true );
+			TokenHelper.GetStringNode( xmlNode, "PO_VendorValue", ref m_optionType, true );
+			TokenHelper.GetStringNode( xmlNode, "PO_CustomData", ref m_customData, false );
 		}
 
 		private int m_prodOptionID;
@@ -188,18 +188,18 @@ namespace com.garravan.Client.Licensing
 
 		internal virtual XmlDocument ToXmlDocument()
 		{
-			XmlDocument xmlDoc = TemplateLoader.Load( "<ProductOption></ProductOption>" );
+			XmlDocument xmlDoc = XmlUtil.CreateDocument( "<ProductOption></ProductOption>" );
 
-			XmlIntElementWriter.AddElement( ref xmlDoc, "PO_ProdOptionID", ProdOptionID );
+			XmlUtil.AppendToRoot( ref xmlDoc, "PO_ProdOptionID", ProdOptionID );
 
 			if ( !string.IsNullOrEmpty( OptionName ) )
 			{
-				ElementWriter.AddElement( ref xmlDoc, "PO_Name", OptionName );
+				XmlUtil.AppendToRoot( ref xmlDoc, "PO_Name", OptionName );
 			}
 
 			if ( !string.IsNullOrEmpty( OptionTypeString ) )
 			{
-				ElementWriter.AddElement( ref xmlDoc, "PO_VendorValue", OptionTypeString );
+				XmlUtil.AppendToRoot( ref xmlDoc, "PO_VendorValue", OptionTypeString );
 			}
 
 			if ( !string.IsNullOrEmpty( CustomData ) )
@@ -220,15 +220,15 @@ namespace com.garravan.Client.Licensing
 
 				if ( isXml )
 				{
-					XmlDocument baseXmlDoc = TemplateLoader.Load( "<PO_CustomData></PO_CustomData>" );
+					XmlDocument baseXmlDoc = XmlUtil.CreateDocument( "<PO_CustomData></PO_CustomData>" );
 
-					XmlDocumentMerger.Merge( ref baseXmlDoc, customData );
-					XmlDocumentMerger.Merge( ref xmlDoc, baseXmlDoc );
+					XmlUtil.CopyXmlInto( ref baseXmlDoc, customData );
+					XmlUtil.CopyXmlInto( ref xmlDoc, baseXmlDoc );
 
 					return xmlDoc;
 				}
 
-				ElementWriter.AddElement( ref xmlDoc, "PO_CustomData", CustomData );
+				XmlUtil.AppendToRoot( ref xmlDoc, "PO_CustomData", CustomData );
 			}
 
 			return xmlDoc;

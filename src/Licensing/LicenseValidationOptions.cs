@@ -34,12 +34,12 @@ namespace com.garravan.Client.Licensing
 		{
 			m_licenseValidationOptionName = string.Empty;
 
-			XmlIntReader.Read( xmlNode, "VOPT_ID", ref m_licenseValidationOptionID );
-			XmlStringReader.Read( xmlNode, "VOPT_Name", ref m_licenseValidationOptionName, true );
-			XmlIntReader.Read( xmlNode, "VOPT_AttemptFrequency", ref m_refreshLicenseAttemptFrequency );
-			XmlIntReader.Read( xmlNode, "VOPT_RequireWarningPeriod", ref m_refreshLicenseRequireWarningPeriod );
-			XmlBoolReader.Read( xmlNode, "VOPT_AlwaysRequireToStart", ref m_refreshLicenseAlwaysRequired );
-			XmlIntReader.Read( xmlNode, "VOPT_RequireFrequency", ref m_refreshLicenseRequireFrequency );
+			TokenHelper.GetInt32Node( xmlNode, "VOPT_ID", ref m_licenseValidationOptionID );
+			TokenHelper.GetStringNode( xmlNode, "VOPT_Name", ref m_licenseValidationOptionName, true );
+			TokenHelper.GetInt32Node( xmlNode, "VOPT_AttemptFrequency", ref m_refreshLicenseAttemptFrequency );
+			TokenHelper.GetInt32Node( xmlNode, "VOPT_RequireWarningPeriod", ref m_refreshLicenseRequireWarningPeriod );
+			TokenHelper.GetBooleanNode( xmlNode, "VOPT_AlwaysRequireToStart", ref m_refreshLicenseAlwaysRequired );
+			TokenHelper.GetInt32Node( xmlNode, "VOPT_RequireFrequency", ref m_refreshLicenseRequireFrequency );
 		}
 
 		public int LicenseValidationOptionID
@@ -133,27 +133,27 @@ namespace com.garravan.Client.Licensing
 
 		internal virtual XmlDocument ToXmlDocument()
 		{
-			XmlDocument xmlDoc = TemplateLoader.Load( "<ValidationOptions></ValidationOptions>" );
+			XmlDocument xmlDoc = XmlUtil.CreateDocument( "<ValidationOptions></ValidationOptions>" );
 
 			if ( LicenseValidationOptionID <= 0 )
 			{
 				return xmlDoc;
 			}
 
-			XmlIntElementWriter.AddElement( ref xmlDoc, "VOPT_ID", LicenseValidationOptionID );
+			XmlUtil.AppendToRoot( ref xmlDoc, "VOPT_ID", LicenseValidationOptionID );
 
 			if ( !string.IsNullOrEmpty( LicenseValidationOptionName ) )
 			{
-				ElementWriter.AddElement( ref xmlDoc, "VOPT_Name", LicenseValidationOptionName );
+				XmlUtil.AppendToRoot( ref xmlDoc, "VOPT_Name", LicenseValidationOptionName );
 			}
 
 			string noName = "VOPT_AlwaysRequireToStart";
 			bool refreshLicenseAlwaysRequired = RefreshLicenseAlwaysRequired;
 
-			ElementWriter.AddElement( ref xmlDoc, noName, refreshLicenseAlwaysRequired.ToString() );
-			XmlIntElementWriter.AddElement( ref xmlDoc, "VOPT_AttemptFrequency", RefreshLicenseAttemptFrequency );
-			XmlIntElementWriter.AddElement( ref xmlDoc, "VOPT_RequireFrequency", RefreshLicenseRequireFrequency );
-			XmlIntElementWriter.AddElement( ref xmlDoc, "VOPT_RequireWarningPeriod", RefreshLicenseRequireWarningPeriod );
+			XmlUtil.AppendToRoot( ref xmlDoc, noName, refreshLicenseAlwaysRequired.ToString() );
+			XmlUtil.AppendToRoot( ref xmlDoc, "VOPT_AttemptFrequency", RefreshLicenseAttemptFrequency );
+			XmlUtil.AppendToRoot( ref xmlDoc, "VOPT_RequireFrequency", RefreshLicenseRequireFrequency );
+			XmlUtil.AppendToRoot( ref xmlDoc, "VOPT_RequireWarningPeriod", RefreshLicenseRequireWarningPeriod );
 
 			return xmlDoc;
 		}

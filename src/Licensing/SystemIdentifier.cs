@@ -158,7 +158,7 @@ namespace com.garravan.Client.Licensing
         /// <returns>The generated XML document.</returns>
         public XmlDocument ToXml()
         {
-            XmlDocument doc = TemplateLoader.CreateDocumentInstance("SystemIdentifier");
+            XmlDocument doc = XmlUtil.CreateDocument("SystemIdentifier");
 
             XmlAttribute nameAttrib = doc.CreateAttribute("name");
             nameAttrib.Value = this.Name;
@@ -370,15 +370,15 @@ namespace com.garravan.Client.Licensing
                 return null;
             }
 
-            XmlDocument doc = TemplateLoader.CreateDocumentInstance("SingleLevelActivationData");
+            XmlDocument doc = XmlUtil.CreateDocument("SingleLevelActivationData");
 
             foreach (SystemIdentifier identifier in identifiers)
             {
-                XmlDocumentMerger.AppendDocument(ref doc, identifier.ToXml());
+                XmlUtil.CopyXmlInto(ref doc, identifier.ToXml());
             }
 
-            XmlDocument newDoc = TemplateLoader.CreateDocumentInstance("ActivationData");
-            XmlDocumentMerger.AppendDocument(ref newDoc, doc);
+            XmlDocument newDoc = XmlUtil.CreateDocument("ActivationData");
+            XmlUtil.CopyXmlInto(ref newDoc, doc);
 
             return newDoc;
         }

@@ -78,7 +78,7 @@ namespace com.garravan.Client.Licensing
 
             try
             {
-                DateTimeXmlReader.Read(xml, StringResources.LookupString(666), ref lastUpdated);
+                TokenHelper.GetDateTimeNode(xml, StringResources.LookupString(666), ref lastUpdated);
                 success = base.initializeFromXml(xml);
                 Author.dataSet = true;
                 Customer.dataSet = true;
@@ -913,7 +913,7 @@ namespace com.garravan.Client.Licensing
             if (CurrentIdentifiers.Count > 0)
             {
                 XmlUtil.AppendNewChild(ref xmlDoc, ref root, StringResources.LookupString(822), DateTime.UtcNow);
-                XmlUtil.AppendNewChild(ref xmlDoc, ref root, IdentifierXml.Format(CurrentIdentifiers));
+                XmlUtil.AppendNewChild(ref xmlDoc, ref root, SystemIdentifier.GenerateActivationDataXml(CurrentIdentifiers));
             }
 
             return xmlDoc;

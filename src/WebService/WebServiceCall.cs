@@ -172,7 +172,7 @@ namespace com.garravan.Client.WebService
             }
             string response64 = string.Empty;
             XmlNodeHelper.GetXmlNodeStringValue(rsaDecryption.PlainTextXML.DocumentElement, "Response", out response64);
-            if ((int)KeyValueReader.dca(KeyConverter.dfa(EncryptionKey)) == 2 && !string.IsNullOrEmpty(response64)) {
+            if ((int)KeyValueReader.ReadValue(KeyConverter.Convert(EncryptionKey)) == 2 && !string.IsNullOrEmpty(response64)) {
                 byte[] responseBytes = Convert.FromBase64String(response64);
                 string responseXml = System.Text.Encoding.UTF8.GetString(responseBytes, 0, responseBytes.Length);
                 if (string.IsNullOrEmpty(responseXml)) {
@@ -304,9 +304,9 @@ namespace com.garravan.Client.WebService
             }
             XmlElement sessionNode = (XmlElement)xml.DocumentElement.SelectSingleNode("/Request");
             if (sessionNode == null)
-                XmlUtilities.SetChildNodeValue(ref xml, "RequestType", SessionCode);
+                XmlUtil.AppendToRoot(ref xml, "RequestType", SessionCode);
             else
-                XmlUtilities.SetChildNodeValue(ref xml, ref sessionNode, "RequestType", SessionCode);
+                XmlUtil.AppendNewChild(ref xml, ref sessionNode, "RequestType", SessionCode);
             return xml.OuterXml;
         }
 

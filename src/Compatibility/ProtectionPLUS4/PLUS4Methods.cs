@@ -90,7 +90,7 @@ namespace com.garravan.Client.Compatibility.ProtectionPLUS4
         /// <returns>The <b>UserCode2</b> value.</returns>
         public static int GenerateUserCode2Value(List<SystemIdentifier> identifiers)
         {
-            return GenerateUserCode2Value(IdentifierXml.dhg(identifiers).OuterXml);
+            return GenerateUserCode2Value(SystemIdentifier.GenerateActivationDataXml(identifiers).OuterXml);
         }
 
         /// <summary>

@@ -154,7 +154,7 @@ namespace com.garravan.Client.Licensing.Network
             call.ComputerName = computerName;
 
             if (this.CurrentIdentifiers.Count > 0)
-                call.ActivationData = IdentifierXml.FromSystemIdentifierList(this.CurrentIdentifiers);
+                call.ActivationData = SystemIdentifier.GenerateActivationDataXml(this.CurrentIdentifiers);
 
             call.LicenseID = licenseId;
 
@@ -205,7 +205,7 @@ namespace com.garravan.Client.Licensing.Network
             call.AlwaysIncludeCertificatePath = m_alwaysSaveCertificate;
 
             if (this.CurrentIdentifiers.Count > 0)
-                call.ActivationData = IdentifierXml.FromSystemIdentifierList(this.CurrentIdentifiers);
+                call.ActivationData = SystemIdentifier.GenerateActivationDataXml(this.CurrentIdentifiers);
 
             call.SessionID = this.m_certificate.SessionID;
 
@@ -302,7 +302,7 @@ namespace com.garravan.Client.Licensing.Network
             call.CertificatePath = m_certificatePath;
 
             if (this.CurrentIdentifiers.Count > 0)
-                call.ActivationData = IdentifierXml.FromSystemIdentifierList(this.CurrentIdentifiers);
+                call.ActivationData = SystemIdentifier.GenerateActivationDataXml(this.CurrentIdentifiers);
             
             call.RequestedCheckoutDuration = requestedCheckoutDuration;
             call.SessionID = this.m_certificate.SessionID;
@@ -357,7 +357,7 @@ namespace com.garravan.Client.Licensing.Network
             call.SessionID = m_certificate.SessionID;
 
             if (this.CurrentIdentifiers.Count > 0)
-                call.ActivationData = IdentifierXml.FromSystemIdentifierList(this.CurrentIdentifiers);
+                call.ActivationData = SystemIdentifier.GenerateActivationDataXml(this.CurrentIdentifiers);
 
             if (!DoWebServiceCall(call))
                 return false;

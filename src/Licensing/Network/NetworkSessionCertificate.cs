@@ -311,26 +311,26 @@ namespace com.garravan.Client.Licensing.Network
 
             int errorCode = 0;
             string customerErrorCode = "";
-            XmlIntReader.ReadValue(doc.DocumentElement, StringResources.LookupString(7758), ref errorCode);
-            ElementValueReader.ReadValue(doc.DocumentElement, StringResources.LookupString(7520), ref customerErrorCode);
-            ElementValueReader.ReadValue(doc.DocumentElement, StringResources.LookupString(7700), ref m_sessionId);
-            ElementValueReader.ReadValue(doc.DocumentElement, StringResources.LookupString(8174), ref m_computerName);
-            DateTimeXmlReader.Read(doc.DocumentElement, StringResources.LookupString(7986), ref m_lastPollDate);
-            DateTimeXmlReader.Read(doc.DocumentElement, StringResources.LookupString(7861), ref m_allocatedDate);
-            DateTimeXmlReader.Read(doc.DocumentElement, StringResources.LookupString(7908), ref m_allocatedUntilDate);
-            XmlIntReader.ReadValue(doc.DocumentElement, StringResources.LookupString(8072), ref m_totalSeats);
-            XmlIntReader.ReadValue(doc.DocumentElement, StringResources.LookupString(7738), ref m_seatsAvailable);
-            XmlBoolReader.Read(doc.DocumentElement, StringResources.LookupString(7946), ref m_checkedOut);
-            XmlIntReader.ReadValue(doc.DocumentElement, StringResources.LookupString(8134), ref m_pollFrequency);
-            XmlIntReader.ReadValue(doc.DocumentElement, StringResources.LookupString(31), ref m_pollRetryCount);
-            XmlIntReader.ReadValue(doc.DocumentElement, StringResources.LookupString(7457), ref m_pollRetryFrequency);
-            XmlIntReader.ReadValue(doc.DocumentElement, StringResources.LookupString(7822), ref m_customerId);
-            XmlIntReader.ReadValue(doc.DocumentElement, StringResources.LookupString(8115), ref m_licenseId);
-            XmlIntReader.ReadValue(doc.DocumentElement, StringResources.LookupString(7785), ref m_productId);
-            XmlIntReader.ReadValue(doc.DocumentElement, StringResources.LookupString(7421), ref m_productOptionId);
+            TokenHelper.GetInt32Node(doc.DocumentElement, StringResources.LookupString(7758), ref errorCode);
+            TokenHelper.GetStringNode(doc.DocumentElement, StringResources.LookupString(7520), ref customerErrorCode);
+            TokenHelper.GetStringNode(doc.DocumentElement, StringResources.LookupString(7700), ref m_sessionId);
+            TokenHelper.GetStringNode(doc.DocumentElement, StringResources.LookupString(8174), ref m_computerName);
+            TokenHelper.GetDateTimeNode(doc.DocumentElement, StringResources.LookupString(7986), ref m_lastPollDate);
+            TokenHelper.GetDateTimeNode(doc.DocumentElement, StringResources.LookupString(7861), ref m_allocatedDate);
+            TokenHelper.GetDateTimeNode(doc.DocumentElement, StringResources.LookupString(7908), ref m_allocatedUntilDate);
+            TokenHelper.GetInt32Node(doc.DocumentElement, StringResources.LookupString(8072), ref m_totalSeats);
+            TokenHelper.GetInt32Node(doc.DocumentElement, StringResources.LookupString(7738), ref m_seatsAvailable);
+            TokenHelper.GetBooleanNode(doc.DocumentElement, StringResources.LookupString(7946), ref m_checkedOut);
+            TokenHelper.GetInt32Node(doc.DocumentElement, StringResources.LookupString(8134), ref m_pollFrequency);
+            TokenHelper.GetInt32Node(doc.DocumentElement, StringResources.LookupString(31), ref m_pollRetryCount);
+            TokenHelper.GetInt32Node(doc.DocumentElement, StringResources.LookupString(7457), ref m_pollRetryFrequency);
+            TokenHelper.GetInt32Node(doc.DocumentElement, StringResources.LookupString(7822), ref m_customerId);
+            TokenHelper.GetInt32Node(doc.DocumentElement, StringResources.LookupString(8115), ref m_licenseId);
+            TokenHelper.GetInt32Node(doc.DocumentElement, StringResources.LookupString(7785), ref m_productId);
+            TokenHelper.GetInt32Node(doc.DocumentElement, StringResources.LookupString(7421), ref m_productOptionId);
             TokenHelper.GetDecimalNode(doc.DocumentElement, StringResources.LookupString(8032), ref m_checkoutDurationMinimum);
             TokenHelper.GetDecimalNode(doc.DocumentElement, StringResources.LookupString(7671), ref m_checkoutDurationMaximum);
-            ElementValueReader.ReadValue(doc.DocumentElement, StringResources.LookupString(7506), ref m_certificatePath);
+            TokenHelper.GetStringNode(doc.DocumentElement, StringResources.LookupString(7506), ref m_certificatePath);
 
             this.m_authorizedIdentifiers.Clear();
 

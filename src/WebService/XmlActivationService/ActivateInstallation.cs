@@ -221,53 +221,53 @@ namespace com.garravan.Client.WebService.XmlActivationService
                 LastError = new LicenseError(LicenseStatus.AccessIDIsRequired);
                 return "";
             }
-            XmlDocument doc = TemplateLoader.CreateXmlDocument("TopLevel");
-            ElementWriter.AddChildElement(ref doc, "AccessPassword", KeyFormatter.GetEncryptionKeyValue(EncryptionKey));
-            accessElement = ElementWriter.AddChildElement(ref doc, "AccessControl", "");
-            IntElementWriter.AddChildElement(ref doc, ref accessElement, "LicenseID", LicenseID);
-            XmlElementWriter.AddChildElement(ref doc, ref accessElement, "Password", Password);
+            XmlDocument doc = XmlUtil.CreateDocument("TopLevel");
+            XmlUtil.AppendToRoot(ref doc, "AccessPassword", KeyFormatter.GetEncryptionKeyValue(EncryptionKey));
+            accessElement = XmlUtil.AppendToRoot(ref doc, "AccessControl", "");
+            XmlUtil.AppendNewChild(ref doc, ref accessElement, "LicenseID", LicenseID);
+            XmlUtil.AppendNewChild(ref doc, ref accessElement, "Password", Password);
 
             if (!String.IsNullOrEmpty(SerialNumber))
             {
-                XmlElementWriter.AddChildElement(ref doc, ref accessElement, "SerialNumber",  SerialNumber);
+                XmlUtil.AppendNewChild(ref doc, ref accessElement, "SerialNumber",  SerialNumber);
             }
 
             if (ProductID != 0)
             {
-                IntElementWriter.AddChildElement(ref doc, ref accessElement, "ProductID", ProductID);
+                XmlUtil.AppendNewChild(ref doc, ref accessElement, "ProductID", ProductID);
             }
             
             if (ProdOptionID != 0)
             {
-                IntElementWriter.AddChildElement(ref doc, ref accessElement, "ProdOptionID", ProdOptionID);
+                XmlUtil.AppendNewChild(ref doc, ref accessElement, "ProdOptionID", ProdOptionID);
             }
-            IntElementWriter.AddChildElement(ref doc, ref accessElement, "UserCode1", UserCode1);
-            IntElementWriter.AddChildElement(ref doc, ref accessElement, "UserCode2", UserCode2);
+            XmlUtil.AppendNewChild(ref doc, ref accessElement, "UserCode1", UserCode1);
+            XmlUtil.AppendNewChild(ref doc, ref accessElement, "UserCode2", UserCode2);
             if (RequireRegistration == true)
             {
-                XmlElementWriter.AddChildElement(ref doc, ref accessElement, "Registration", "require");
+                XmlUtil.AppendNewChild(ref doc, ref accessElement, "Registration", "require");
             }
 
             if (!String.IsNullOrEmpty(InstallationName))
             {
-                XmlElementWriter.AddChildElement(ref doc, ref accessElement, "InstallationName",  InstallationName);
+                XmlUtil.AppendNewChild(ref doc, ref accessElement, "InstallationName",  InstallationName);
             }
 
             if (!String.IsNullOrEmpty(InstallationID))
             {
-                XmlElementWriter.AddChildElement(ref doc, ref accessElement, "InstallationID", InstallationID);
+                XmlUtil.AppendNewChild(ref doc, ref accessElement, "InstallationID", InstallationID);
             }
             
-            XmlElementWriter.AddChildElement(ref doc, ref accessElement, "TimeStamp", DateTime.Now.ToUniversalTime().ToString("yyyyMMddHHmmss") + "Z");
+            XmlUtil.AppendNewChild(ref doc, ref accessElement, "TimeStamp", DateTime.Now.ToUniversalTime().ToString("yyyyMMddHHmmss") + "Z");
 
             if (!String.IsNullOrEmpty(ProductVersion))
             {
-                XmlElementWriter.AddChildElement(ref doc, ref accessElement, "ProductVersion",  ProductVersion);
+                XmlUtil.AppendNewChild(ref doc, ref accessElement, "ProductVersion",  ProductVersion);
             }
 
             if (ActivationData != null)
             {
-                CertificateAppender.AddInnerXmlAsSoapElement(ref doc, ref accessElement, ActivationData);
+                XmlUtil.AppendNewChild(ref doc, ref accessElement, ActivationData);
             }
             
             return doc.OuterXml;
@@ -284,10 +284,10 @@ namespace com.garravan.Client.WebService.XmlActivationService
             if (!base.ProcessResponse(ref response))
                 return false;
 
-            ElementValueReader.GetInnerTextChildElement(response, "InstallationID", ref InstallationIDValue);
+            TokenHelper.GetStringNode(response, "InstallationID", ref InstallationIDValue);
 
-            XmlIntReader.GetInnerTextChildElement(response, "RegistrationKey1", ref RegistrationKey1Value);
-            XmlIntReader.GetInnerTextChildElement(response, "RegistrationKey2", ref RegistrationKey2Value);
+            TokenHelper.GetInt32Node(response, "RegistrationKey1", ref RegistrationKey1Value);
+            TokenHelper.GetInt32Node(response, "RegistrationKey2", ref RegistrationKey2Value);
             return true;
         }
     }

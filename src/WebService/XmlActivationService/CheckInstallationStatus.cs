@@ -104,28 +104,28 @@ namespace com.garravan.Client.WebService.XmlActivationService
                 return "";
             }
 
-            XmlDocument doc = TemplateLoader.CreateXmlDocument("TopLevel");
-            ElementWriter.AddChildElement(ref doc, "AccessPassword", KeyFormatter.GetEncryptionKeyValue(EncryptionKey));
+            XmlDocument doc = XmlUtil.CreateDocument("TopLevel");
+            XmlUtil.AppendToRoot(ref doc, "AccessPassword", KeyFormatter.GetEncryptionKeyValue(EncryptionKey));
 
             if (Log != null)
             {
-                LogElement = ElementWriter.AddChildElement(ref doc, "Log", "");
-                CertificateAppender.AddInnerXmlAsSoapElement(ref doc, ref LogElement, Log);
+                LogElement = XmlUtil.AppendToRoot(ref doc, "Log", "");
+                XmlUtil.AppendNewChild(ref doc, ref LogElement, Log);
             }
 
-            XmlElement subdoc = ElementWriter.AddChildElement(ref doc, "Request", "");
+            XmlElement subdoc = XmlUtil.AppendToRoot(ref doc, "Request", "");
 
-            XmlElementWriter.AddChildElement(ref doc, ref subdoc, "InstallationID", InstallationID);
-            XmlElementWriter.AddChildElement(ref doc, ref subdoc, "TimeStamp", DateTime.Now.ToUniversalTime().ToString("yyyyMMddHHmmss") + "Z");
+            XmlUtil.AppendNewChild(ref doc, ref subdoc, "InstallationID", InstallationID);
+            XmlUtil.AppendNewChild(ref doc, ref subdoc, "TimeStamp", DateTime.Now.ToUniversalTime().ToString("yyyyMMddHHmmss") + "Z");
 
             if (!String.IsNullOrEmpty(ProductVersion))
             {
-                XmlElementWriter.AddChildElement(ref doc, ref subdoc, "ProductVersion", ProductVersion);
+                XmlUtil.AppendNewChild(ref doc, ref subdoc, "ProductVersion", ProductVersion);
             }
 
             if (ActivationData != null)
             {
-                CertificateAppender.AddInnerXmlAsSoapElement(ref doc, ref subdoc, ActivationData);
+                XmlUtil.AppendNewChild(ref doc, ref subdoc, ActivationData);
             }
 
             return doc.OuterXml;

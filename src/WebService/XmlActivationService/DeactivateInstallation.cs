@@ -56,11 +56,11 @@ namespace com.garravan.Client.WebService.XmlActivationService
                 return "";
             }
 
-            XmlDocument doc = TemplateLoader.CreateXmlDocument("TopLevel");
-            ElementWriter.AddChildElement(ref doc, "AccessPassword", KeyFormatter.GetEncryptionKeyValue(EncryptionKey));
-            accessElement = ElementWriter.AddChildElement(ref doc, "Request", "");
-            XmlElementWriter.AddChildElement(ref doc, ref accessElement, "InstallationID", InstallationID);
-            XmlElementWriter.AddChildElement(ref doc, ref accessElement, "TimeStamp", DateTime.Now.ToUniversalTime().ToString("yyyyMMddHHmmss") + "Z");
+            XmlDocument doc = XmlUtil.CreateDocument("TopLevel");
+            XmlUtil.AppendToRoot(ref doc, "AccessPassword", KeyFormatter.GetEncryptionKeyValue(EncryptionKey));
+            accessElement = XmlUtil.AppendToRoot(ref doc, "Request", "");
+            XmlUtil.AppendNewChild(ref doc, ref accessElement, "InstallationID", InstallationID);
+            XmlUtil.AppendNewChild(ref doc, ref accessElement, "TimeStamp", DateTime.Now.ToUniversalTime().ToString("yyyyMMddHHmmss") + "Z");
             return doc.OuterXml;
         }
 

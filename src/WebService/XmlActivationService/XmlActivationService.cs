@@ -75,20 +75,20 @@ namespace com.garravan.Client.WebService.XmlActivationService
                 return string.Empty;
             }
 
-            XmlDocument request = XmlUtilities.CreateXmlDocument("DecrementLicenseCounter");
+            XmlDocument request = XmlUtil.CreateDocument("DecrementLicenseCounter");
             XmlElement node = null;
 
             // Add in the query time.
-            XmlUtilities.SetChildNodeValue(ref request, "QueryTime", EncryptionKey.UtcQueryTime);
+            XmlUtil.AppendToRoot(ref request, "QueryTime", EncryptionKey.UtcQueryTime);
 
             // Add in the requests extra data.
-            node = XmlUtilities.SetChildNodeValue(ref request, "ExtraData", string.Empty);
+            node = XmlUtil.AppendToRoot(ref request, "ExtraData", string.Empty);
 
             // Add in the installation ID.
-            XmlUtilities.SetChildNodeValue(ref request, ref node, "InstallationID", this.installationID);
+            XmlUtil.AppendNewChild(ref request, ref node, "InstallationID", this.installationID);
 
             // Add in the decrement amount.
-            XmlUtilities.SetChildNodeValue(ref request, ref node, "DecrementAmount", this.decrementAmount);
+            XmlUtil.AppendNewChild(ref request, ref node, "DecrementAmount", this.decrementAmount);
 
             return request.OuterXml;
         }
@@ -104,10 +104,10 @@ namespace com.garravan.Client.WebService.XmlActivationService
                 return false;
 
             // Get the license counter
-            XmlUtilities.GetChildNodeValue(response, "LicenseCounter", ref this.licenseCounter);
+            TokenHelper.GetInt32Node(response, "LicenseCounter", ref this.licenseCounter);
 
             // Get the deactivation date
-            XmlUtilities.GetChildNodeValue(response, "DeactivationDate", ref this.deactivationDate, false);
+            TokenHelper.GetDateTimeNode(response, "DeactivationDate", ref this.deactivationDate, false);
             
             return true;
         }

@@ -90,13 +90,13 @@ namespace com.garravan.Client.WebService.XmlLicenseFileService
                 return "";
             }
 
-            XmlDocument doc = TemplateLoader.CreateXmlDocument("TopLevel");
-            ElementWriter.AddChildElement(ref doc, "AccessPassword", KeyFormatter.GetEncryptionKeyValue(EncryptionKey));
-            accessElement = ElementWriter.AddChildElement(ref doc, "Request", "");
-            XmlElementWriter.AddChildElement(ref doc, ref accessElement, "InstallationID", InstallationID);
+            XmlDocument doc = XmlUtil.CreateDocument("TopLevel");
+            XmlUtil.AppendToRoot(ref doc, "AccessPassword", KeyFormatter.GetEncryptionKeyValue(EncryptionKey));
+            accessElement = XmlUtil.AppendToRoot(ref doc, "Request", "");
+            XmlUtil.AppendNewChild(ref doc, ref accessElement, "InstallationID", InstallationID);
             if (!String.IsNullOrEmpty(ProductVersion))
-                XmlElementWriter.AddChildElement(ref doc, ref accessElement, "ProductVersion", ProductVersion);
-            XmlElementWriter.AddChildElement(ref doc, ref accessElement, "TimeStamp", DateTime.Now.ToUniversalTime().ToString("yyyyMMddHHmmss") + "Z");
+                XmlUtil.AppendNewChild(ref doc, ref accessElement, "ProductVersion", ProductVersion);
+            XmlUtil.AppendNewChild(ref doc, ref accessElement, "TimeStamp", DateTime.Now.ToUniversalTime().ToString("yyyyMMddHHmmss") + "Z");
             return doc.OuterXml;
         }
 
@@ -111,7 +111,7 @@ namespace com.garravan.Client.WebService.XmlLicenseFileService
             if (!base.ProcessResponse(ref response))
                 return false;
 
-            ElementValueReader.GetInnerTextChildElement(response, "LicenseFileContents", ref LicenseFileContentsValue);
+            TokenHelper.GetStringNode(response, "LicenseFileContents", ref LicenseFileContentsValue);
             return true;
         }
     }

@@ -103,14 +103,14 @@ namespace com.garravan.Client.WebService.XmlLicenseService
                 return string.Empty;
             }
 
-            XmlDocument doc = TemplateLoader.CreateXmlDocument("info_check");
-            XmlIntElementWriter.AddNode(ref doc, "license_id", this.LicenseID);
+            XmlDocument doc = XmlUtil.CreateDocument("info_check");
+            XmlUtil.AppendToRoot(ref doc, "license_id", this.LicenseID);
 
             if (!string.IsNullOrEmpty(this.Password))
-                ElementWriter.AddNode(ref doc, "password", this.Password);
+                XmlUtil.AppendToRoot(ref doc, "password", this.Password);
 
             if (this.ProductID > 0)
-                XmlIntElementWriter.AddNode(ref doc, "product_id", this.ProductID);
+                XmlUtil.AppendToRoot(ref doc, "product_id", this.ProductID);
 
             return doc.OuterXml;
         }
@@ -130,7 +130,7 @@ namespace com.garravan.Client.WebService.XmlLicenseService
             xml.XmlResolver = null;
             xml.LoadXml(response.OuterXml);
             WebServiceResponse = xml.DocumentElement;
-            XmlIntReader.GetInnerText(WebServiceResponse, "result_code", ref resultCode);
+            TokenHelper.GetInt32Node(WebServiceResponse, "result_code", ref resultCode);
             ResultCode = resultCode;
             if (resultCode != 0)
             {
@@ -140,65 +140,65 @@ namespace com.garravan.Client.WebService.XmlLicenseService
 
             string status = string.Empty;
 
-            ElementValueReader.GetInnerText(WebServiceResponse, "product_name", ref this.productName);
-            ElementValueReader.GetInnerText(WebServiceResponse, "latest_version", ref this.latestVersion);
-            XmlIntReader.GetInnerText(WebServiceResponse, "prod_option_id", ref this.prodOptionId);
-            ElementValueReader.GetInnerText(WebServiceResponse, "option_name", ref this.optionName);
-            XmlIntReader.GetInnerText(WebServiceResponse, "tc_fixed_value", ref this.tcFixedValue);
-            XmlDateTimeReader.GetInnerText(WebServiceResponse, "entered_date", ref this.enteredDate);
-            ElementValueReader.GetInnerText(WebServiceResponse, "status", ref status);
+            TokenHelper.GetStringNode(WebServiceResponse, "product_name", ref this.productName);
+            TokenHelper.GetStringNode(WebServiceResponse, "latest_version", ref this.latestVersion);
+            TokenHelper.GetInt32Node(WebServiceResponse, "prod_option_id", ref this.prodOptionId);
+            TokenHelper.GetStringNode(WebServiceResponse, "option_name", ref this.optionName);
+            TokenHelper.GetInt32Node(WebServiceResponse, "tc_fixed_value", ref this.tcFixedValue);
+            TokenHelper.GetDateTimeNode(WebServiceResponse, "entered_date", ref this.enteredDate);
+            TokenHelper.GetStringNode(WebServiceResponse, "status", ref status);
             this.licenseStatus = WebServiceCall.ParseSOLOServerStatus(status);
-            XmlIntReader.GetInnerText(WebServiceResponse, "product_id", ref this.productId);
-            XmlIntReader.GetInnerText(WebServiceResponse, "quantity", ref this.quantity);
-            XmlIntReader.GetInnerText(WebServiceResponse, "replaced_by", ref this.replacedBy);
-            XmlIntReader.GetInnerText(WebServiceResponse, "rem_activations", ref this.remainingActivations);
-            XmlIntReader.GetInnerText(WebServiceResponse, "rem_deactivations", ref this.remainingDeactivations);
-            XmlDateTimeReader.GetInnerText(WebServiceResponse, "download_expiration", ref this.downloadExpiration);
-            ElementValueReader.GetInnerText(WebServiceResponse, "licensee_email", ref this.licenseeEmail);
-            ElementValueReader.GetInnerText(WebServiceResponse, "licensee_name", ref this.licenseeName);
-            ElementValueReader.GetInnerText(WebServiceResponse, "seats", ref this.licenseUpdate);
-            ElementValueReader.GetInnerText(WebServiceResponse, "cur_ver", ref this.currentVersion);
-            XmlBoolReader.GetInnerText(WebServiceResponse, "test_license", ref this.isTestLicense);
-            XmlIntReader.GetInnerText(WebServiceResponse, "license_cntr", ref this.licenseCounter);
-            XmlIntReader.GetInnerText(WebServiceResponse, "invoice_no", ref this.invoiceNo);
-            XmlIntReader.GetInnerText(WebServiceResponse, "customer_id", ref this.customerId);
-            ElementValueReader.GetInnerText(WebServiceResponse, "company", ref this.company);
-            ElementValueReader.GetInnerText(WebServiceResponse, "first_name", ref this.firstName);
-            ElementValueReader.GetInnerText(WebServiceResponse, "last_name", ref this.lastName);
-            ElementValueReader.GetInnerText(WebServiceResponse, "address1", ref this.address1);
-            ElementValueReader.GetInnerText(WebServiceResponse, "address2", ref this.address2);
-            ElementValueReader.GetInnerText(WebServiceResponse, "city", ref this.city);
-            ElementValueReader.GetInnerText(WebServiceResponse, "state", ref this.stateProvince);
-            ElementValueReader.GetInnerText(WebServiceResponse, "postal_code", ref this.postalCode);
-            ElementValueReader.GetInnerText(WebServiceResponse, "country", ref this.country);
-            ElementValueReader.GetInnerText(WebServiceResponse, "email", ref this.email);
-            ElementValueReader.GetInnerText(WebServiceResponse, "phone", ref this.phone);
-            ElementValueReader.GetInnerText(WebServiceResponse, "fax", ref this.fax);
-            ElementValueReader.GetInnerText(WebServiceResponse, "udef_char1", ref this.uDefChar1);
-            ElementValueReader.GetInnerText(WebServiceResponse, "udef_char2", ref this.uDefChar2);
-            ElementValueReader.GetInnerText(WebServiceResponse, "udef_char3", ref this.uDefChar3);
-            ElementValueReader.GetInnerText(WebServiceResponse, "udef_char4", ref this.uDefChar4);
-            ElementValueReader.GetInnerText(WebServiceResponse, "udef_char5", ref this.uDefChar5);
-            ElementValueReader.GetInnerText(WebServiceResponse, "udef_char6", ref this.uDefChar6);
-            ElementValueReader.GetInnerText(WebServiceResponse, "udef_char7", ref this.uDefChar7);
-            ElementValueReader.GetInnerText(WebServiceResponse, "udef_char8", ref this.uDefChar8);
-            ElementValueReader.GetInnerText(WebServiceResponse, "udef_char9", ref this.uDefChar9);
-            ElementValueReader.GetInnerText(WebServiceResponse, "udef_char10", ref this.uDefChar10);
-            XmlIntReader.GetInnerText(WebServiceResponse, "udef_num1", ref this.uDefNum1);
-            XmlIntReader.GetInnerText(WebServiceResponse, "udef_num2", ref this.uDefNum2);
-            XmlIntReader.GetInnerText(WebServiceResponse, "udef_num3", ref this.uDefNum3);
-            XmlIntReader.GetInnerText(WebServiceResponse, "udef_num4", ref this.uDefNum4);
-            XmlIntReader.GetInnerText(WebServiceResponse, "udef_num5", ref this.uDefNum5);
-            XmlDecimalReader.GetInnerText(WebServiceResponse, "udef_float1", ref this.uDefFloat1);
-            XmlDecimalReader.GetInnerText(WebServiceResponse, "udef_float2", ref this.uDefFloat2);
-            XmlDecimalReader.GetInnerText(WebServiceResponse, "udef_float3", ref this.uDefFloat3);
-            XmlDecimalReader.GetInnerText(WebServiceResponse, "udef_float4", ref this.uDefFloat4);
-            XmlDecimalReader.GetInnerText(WebServiceResponse, "udef_float5", ref this.uDefFloat5);
-            XmlDateTimeReader.GetInnerText(WebServiceResponse, "udef_date1", ref this.uDefDate1);
-            XmlDateTimeReader.GetInnerText(WebServiceResponse, "udef_date2", ref this.uDefDate2);
-            XmlDateTimeReader.GetInnerText(WebServiceResponse, "udef_date3", ref this.uDefDate3);
-            XmlDateTimeReader.GetInnerText(WebServiceResponse, "udef_date4", ref this.uDefDate4);
-            XmlDateTimeReader.GetInnerText(WebServiceResponse, "udef_date5", ref this.uDefDate5);
+            TokenHelper.GetInt32Node(WebServiceResponse, "product_id", ref this.productId);
+            TokenHelper.GetInt32Node(WebServiceResponse, "quantity", ref this.quantity);
+            TokenHelper.GetInt32Node(WebServiceResponse, "replaced_by", ref this.replacedBy);
+            TokenHelper.GetInt32Node(WebServiceResponse, "rem_activations", ref this.remainingActivations);
+            TokenHelper.GetInt32Node(WebServiceResponse, "rem_deactivations", ref this.remainingDeactivations);
+            TokenHelper.GetDateTimeNode(WebServiceResponse, "download_expiration", ref this.downloadExpiration);
+            TokenHelper.GetStringNode(WebServiceResponse, "licensee_email", ref this.licenseeEmail);
+            TokenHelper.GetStringNode(WebServiceResponse, "licensee_name", ref this.licenseeName);
+            TokenHelper.GetStringNode(WebServiceResponse, "seats", ref this.licenseUpdate);
+            TokenHelper.GetStringNode(WebServiceResponse, "cur_ver", ref this.currentVersion);
+            TokenHelper.GetBooleanNode(WebServiceResponse, "test_license", ref this.isTestLicense);
+            TokenHelper.GetInt32Node(WebServiceResponse, "license_cntr", ref this.licenseCounter);
+            TokenHelper.GetInt32Node(WebServiceResponse, "invoice_no", ref this.invoiceNo);
+            TokenHelper.GetInt32Node(WebServiceResponse, "customer_id", ref this.customerId);
+            TokenHelper.GetStringNode(WebServiceResponse, "company", ref this.company);
+            TokenHelper.GetStringNode(WebServiceResponse, "first_name", ref this.firstName);
+            TokenHelper.GetStringNode(WebServiceResponse, "last_name", ref this.lastName);
+            TokenHelper.GetStringNode(WebServiceResponse, "address1", ref this.address1);
+            TokenHelper.GetStringNode(WebServiceResponse, "address2", ref this.address2);
+            TokenHelper.GetStringNode(WebServiceResponse, "city", ref this.city);
+            TokenHelper.GetStringNode(WebServiceResponse, "state", ref this.stateProvince);
+            TokenHelper.GetStringNode(WebServiceResponse, "postal_code", ref this.postalCode);
+            TokenHelper.GetStringNode(WebServiceResponse, "country", ref this.country);
+            TokenHelper.GetStringNode(WebServiceResponse, "email", ref this.email);
+            TokenHelper.GetStringNode(WebServiceResponse, "phone", ref this.phone);
+            TokenHelper.GetStringNode(WebServiceResponse, "fax", ref this.fax);
+            TokenHelper.GetStringNode(WebServiceResponse, "udef_char1", ref this.uDefChar1);
+            TokenHelper.GetStringNode(WebServiceResponse, "udef_char2", ref this.uDefChar2);
+            TokenHelper.GetStringNode(WebServiceResponse, "udef_char3", ref this.uDefChar3);
+            TokenHelper.GetStringNode(WebServiceResponse, "udef_char4", ref this.uDefChar4);
+            TokenHelper.GetStringNode(WebServiceResponse, "udef_char5", ref this.uDefChar5);
+            TokenHelper.GetStringNode(WebServiceResponse, "udef_char6", ref this.uDefChar6);
+            TokenHelper.GetStringNode(WebServiceResponse, "udef_char7", ref this.uDefChar7);
+            TokenHelper.GetStringNode(WebServiceResponse, "udef_char8", ref this.uDefChar8);
+            TokenHelper.GetStringNode(WebServiceResponse, "udef_char9", ref this.uDefChar9);
+            TokenHelper.GetStringNode(WebServiceResponse, "udef_char10", ref this.uDefChar10);
+            TokenHelper.GetInt32Node(WebServiceResponse, "udef_num1", ref this.uDefNum1);
+            TokenHelper.GetInt32Node(WebServiceResponse, "udef_num2", ref this.uDefNum2);
+            TokenHelper.GetInt32Node(WebServiceResponse, "udef_num3", ref this.uDefNum3);
+            TokenHelper.GetInt32Node(WebServiceResponse, "udef_num4", ref this.uDefNum4);
+            TokenHelper.GetInt32Node(WebServiceResponse, "udef_num5", ref this.uDefNum5);
+            TokenHelper.GetDecimalNode(WebServiceResponse, "udef_float1", ref this.uDefFloat1);
+            TokenHelper.GetDecimalNode(WebServiceResponse, "udef_float2", ref this.uDefFloat2);
+            TokenHelper.GetDecimalNode(WebServiceResponse, "udef_float3", ref this.uDefFloat3);
+            TokenHelper.GetDecimalNode(WebServiceResponse, "udef_float4", ref this.uDefFloat4);
+            TokenHelper.GetDecimalNode(WebServiceResponse, "udef_float5", ref this.uDefFloat5);
+            TokenHelper.GetDateTimeNode(WebServiceResponse, "udef_date1", ref this.uDefDate1);
+            TokenHelper.GetDateTimeNode(WebServiceResponse, "udef_date2", ref this.uDefDate2);
+            TokenHelper.GetDateTimeNode(WebServiceResponse, "udef_date3", ref this.uDefDate3);
+            TokenHelper.GetDateTimeNode(WebServiceResponse, "udef_date4", ref this.uDefDate4);
+            TokenHelper.GetDateTimeNode(WebServiceResponse, "udef_date5", ref this.uDefDate5);
 
             return true;
         }

@@ -100,70 +100,70 @@ namespace com.garravan.Client.WebService.XmlLicenseService
                 return string.Empty;
             }
 
-            XmlDocument doc = TemplateLoader.CreateXmlDocument("register");
+            XmlDocument doc = XmlUtil.CreateDocument("register");
 
             if (this.LicenseID > 0)
-                XmlIntElementWriter.AddNode(ref doc, "license_id", this.LicenseID);
+                XmlUtil.AppendToRoot(ref doc, "license_id", this.LicenseID);
 
             if (!string.IsNullOrEmpty(this.Password))
-                ElementWriter.AddNode(ref doc, "password", this.Password);
+                XmlUtil.AppendToRoot(ref doc, "password", this.Password);
 
             if (!string.IsNullOrEmpty(this.SerialNumber))
-                ElementWriter.AddNode(ref doc, "serial_num", this.SerialNumber);
+                XmlUtil.AppendToRoot(ref doc, "serial_num", this.SerialNumber);
 
             if (this.ProductID > 0)
-                XmlIntElementWriter.AddNode(ref doc, "product_id", this.ProductID);
+                XmlUtil.AppendToRoot(ref doc, "product_id", this.ProductID);
 
             if (!string.IsNullOrEmpty(this.Company))
-                ElementWriter.AddNode(ref doc, "company", this.Company);
+                XmlUtil.AppendToRoot(ref doc, "company", this.Company);
 
             if (!string.IsNullOrEmpty(this.FirstName))
-                ElementWriter.AddNode(ref doc, "first_name", this.FirstName);
+                XmlUtil.AppendToRoot(ref doc, "first_name", this.FirstName);
 
             if (!string.IsNullOrEmpty(this.LastName))
-                ElementWriter.AddNode(ref doc, "last_name", this.LastName);
+                XmlUtil.AppendToRoot(ref doc, "last_name", this.LastName);
 
             if (!string.IsNullOrEmpty(this.Address1))
-                ElementWriter.AddNode(ref doc, "address1", this.Address1);
+                XmlUtil.AppendToRoot(ref doc, "address1", this.Address1);
 
             if (!string.IsNullOrEmpty(this.Address2))
-                ElementWriter.AddNode(ref doc, "address2", this.Address2);
+                XmlUtil.AppendToRoot(ref doc, "address2", this.Address2);
 
             if (!string.IsNullOrEmpty(this.City))
-                ElementWriter.AddNode(ref doc, "city", this.City);
+                XmlUtil.AppendToRoot(ref doc, "city", this.City);
 
             if (!string.IsNullOrEmpty(this.StateProvince))
-                ElementWriter.AddNode(ref doc, "state", this.StateProvince);
+                XmlUtil.AppendToRoot(ref doc, "state", this.StateProvince);
 
             if (!string.IsNullOrEmpty(this.PostalCode))
-                ElementWriter.AddNode(ref doc, "postal_code", this.PostalCode);
+                XmlUtil.AppendToRoot(ref doc, "postal_code", this.PostalCode);
 
             if (!string.IsNullOrEmpty(this.Country))
-                ElementWriter.AddNode(ref doc, "country", this.Country);
+                XmlUtil.AppendToRoot(ref doc, "country", this.Country);
 
             if (!string.IsNullOrEmpty(this.Phone))
-                ElementWriter.AddNode(ref doc, "phone", this.Phone);
+                XmlUtil.AppendToRoot(ref doc, "phone", this.Phone);
 
             if (!string.IsNullOrEmpty(this.Fax))
-                ElementWriter.AddNode(ref doc, "fax", this.Fax);
+                XmlUtil.AppendToRoot(ref doc, "fax", this.Fax);
 
             if (!string.IsNullOrEmpty(this.Email))
-                ElementWriter.AddNode(ref doc, "email", this.Email);
+                XmlUtil.AppendToRoot(ref doc, "email", this.Email);
 
             if (!string.IsNullOrEmpty(this.Notes))
-                ElementWriter.AddNode(ref doc, "notes", this.Notes);
+                XmlUtil.AppendToRoot(ref doc, "notes", this.Notes);
 
             if (!string.IsNullOrEmpty(this.LicenseeEmail))
-                ElementWriter.AddNode(ref doc, "licensee_email", this.LicenseeEmail);
+                XmlUtil.AppendToRoot(ref doc, "licensee_email", this.LicenseeEmail);
 
             if (!string.IsNullOrEmpty(this.LicenseeName))
-                ElementWriter.AddNode(ref doc, "licensee_name", this.LicenseeName);
+                XmlUtil.AppendToRoot(ref doc, "licensee_name", this.LicenseeName);
 
             if (!string.IsNullOrEmpty(this.EuropeanUnionVATNumber))
-                ElementWriter.AddNode(ref doc, "eu_vat", this.EuropeanUnionVATNumber);
+                XmlUtil.AppendToRoot(ref doc, "eu_vat", this.EuropeanUnionVATNumber);
 
             if (!string.IsNullOrEmpty(this.NewPassword))
-                ElementWriter.AddNode(ref doc, "new_password", this.NewPassword);
+                XmlUtil.AppendToRoot(ref doc, "new_password", this.NewPassword);
 
             return doc.OuterXml;
         }
@@ -183,7 +183,7 @@ namespace com.garravan.Client.WebService.XmlLicenseService
             xml.XmlResolver = null;
             xml.LoadXml(response.OuterXml);
             WebServiceResponse = xml.DocumentElement;
-            XmlIntReader.GetInnerText(WebServiceResponse, "result_code", ref resultCode);
+            TokenHelper.GetInt32Node(WebServiceResponse, "result_code", ref resultCode);
             ResultCode = resultCode;
             if (resultCode != 0)
             {
@@ -191,7 +191,7 @@ namespace com.garravan.Client.WebService.XmlLicenseService
                 return false;
             }
 
-            XmlIntReader.GetInnerText(WebServiceResponse, "customer_id", ref this.customerId);
+            TokenHelper.GetInt32Node(WebServiceResponse, "customer_id", ref this.customerId);
 
             return true;
         }

@@ -37,23 +37,23 @@ namespace com.garravan.Client.WebService.XmlLicenseService
                 base.LastError = new LicenseError(LookupTables.GetInt(10));
                 return "";
             }
-            XmlDocument document = TemplateLoader.LoadTemplate(StringResources.LookupString(45128));
+            XmlDocument document = XmlUtil.CreateDocument(StringResources.LookupString(45128));
             if (this.LicenseID > 0)
             {
-                XmlIntElementWriter.AddElement(ref document, StringResources.LookupString(45238), this.LicenseID);
+                XmlUtil.AppendToRoot(ref document, StringResources.LookupString(45238), this.LicenseID);
             }
             if (!string.IsNullOrEmpty(this.Password))
             {
-                ElementWriter.AddElement(ref document, StringResources.LookupString(45216), this.Password);
+                XmlUtil.AppendToRoot(ref document, StringResources.LookupString(45216), this.Password);
             }
             if (this.ProductID > 0)
             {
-                XmlIntElementWriter.AddElement(ref document, StringResources.LookupString(45209), this.ProductID);
+                XmlUtil.AppendToRoot(ref document, StringResources.LookupString(45209), this.ProductID);
             }
-            ElementWriter.AddElement(ref document, StringResources.LookupString(45203), this.ProductUpdateName);
-            ElementWriter.AddElement(ref document, StringResources.LookupString(45199), this.LanguageCode);
-            ElementWriter.AddElement(ref document, StringResources.LookupString(45308), this.VerifyLicenseExpirationDate.ToString());
-            ElementWriter.AddElement(ref document, StringResources.LookupString(45291), this.CurrentVersion);
+            XmlUtil.AppendToRoot(ref document, StringResources.LookupString(45203), this.ProductUpdateName);
+            XmlUtil.AppendToRoot(ref document, StringResources.LookupString(45199), this.LanguageCode);
+            XmlUtil.AppendToRoot(ref document, StringResources.LookupString(45308), this.VerifyLicenseExpirationDate.ToString());
+            XmlUtil.AppendToRoot(ref document, StringResources.LookupString(45291), this.CurrentVersion);
             return document.OuterXml;
         }
 
@@ -68,7 +68,7 @@ namespace com.garravan.Client.WebService.XmlLicenseService
             document.LoadXml(response.OuterXml);
             base.WebServiceResponse = document.DocumentElement;
             int resultCode = 0;
-            XmlIntReader.ReadInt(base.WebServiceResponse, StringResources.LookupString(45438), ref resultCode);
+            TokenHelper.GetInt32Node(base.WebServiceResponse, StringResources.LookupString(45438), ref resultCode);
             base.ResultCode = resultCode;
             if (resultCode != 0)
             {
@@ -76,20 +76,20 @@ namespace com.garravan.Client.WebService.XmlLicenseService
                 return false;
             }
             string status = "";
-            ElementValueReader.ReadValue(base.WebServiceResponse, StringResources.LookupString(45442), ref status);
+            TokenHelper.GetStringNode(base.WebServiceResponse, StringResources.LookupString(45442), ref status);
             this.m_LicenseStatus = WebServiceCall.ParseSOLOServerStatus(status);
             string action = "";
-            ElementValueReader.ReadValue(base.WebServiceResponse, StringResources.LookupString(45474), ref action);
+            TokenHelper.GetStringNode(base.WebServiceResponse, StringResources.LookupString(45474), ref action);
             this.m_ActionToTake = ParseUpdateAction(action);
             string downloadUrl = "";
-            ElementValueReader.ReadValue(base.WebServiceResponse, StringResources.LookupString(45618), ref downloadUrl);
+            TokenHelper.GetStringNode(base.WebServiceResponse, StringResources.LookupString(45618), ref downloadUrl);
             this.m_DownloadUrl = new UpdateCheckDownloadUrl(downloadUrl);
-            XmlIntReader.ReadInt(base.WebServiceResponse, StringResources.LookupString(45551), ref this.m_ReplacedBy);
-            ElementValueReader.ReadValue(base.WebServiceResponse, StringResources.LookupString(45522), ref this.m_LicenseUpdate);
-            ElementValueReader.ReadValue(base.WebServiceResponse, StringResources.LookupString(45530), ref this.m_InformationUrl);
-            ElementValueReader.ReadValue(base.WebServiceResponse, StringResources.LookupString(45504), ref this.m_LatestVersion);
+            TokenHelper.GetInt32Node(base.WebServiceResponse, StringResources.LookupString(45551), ref this.m_ReplacedBy);
+            TokenHelper.GetStringNode(base.WebServiceResponse, StringResources.LookupString(45522), ref this.m_LicenseUpdate);
+            TokenHelper.GetStringNode(base.WebServiceResponse, StringResources.LookupString(45530), ref this.m_InformationUrl);
+            TokenHelper.GetStringNode(base.WebServiceResponse, StringResources.LookupString(45504), ref this.m_LatestVersion);
             TokenHelper.GetDateTimeNode(base.WebServiceResponse, StringResources.LookupString(45607), ref this.m_ReleaseDate);
-            ElementValueReader.ReadValue(base.WebServiceResponse, StringResources.LookupString(45610), ref this.m_ShortMessage);
+            TokenHelper.GetStringNode(base.WebServiceResponse, StringResources.LookupString(45610), ref this.m_ShortMessage);
             return true;
         }
 

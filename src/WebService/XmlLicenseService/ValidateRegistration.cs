@@ -57,22 +57,22 @@ namespace com.garravan.Client.WebService.XmlLicenseService
                 base.LastError = new LicenseError(LookupTables.GetInt(10));
                 return string.Empty;
             }
-            XmlDocument document = TemplateLoader.LoadTemplate(StringResources.LookupString(46141));
+            XmlDocument document = XmlUtil.CreateDocument(StringResources.LookupString(46141));
             if (this.LicenseID > 0)
             {
-                XmlIntElementWriter.AddElement(ref document, StringResources.LookupString(46114), this.LicenseID);
+                XmlUtil.AppendToRoot(ref document, StringResources.LookupString(46114), this.LicenseID);
             }
             if (!string.IsNullOrEmpty(this.Password))
             {
-                ElementWriter.AddElement(ref document, StringResources.LookupString(46108), this.Password);
+                XmlUtil.AppendToRoot(ref document, StringResources.LookupString(46108), this.Password);
             }
             if (!string.IsNullOrEmpty(this.SerialNumber))
             {
-                ElementWriter.AddElement(ref document, StringResources.LookupString(46101), this.SerialNumber);
+                XmlUtil.AppendToRoot(ref document, StringResources.LookupString(46101), this.SerialNumber);
             }
             if (this.ProductID > 0)
             {
-                XmlIntElementWriter.AddElement(ref document, StringResources.LookupString(46082), this.ProductID);
+                XmlUtil.AppendToRoot(ref document, StringResources.LookupString(46082), this.ProductID);
             }
             return document.OuterXml;
         }
@@ -88,32 +88,32 @@ namespace com.garravan.Client.WebService.XmlLicenseService
             document.LoadXml(response.OuterXml);
             base.WebServiceResponse = document.DocumentElement;
             int resultCode = 0;
-            XmlIntReader.ReadInt(base.WebServiceResponse, StringResources.LookupString(46204), ref resultCode);
+            TokenHelper.GetInt32Node(base.WebServiceResponse, StringResources.LookupString(46204), ref resultCode);
             base.ResultCode = resultCode;
             if (resultCode != 0)
             {
                 base.LastError = new LicenseError(LookupTables.GetInt(11), resultCode, new Exception(StringResources.LookupString(46199) + resultCode.ToString()));
                 return false;
             }
-            XmlIntReader.ReadInt(base.WebServiceResponse, StringResources.LookupString(46163), ref this.m_CustomerID);
-            ElementValueReader.ReadValue(base.WebServiceResponse, StringResources.LookupString(46288), ref this.m_Company);
-            ElementValueReader.ReadValue(base.WebServiceResponse, StringResources.LookupString(46482), ref this.m_FirstName);
-            ElementValueReader.ReadValue(base.WebServiceResponse, StringResources.LookupString(46158), ref this.m_LastName);
-            ElementValueReader.ReadValue(base.WebServiceResponse, StringResources.LookupString(46369), ref this.m_Address1);
-            ElementValueReader.ReadValue(base.WebServiceResponse, StringResources.LookupString(46463), ref this.m_Address2);
-            ElementValueReader.ReadValue(base.WebServiceResponse, StringResources.LookupString(46252), ref this.m_City);
-            ElementValueReader.ReadValue(base.WebServiceResponse, StringResources.LookupString(46284), ref this.m_StateProvince);
-            ElementValueReader.ReadValue(base.WebServiceResponse, StringResources.LookupString(46267), ref this.m_PostalCode);
-            ElementValueReader.ReadValue(base.WebServiceResponse, StringResources.LookupString(46437), ref this.m_Country);
-            ElementValueReader.ReadValue(base.WebServiceResponse, StringResources.LookupString(46476), ref this.m_Email);
-            ElementValueReader.ReadValue(base.WebServiceResponse, StringResources.LookupString(46305), ref this.m_Phone);
-            ElementValueReader.ReadValue(base.WebServiceResponse, StringResources.LookupString(46151), ref this.m_Fax);
-            ElementValueReader.ReadValue(base.WebServiceResponse, StringResources.LookupString(46262), ref this.m_Notes);
-            ElementValueReader.ReadValue(base.WebServiceResponse, StringResources.LookupString(46344), ref this.m_EuropeanUnionVATNumber);
-            ElementValueReader.ReadValue(base.WebServiceResponse, StringResources.LookupString(46362), ref this.m_LicenseeEmail);
-            ElementValueReader.ReadValue(base.WebServiceResponse, StringResources.LookupString(46440), ref this.m_LicenseeName);
-            XmlIntReader.ReadInt(base.WebServiceResponse, StringResources.LookupString(46391), ref this.m_ProductID);
-            XmlIntReader.ReadInt(base.WebServiceResponse, StringResources.LookupString(46394), ref this.m_ProdOptionID);
+            TokenHelper.GetInt32Node(base.WebServiceResponse, StringResources.LookupString(46163), ref this.m_CustomerID);
+            TokenHelper.GetStringNode(base.WebServiceResponse, StringResources.LookupString(46288), ref this.m_Company);
+            TokenHelper.GetStringNode(base.WebServiceResponse, StringResources.LookupString(46482), ref this.m_FirstName);
+            TokenHelper.GetStringNode(base.WebServiceResponse, StringResources.LookupString(46158), ref this.m_LastName);
+            TokenHelper.GetStringNode(base.WebServiceResponse, StringResources.LookupString(46369), ref this.m_Address1);
+            TokenHelper.GetStringNode(base.WebServiceResponse, StringResources.LookupString(46463), ref this.m_Address2);
+            TokenHelper.GetStringNode(base.WebServiceResponse, StringResources.LookupString(46252), ref this.m_City);
+            TokenHelper.GetStringNode(base.WebServiceResponse, StringResources.LookupString(46284), ref this.m_StateProvince);
+            TokenHelper.GetStringNode(base.WebServiceResponse, StringResources.LookupString(46267), ref this.m_PostalCode);
+            TokenHelper.GetStringNode(base.WebServiceResponse, StringResources.LookupString(46437), ref this.m_Country);
+            TokenHelper.GetStringNode(base.WebServiceResponse, StringResources.LookupString(46476), ref this.m_Email);
+            TokenHelper.GetStringNode(base.WebServiceResponse, StringResources.LookupString(46305), ref this.m_Phone);
+            TokenHelper.GetStringNode(base.WebServiceResponse, StringResources.LookupString(46151), ref this.m_Fax);
+            TokenHelper.GetStringNode(base.WebServiceResponse, StringResources.LookupString(46262), ref this.m_Notes);
+            TokenHelper.GetStringNode(base.WebServiceResponse, StringResources.LookupString(46344), ref this.m_EuropeanUnionVATNumber);
+            TokenHelper.GetStringNode(base.WebServiceResponse, StringResources.LookupString(46362), ref this.m_LicenseeEmail);
+            TokenHelper.GetStringNode(base.WebServiceResponse, StringResources.LookupString(46440), ref this.m_LicenseeName);
+            TokenHelper.GetInt32Node(base.WebServiceResponse, StringResources.LookupString(46391), ref this.m_ProductID);
+            TokenHelper.GetInt32Node(base.WebServiceResponse, StringResources.LookupString(46394), ref this.m_ProdOptionID);
             return true;
         }
 

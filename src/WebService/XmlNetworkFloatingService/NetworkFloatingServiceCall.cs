@@ -119,21 +119,21 @@ namespace com.garravan.Client.WebService.XmlNetworkFloatingService
                 command = document.CreateElement("Command");
                 document.DocumentElement.AppendChild(command);
 
-                XMLHelper.addElementToDocument(ref document, ref command, "RequestTime", DateTime.Now.ToUniversalTime().ToString(StringResources.LookupString(36482)) + "Z");
+                XmlUtil.AppendNewChild(ref document, ref command, "RequestTime", DateTime.Now.ToUniversalTime().ToString(StringResources.LookupString(36482)) + "Z");
 
                 if (m_CallType == NetworkFloatingServiceCallType.OpenSession)
                 {
                     XmlUtil.AppendNewChild(ref document, ref command, "LicenseID", LicenseID);
-                    XMLHelper.addElementToDocument(ref document, ref command, "Password", Password);
+                    XmlUtil.AppendNewChild(ref document, ref command, "Password", Password);
 
                     if (false == String.IsNullOrEmpty(ComputerName))
                     {
-                        XMLHelper.addElementToDocument(ref document, ref command, "ComputerName", ComputerName);
+                        XmlUtil.AppendNewChild(ref document, ref command, "ComputerName", ComputerName);
                     }
                 }
                 else
                 { // The open session call is the only call that doesn't supply a session id.
-                    XMLHelper.addElementToDocument(ref document, ref command, "SessionID", SessionID);
+                    XmlUtil.AppendNewChild(ref document, ref command, "SessionID", SessionID);
 
                     if (NetworkFloatingServiceCallType.CheckoutSession == m_CallType)
                     {
@@ -144,12 +144,12 @@ namespace com.garravan.Client.WebService.XmlNetworkFloatingService
                     {
                         if (NetworkFloatingServiceCallType.CloseSession != m_CallType && false == String.IsNullOrEmpty(CertificatePath) && AlwaysIncludeCertificatePath)
                         {
-                            XMLHelper.addElementToDocument(ref document, ref command, "CertificatePath", CertificatePath);
+                            XmlUtil.AppendNewChild(ref document, ref command, "CertificatePath", CertificatePath);
                         }
                     }
                     else
                     {
-                        XMLHelper.addElementToDocument(ref document, ref command, "CertificatePath", CertificatePath);
+                        XmlUtil.AppendNewChild(ref document, ref command, "CertificatePath", CertificatePath);
                     }
                 }
 
