@@ -23,9 +23,9 @@ internal class AesSymmetricCipher : SymmetricCryptoBase
 
     internal AesSymmetricCipher(
             byte[] initVector, byte[] key
-        ) : base(PopulateSymmetricTransform(initVector, key)) { }
+        ) : base(CreateProvider(initVector, key)) { }
 
-    private static AesCryptoServiceProvider PopulateSymmetricTransform(byte[] initVector, byte[] key)
+    private static AesCryptoServiceProvider CreateProvider(byte[] initVector, byte[] key)
     {
         AesCryptoServiceProvider provider = new AesCryptoServiceProvider();
         provider.IV = initVector;

@@ -2,11 +2,11 @@ using System;
 
 internal class ErrorInfo : com.garravan.Client.WebService.CallWebServiceResult
 {
-    internal ErrorInfo(bool isError, Exception error, string message) : base(isError, error, message)
+    internal ErrorInfo(bool isSuccess, Exception error, string xmlResponse) : base(isSuccess, error, xmlResponse)
     {
-        this.IsError = isError;
+        this.IsError = isSuccess;
         this.Error = error;
-        this.Message = message;
+        this.Message = xmlResponse;
     }
 
     bool _isError;

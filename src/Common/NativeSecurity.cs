@@ -37,23 +37,23 @@ internal class NativeSecurity
     /// <param name="serviceName">Name of the service.</param>
     public static void ApplySecurityDescriptor(string serviceName)
     {
-        if (ConvertStringSecurityDescriptorToSecurityDescriptor(StringResources.LookupString(37409), 1u, out var SecurityDescriptor, System.IntPtr.Zero) != 0)
+        if (ConvertStringSecurityDescriptorToSecurityDescriptor(StringResources.LookupString(37409), 1u, out var securityDescriptor, System.IntPtr.Zero) != 0)
         {
             try
             {
-                if (!GetSecurityDescriptorDacl(SecurityDescriptor, out bool daclPresent, out System.IntPtr Dacl, out bool daclDefaulted))
+                if (!GetSecurityDescriptorDacl(securityDescriptor, out bool daclPresent, out System.IntPtr dacl, out bool daclDefaulted))
                 {
                     throw new Win32Exception(Marshal.GetLastWin32Error());
                 }
-                uint num = SetNamedSecurityInfo(serviceName, SecurityObjectType.Service, SecurityInformation.Dacl, System.IntPtr.Zero, System.IntPtr.Zero, Dacl, System.IntPtr.Zero);
-                if (num != 0)
+                uint error = SetNamedSecurityInfo(serviceName, SecurityObjectType.Service, SecurityInformation.Dacl, System.IntPtr.Zero, System.IntPtr.Zero, dacl, System.IntPtr.Zero);
+                if (error != 0)
                 {
-                    throw new Win32Exception((int)num);
+                    throw new Win32Exception((int)error);
                 }
             }
             finally
             {
-                LocalFree(SecurityDescriptor);
+                LocalFree(securityDescriptor);
             }
             return;
         }
@@ -64,7 +64,7 @@ internal class NativeSecurity
     private static extern uint SetNamedSecurityInfo(string objectName, SecurityObjectType objectType, SecurityInformation securityInfo, System.IntPtr psidOwner, System.IntPtr psidGroup, System.IntPtr pDacl, System.IntPtr pSacl);
 
     [DllImport("advapi32.dll", CharSet = CharSet.Auto, SetLastError = true)]
-    private static extern int ConvertStringSecurityDescriptorToSecurityDescriptor(string strSD, uint dwRevisionv, out System.IntPtr securityDescriptor, System.IntPtr securityDescriptorSize);
+    private static extern int ConvertStringSecurityDescriptorToSecurityDescriptor(string strSD, uint dwRevision, out System.IntPtr securityDescriptor, System.IntPtr securityDescriptorSize);
 
     [DllImport("advapi32.dll", SetLastError = true)]
     private static extern bool GetSecurityDescriptorDacl(System.IntPtr pSecurityDescriptor, out bool bDaclPresent, out System.IntPtr pDacl, out bool bDaclDefaulted);

@@ -24,7 +24,7 @@ internal static class PlatformInfo
     internal static InfoRequest PlatformKind
     {
         get {
-            _ResolveMonoExists();
+            DetectMono();
             if (_currentPlatform == null)
             {
                 PlatformID platId = Environment.OSVersion.Platform;
@@ -32,7 +32,7 @@ internal static class PlatformInfo
                 switch (platId)
                 {
                     case PlatformID.Unix:
-                        _currentPlatform = _DetectPlatform();
+                        _currentPlatform = DetectUnixPlatform();
                         break;
                     case PlatformID.MacOSX:
                         _currentPlatform = (InfoRequest)LookupTables.GetInt(2);
@@ -52,12 +52,12 @@ internal static class PlatformInfo
         }
     }
 
-    internal static bool HasRuntime
+    internal static bool IsMono
     {
         get
         {
             if (_isMono == null)
-                _ResolveMonoExists();
+                DetectMono();
 
             return _isMono.Value;
         }
@@ -67,11 +67,11 @@ internal static class PlatformInfo
     {
         get
         {
-            if (!HasRuntime)
+            if (!IsMono)
                 return null;
 
             if (_monoVersion == null)
-                _ResolveMonoExists();
+                DetectMono();
 
             return _monoVersion;
         }
@@ -81,7 +81,7 @@ internal static class PlatformInfo
     {
         get
         {
-            if (!HasRuntime)
+            if (!IsMono)
                 return "";
 
             return _versionString;
@@ -112,7 +112,7 @@ internal static class PlatformInfo
 
     internal static bool IsAtLeast(Version version)
     {
-        if (HasRuntime && _monoVersion != null)
+        if (IsMono && _monoVersion != null)
             return _monoVersion >= version;
 
         return false;
@@ -134,7 +134,7 @@ internal static class PlatformInfo
             throw new PlatformNotSupportedException();
     }
 
-    static InfoRequest _DetectPlatform()
+    static InfoRequest DetectUnixPlatform()
     {
         ProcessRunner runner = new ProcessRunner
         {
@@ -160,21 +160,21 @@ internal static class PlatformInfo
         return (InfoRequest)LookupTables.GetInt(7);
     }
 
-    static void _ResolveMonoExists()
+    static void DetectMono()
     {
         _versionString = StringResources.LookupString(41510);
 
-        Type t = Type.GetType(StringResources.LookupString(41487));
+        Type monoRuntime = Type.GetType(StringResources.LookupString(41487));
 
-        _isMono = t != null;
+        _isMono = monoRuntime != null;
 
-        if (t != null)
+        if (monoRuntime != null)
         {
-            MethodInfo mi_GetDisplayName = t.GetMethod(StringResources.LookupString(41577), (BindingFlags)LookupTables.GetInt(69));
+            MethodInfo getDisplayName = monoRuntime.GetMethod(StringResources.LookupString(41577), (BindingFlags)LookupTables.GetInt(69));
 
-            if (mi_GetDisplayName != null)
+            if (getDisplayName != null)
             {
-                _versionString = (string) mi_GetDisplayName.Invoke(null, null);
+                _versionString = (string) getDisplayName.Invoke(null, null);
 
                 try
                 {

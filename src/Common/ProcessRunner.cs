@@ -13,7 +13,7 @@ class ProcessRunner
     private int _timeout;
     private string _arguments = "";
     private string _fileName = "";
-    private List<string> _validPaths = new List<string>();
+    private List<string> _searchPaths = new List<string>();
     private string _output = "";
     private string _error = "";
 
@@ -33,8 +33,8 @@ class ProcessRunner
 
     internal List<string> SearchPaths
     {
-        get { return _validPaths; }
-        set { _validPaths = value; }
+        get { return _searchPaths; }
+        set { _searchPaths = value; }
     }
 
     /// <summary>
@@ -61,7 +61,7 @@ class ProcessRunner
     }
 
     /// <summary>
-    /// Gets the standard error as a result running the process.
+    /// Gets the standard error as a result of running the process.
     /// </summary>
     internal string Error
     {

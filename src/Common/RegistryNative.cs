@@ -4,33 +4,33 @@ using com.garravan.Client.Utils;
 
 internal static class RegistryNative
 {
-    internal const uint QueryValueAccess = (uint)1;
+    internal const uint QueryValueAccess = 1;
 
-    internal const uint Wow64Access64 = (uint)256;
+    internal const uint Wow64Access64 = 256;
 
-    internal const uint Wow64Access32 = (uint)512;
+    internal const uint Wow64Access32 = 512;
 
-    internal const uint NoOptions = (uint)0;
+    internal const uint NoOptions = 0;
 
-    internal const uint ErrorMoreData = (uint)234;
+    internal const uint ErrorMoreData = 234;
 
-    internal const uint RegSz = (uint)1;
+    internal const uint RegSz = 1;
 
-    internal const uint RegDword = (uint)4;
+    internal const uint RegDword = 4;
 
-    internal const uint RegQword = (uint)11;
+    internal const uint RegQword = 11;
 
-    internal const uint RegMultiSz = (uint)7;
+    internal const uint RegMultiSz = 7;
 
-    internal const uint RegBinary = (uint)3;
+    internal const uint RegBinary = 3;
 
-    internal const uint RegExpandSz = (uint)2;
+    internal const uint RegExpandSz = 2;
 
-    internal const uint ReadAccess = (uint)131097;
+    internal const uint ReadAccess = 131097;
 
-    internal const uint WriteAccess = (uint)131078;
+    internal const uint WriteAccess = 131078;
 
-    internal const uint AllAccess = (uint)983103;
+    internal const uint AllAccess = 983103;
 
     [System.Runtime.InteropServices.DllImport("kernel32.dll", EntryPoint = "GetVolumeInformation", CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
     internal static extern int GetVolumeInformation(string lpRootPathName, System.Text.StringBuilder lpVolumeNameBuffer, uint nVolumeNameSize, ref uint lpVolumeSerialNumber, ref uint lpMaximumComponentLength, ref uint lpFileSystemFlags, System.Text.StringBuilder lpFileSystemNameBuffer, uint nFileSystemNameSize);
@@ -82,14 +82,14 @@ internal static class RegistryNative
             {
                 return false;
             }
-            System.Text.StringBuilder text = new System.Text.StringBuilder((int)bufferSize);
+            System.Text.StringBuilder buffer = new System.Text.StringBuilder((int)bufferSize);
             uint dataSize = bufferSize;
-            uint num2 = 0u;
-            if (RegQueryValueEx(key, valueName, 0u, out num2, text, ref dataSize) != 0)
+            uint valueType = 0u;
+            if (RegQueryValueEx(key, valueName, 0u, out valueType, buffer, ref dataSize) != 0)
             {
                 return false;
             }
-            data = text.ToString();
+            data = buffer.ToString();
         }
         catch
         {
@@ -108,18 +108,18 @@ internal static class RegistryNative
     internal static bool TryWriteValue(RegistryHive2 view, string subKeyName, string valueName, string data)
     {
         System.UIntPtr key = System.UIntPtr.Zero;
-        bool flag = System.Environment.Is64BitOperatingSystem;
-        bool flag2 = System.Environment.Is64BitProcess == false;
-        uint num = AllAccess;
-        if (flag && flag2)
+        bool is64BitOs = System.Environment.Is64BitOperatingSystem;
+        bool is32BitProcess = System.Environment.Is64BitProcess == false;
+        uint access = AllAccess;
+        if (is64BitOs && is32BitProcess)
         {
-            num |= Wow64Access64;
+            access |= Wow64Access64;
         }
         if (!(subKeyName == string.Empty) && !(valueName == string.Empty))
         {
             try
             {
-                if (RegCreateKeyEx((view == RegistryHive2.CurrentUser) ? CurrentUserKey : LocalMachineKey, subKeyName, 0u, null, 0u, num, System.IntPtr.Zero, out key, out _) != 0)
+                if (RegCreateKeyEx((view == RegistryHive2.CurrentUser) ? CurrentUserKey : LocalMachineKey, subKeyName, 0u, null, 0u, access, System.IntPtr.Zero, out key, out _) != 0)
                 {
                     return false;
                 }
@@ -148,18 +148,18 @@ internal static class RegistryNative
     internal static bool TryDeleteValue(RegistryHive2 view, string subKeyName, string valueName)
     {
         System.UIntPtr key = System.UIntPtr.Zero;
-        bool flag = System.Environment.Is64BitOperatingSystem;
-        bool flag2 = !System.Environment.Is64BitProcess;
-        uint num = AllAccess;
-        if (flag && flag2)
+        bool is64BitOs = System.Environment.Is64BitOperatingSystem;
+        bool is32BitProcess = !System.Environment.Is64BitProcess;
+        uint access = AllAccess;
+        if (is64BitOs && is32BitProcess)
         {
-            num |= Wow64Access64;
+            access |= Wow64Access64;
         }
         if (!(subKeyName == string.Empty))
         {
             try
             {
-                if (RegOpenKeyEx((view == RegistryHive2.CurrentUser) ? CurrentUserKey : LocalMachineKey, subKeyName, 0u, num, out key) != 0)
+                if (RegOpenKeyEx((view == RegistryHive2.CurrentUser) ? CurrentUserKey : LocalMachineKey, subKeyName, 0u, access, out key) != 0)
                 {
                     return false;
                 }
@@ -197,14 +197,14 @@ internal static class RegistryNative
             {
                 return false;
             }
-            System.Text.StringBuilder text = new System.Text.StringBuilder((int)bufferSize);
+            System.Text.StringBuilder buffer = new System.Text.StringBuilder((int)bufferSize);
             uint dataSize = bufferSize;
-            uint num = 0u;
-            if (RegQueryValueEx(key, valueName, 0u, out num, text, ref dataSize) != 0)
+            uint valueType = 0u;
+            if (RegQueryValueEx(key, valueName, 0u, out valueType, buffer, ref dataSize) != 0)
             {
                 return false;
             }
-            data = text.ToString();
+            data = buffer.ToString();
         }
         catch
         {

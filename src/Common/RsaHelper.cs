@@ -16,8 +16,6 @@ internal class RsaHelper : IDisposable {
         Decrypt = 1,
     }
 
-    // Minimum padding is 11
-    // For OAEP SHA-1, minimum padding is 2 + 2 * hLen = 42
     internal enum KeyStoreLocation {
         LocalMachine = 1,
         CurrentUser = 2,
@@ -27,6 +25,8 @@ internal class RsaHelper : IDisposable {
     private bool useOaep;
     private KeyStoreLocation keyStore;
     private System.Text.Encoding encoding;
+    // Minimum padding is 11
+    // For OAEP SHA-1, minimum padding is 2 + 2 * hLen = 42
     internal const int PkcsPaddingOverhead = 11;
     internal const int OaepPaddingOverhead = 42;
     internal const int KeySize1024 = 1024;
@@ -215,13 +215,13 @@ internal class RsaHelper : IDisposable {
 
     internal void SignXmlDocument(ref System.Xml.XmlDocument document) {
         System.Xml.XmlElement xmlElement = null;
-        string s = this.CanonicalizeXml(document);
+        string canonicalXml = this.CanonicalizeXml(document);
         using (SHA1CryptoServiceProvider cryptoServiceProvider = new SHA1CryptoServiceProvider()) {
             System.Xml.XmlAttribute xmlAttribute = document.CreateAttribute(StringResources.LookupString(415));
             xmlAttribute.Value = StringResources.LookupString(467);
             xmlElement = XmlUtil.AppendToRoot(ref document, StringResources.LookupString(566), "");
             xmlElement.Attributes.Append(xmlAttribute);
-            XmlUtil.AppendNewChild(ref document, ref xmlElement, StringResources.LookupString(484), System.Convert.ToBase64String(this.rsa.SignHash(cryptoServiceProvider.ComputeHash(this.TextEncoding.GetBytes(s.ToCharArray())), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1)));
+            XmlUtil.AppendNewChild(ref document, ref xmlElement, StringResources.LookupString(484), System.Convert.ToBase64String(this.rsa.SignHash(cryptoServiceProvider.ComputeHash(this.TextEncoding.GetBytes(canonicalXml.ToCharArray())), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1)));
         }
     }
 
@@ -235,7 +235,7 @@ internal class RsaHelper : IDisposable {
         EncryptedXml.ReplaceElement(xmlElement, encryptedData, LookupTables.GetInt(0) != 0);
     }
 
-    internal void EncryptXmlNodes(ref System.Xml.XmlDocument document) {
+    internal void DecryptXmlNodes(ref System.Xml.XmlDocument document) {
         this.EncryptElements(ref document, LookupTables.GetInt(3) != 0);
     }
 

@@ -28,15 +28,15 @@ internal sealed class StringResources
             }
         }
 
-        public String GetEntry(Int32 a)
+        public String GetEntry(Int32 key)
         {
-            return entries[a];
+            return entries[key];
         }
     }
 
-    public static string LookupString(Int32 a)
+    public static string LookupString(Int32 key)
     {
-        return ResourceTable.Instance.GetEntry(a);
+        return ResourceTable.Instance.GetEntry(key);
     }
 
     public static string DecryptString(Int32 a)
