@@ -92,14 +92,12 @@ namespace com.garravan.Client.Licensing
 
         public List<SystemIdentifier> GetIdentifiers(string[] drives)
         {
-            string[] drivesArray;
             int driveIdx;
             List<SystemIdentifier> result = new List<SystemIdentifier>();
 
-            drivesArray = drives;
-            for (driveIdx = 0; driveIdx < drivesArray.Length; ++driveIdx)
+            for (driveIdx = 0; driveIdx < drives.Length; ++driveIdx)
             {
-                string driveName = drivesArray[driveIdx];
+                string driveName = drives[driveIdx];
                 result.Add(GetIdentifier(driveName));
             }
 
@@ -110,13 +108,12 @@ namespace com.garravan.Client.Licensing
         {
             if (PlatformDetector.GetPlatform() == InfoRequest.Windows)
             {
-                return new HardDiskVolumeSerialIdentifier(String.Format(m_NameFormat, drive.Substring(0, 3).ToLowerInvariant()), ThisGetHardDriveSerialNumber(drive));
+                return new HardDiskVolumeSerialIdentifier(String.Format(m_NameFormat, drive.Substring(0, 3).ToLowerInvariant()), GetHardDriveSerialNumber(drive));
             }
             else if (PlatformDetector.GetPlatform() == InfoRequest.Mac)
             {
                 String serialNumber = LineExtractor.ExtractLine();
-                HardDiskVolumeSerialIdentifier hids = new HardDiskVolumeSerialIdentifier(String.Format(m_NameFormat, "HDVSERIAL"), serialNumber);
-                return hids;
+                return new HardDiskVolumeSerialIdentifier(String.Format(m_NameFormat, "HDVSERIAL"), serialNumber);
             }
             else
             {
@@ -126,15 +123,15 @@ namespace com.garravan.Client.Licensing
             }
         }
 
-        private static string ThisGetHardDriveSerialNumber(string drive)
+        private static string GetHardDriveSerialNumber(string drive)
         {
             StringBuilder volumeName = new StringBuilder(1024);
             StringBuilder fileSystemName = new StringBuilder(1024);
             uint serialNumber = 0;
-            uint amountOfTimeMs = 0;
+            uint maxComponentLength = 0;
             uint flags = 0;
 
-            RegistryNative.GetVolumeInformation(drive, volumeName, (uint)volumeName.Capacity, ref serialNumber, ref amountOfTimeMs, ref flags, fileSystemName, (uint)fileSystemName.Capacity);
+            RegistryNative.GetVolumeInformation(drive, volumeName, (uint)volumeName.Capacity, ref serialNumber, ref maxComponentLength, ref flags, fileSystemName, (uint)fileSystemName.Capacity);
 
             return serialNumber.ToString();
         }

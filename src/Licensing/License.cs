@@ -275,10 +275,10 @@ namespace com.garravan.Client.Licensing
             {
                 if (LicenseFile.IsEncryptedFile(path))
                 {
-                    LicenseFile encryption = new LicenseFile(path, this._authorEncryptionKey.KeyID);
-                    if (!encryption.EncryptTextDataToFile(lfContent))
+                    LicenseFile imageFile = new LicenseFile(path, this._authorEncryptionKey.KeyID);
+                    if (!imageFile.EncryptTextDataToFile(lfContent))
                     {
-                        this.LastError = encryption.LastError;
+                        this.LastError = imageFile.LastError;
                         return false;
                     }
                 }
@@ -305,8 +305,8 @@ namespace com.garravan.Client.Licensing
         public virtual XmlDocument ToXml()
         {
             XmlDocument newDocument = XmlUtil.CreateDocument("ProductKey");
-            XmlElement child = XmlUtil.AppendNewChild(ref newDocument, "ProductKey", "");
-            XmlElement parent = XmlUtil.AppendNewChild(ref newDocument, ref child, "Key", "");
+            XmlElement productKeyElement = XmlUtil.AppendNewChild(ref newDocument, "ProductKey", "");
+            XmlElement parent = XmlUtil.AppendNewChild(ref newDocument, ref productKeyElement, "Key", "");
             if (!string.IsNullOrEmpty(this.FormatVersion))
             {
                 XmlUtil.AppendNewChild(ref newDocument, ref parent, "FormatVersion", this.FormatVersion);
@@ -458,10 +458,10 @@ namespace com.garravan.Client.Licensing
             if (!string.IsNullOrEmpty(this.LicenseCustomDataValue))
             {
                 bool isXml = true;
-                XmlDocument doc = new XmlDocument { XmlResolver = null };
+                XmlDocument customDataXml = new XmlDocument { XmlResolver = null };
                 try
                 {
-                    doc.LoadXml(this.LicenseCustomDataValue);
+                    customDataXml.LoadXml(this.LicenseCustomDataValue);
                 }
                 catch
                 {
@@ -469,9 +469,9 @@ namespace com.garravan.Client.Licensing
                 }
                 if (isXml)
                 {
-                    XmlDocument temp = XmlUtil.CreateDocument("LicenseCustomData");
-                    XmlUtil.CopyXmlInto(ref temp, doc);
-                    XmlUtil.AppendNewChild(ref newDocument, ref parent, temp);
+                    XmlDocument customDataDocument = XmlUtil.CreateDocument("LicenseCustomData");
+                    XmlUtil.CopyXmlInto(ref customDataDocument, customDataXml);
+                    XmlUtil.AppendNewChild(ref newDocument, ref parent, customDataDocument);
                 }
                 else
                 {
@@ -1283,7 +1283,7 @@ namespace com.garravan.Client.Licensing
 
         public virtual string GetActivationRequest(int licenseId, string password)
         {
-            string str;
+            string requestXml;
             WebService.XmlActivationService.ActivateInstallation installation = new WebService.XmlActivationService.ActivateInstallation(this.GetEncryptionKey());
             if (this.CurrentIdentifiers.Count > 0)
             {
@@ -1296,13 +1296,13 @@ namespace com.garravan.Client.Licensing
             installation.InstallationName = this.InstallationName;
             installation.SessionCode = this.CurrentSessionCode;
             installation.UseEncryption = this.UseEncryption;
-            str = installation.Request();
-            if (string.IsNullOrEmpty(str))
+            requestXml = installation.Request();
+            if (string.IsNullOrEmpty(requestXml))
             {
                 this.LastError = installation.LastError;
                 return "";
             }
-            return str;
+            return requestXml;
         }
 
         public virtual bool ActivateOnline(string password, string endpoint)
@@ -1389,19 +1389,19 @@ namespace com.garravan.Client.Licensing
 
         public virtual string GetLicenseRefreshRequest()
         {
-            string str;
-            WebService.XmlLicenseFileService.GetLicenseFile file = new WebService.XmlLicenseFileService.GetLicenseFile(this.GetEncryptionKey());
-            file.ProductVersion = this.ProductVersion;
-            file.SessionCode = this.CurrentSessionCode;
-            file.UseEncryption = this.UseEncryption;
-            file.InstallationID = this.InstallationID;
-            str = file.Request();
-            if (string.IsNullOrEmpty(str))
+            string requestXml;
+            WebService.XmlLicenseFileService.GetLicenseFile request = new WebService.XmlLicenseFileService.GetLicenseFile(this.GetEncryptionKey());
+            request.ProductVersion = this.ProductVersion;
+            request.SessionCode = this.CurrentSessionCode;
+            request.UseEncryption = this.UseEncryption;
+            request.InstallationID = this.InstallationID;
+            requestXml = request.Request();
+            if (string.IsNullOrEmpty(requestXml))
             {
-                this.LastError = file.LastError;
+                this.LastError = request.LastError;
                 return "";
             }
-            return str;
+            return requestXml;
         }
 
         public virtual bool RefreshLicense(ref string licenseContent)
@@ -1486,26 +1486,26 @@ namespace com.garravan.Client.Licensing
 
         public virtual string GetActivationInstallationLicenseFileRequest(int licenseId, string password)
         {
-            string str;
-            WebService.XmlActivationService.ActivateInstallationLicenseFile file = new WebService.XmlActivationService.ActivateInstallationLicenseFile(this.GetEncryptionKey());
+            string requestXml;
+            WebService.XmlActivationService.ActivateInstallationLicenseFile request = new WebService.XmlActivationService.ActivateInstallationLicenseFile(this.GetEncryptionKey());
             if (this.CurrentIdentifiers.Count > 0)
             {
-                file.ActivationData = WebService.XmlActivationService.ActivateInstallation.EncodeSystemIdentifiers(this.CurrentIdentifiers);
+                request.ActivationData = WebService.XmlActivationService.ActivateInstallation.EncodeSystemIdentifiers(this.CurrentIdentifiers);
             }
-            file.LicenseID = licenseId;
-            file.Password = password;
-            file.ProductID = this.ThisProductID;
-            file.ProductVersion = this.ProductVersion;
-            file.InstallationName = this.InstallationName;
-            file.SessionCode = this.CurrentSessionCode;
-            file.UseEncryption = this.UseEncryption;
-            str = file.Request();
-            if (string.IsNullOrEmpty(str))
+            request.LicenseID = licenseId;
+            request.Password = password;
+            request.ProductID = this.ThisProductID;
+            request.ProductVersion = this.ProductVersion;
+            request.InstallationName = this.InstallationName;
+            request.SessionCode = this.CurrentSessionCode;
+            request.UseEncryption = this.UseEncryption;
+            requestXml = request.Request();
+            if (string.IsNullOrEmpty(requestXml))
             {
-                this.LastError = file.LastError;
+                this.LastError = request.LastError;
                 return "";
             }
-            return str;
+            return requestXml;
         }
 
         public virtual bool ActivateInstallationLicenseFile(string password, string endpoint, ref string licenseContent)
@@ -1609,19 +1609,19 @@ namespace com.garravan.Client.Licensing
 
         public virtual string GetCheckInstallationStatusRequest()
         {
-            string str;
+            string requestXml;
             WebService.XmlActivationService.CheckInstallationStatus status = new WebService.XmlActivationService.CheckInstallationStatus(this.GetEncryptionKey());
             status.ProductVersion = this.ProductVersion;
             status.InstallationID = this.InstallationID;
             status.UseEncryption = this.UseEncryption;
             status.SessionCode = this.CurrentSessionCode;
-            str = status.Request();
-            if (string.IsNullOrEmpty(str))
+            requestXml = status.Request();
+            if (string.IsNullOrEmpty(requestXml))
             {
                 this.LastError = status.LastError;
                 return "";
             }
-            return str;
+            return requestXml;
         }
 
         public virtual bool CheckInstallationStatus()
@@ -1695,7 +1695,7 @@ namespace com.garravan.Client.Licensing
                 this.LastError = new LicenseError(ErrorCodes.ErrorReadingWebServiceResponse, exception);
                 return false;
             }
-            return this.ProcessCheckInstallationStatusResponse((XmlNode) document.DocumentElement);
+            return this.ProcessCheckInstallationStatusResponse(document.DocumentElement);
         }
 
         public virtual bool ProcessCheckInstallationStatusResponse(XmlNode response)
@@ -1713,18 +1713,18 @@ namespace com.garravan.Client.Licensing
 
         public virtual string GetDeactivateInstallationRequest()
         {
-            string str;
+            string requestXml;
             WebService.XmlActivationService.DeactivateInstallation installation = new WebService.XmlActivationService.DeactivateInstallation(this.GetEncryptionKey());
             installation.SessionCode = this.CurrentSessionCode;
             installation.UseEncryption = this.UseEncryption;
             installation.InstallationID = this.InstallationID;
-            str = installation.Request();
-            if (string.IsNullOrEmpty(str))
+            requestXml = installation.Request();
+            if (string.IsNullOrEmpty(requestXml))
             {
                 this.LastError = installation.LastError;
                 return "";
             }
-            return str;
+            return requestXml;
         }
 
         public virtual bool DeactivateInstallation()
@@ -1797,7 +1797,7 @@ namespace com.garravan.Client.Licensing
                 this.LastError = new LicenseError(ErrorCodes.ErrorReadingWebServiceResponse, exception);
                 return false;
             }
-            return this.ProcessDeactivateInstallationResponse((XmlNode) document.DocumentElement);
+            return this.ProcessDeactivateInstallationResponse(document.DocumentElement);
         }
 
         public virtual bool ProcessDeactivateInstallationResponse(XmlNode response)
@@ -1815,19 +1815,19 @@ namespace com.garravan.Client.Licensing
 
         public virtual string GetDecrementLicenseCounterRequest(int decrementAmount)
         {
-            string str;
+            string requestXml;
             WebService.XmlActivationService.DecrementLicenseCounter counter = new WebService.XmlActivationService.DecrementLicenseCounter(this.GetEncryptionKey());
             counter.SessionCode = this.CurrentSessionCode;
             counter.DecrementAmount = decrementAmount;
             counter.UseEncryption = this.UseEncryption;
             counter.InstallationID = this.InstallationID;
-            str = counter.Request();
-            if (string.IsNullOrEmpty(str))
+            requestXml = counter.Request();
+            if (string.IsNullOrEmpty(requestXml))
             {
                 this.LastError = counter.LastError;
                 return "";
             }
-            return str;
+            return requestXml;
         }
 
         public virtual bool DecrementLicenseCounter(int decrementAmount)
@@ -1901,7 +1901,7 @@ namespace com.garravan.Client.Licensing
                 this.LastError = new LicenseError(ErrorCodes.ErrorReadingWebServiceResponse, exception);
                 return false;
             }
-            return this.ProcessDecrementLicenseCounterResponse((XmlNode) document.DocumentElement);
+            return this.ProcessDecrementLicenseCounterResponse(document.DocumentElement);
         }
 
         public virtual bool ProcessDecrementLicenseCounterResponse(XmlNode response)

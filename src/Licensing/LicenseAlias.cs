@@ -8,7 +8,7 @@ using com.garravan.Client.Utils;
 namespace com.garravan.Client.Licensing
 {
     /// <summary>
-    /// Represents an alias for a XrmLicense that is saved to file system or Windows Registry only
+    /// Represents an alias for a License that is saved to file system or Windows Registry only
     /// (self-contained or image aliases not included). If this alias refers to the Windows Registry,
     /// make sure to keep close track of the <see cref="Type"/> of alias being used.
     /// </summary>
@@ -282,7 +282,7 @@ namespace com.garravan.Client.Licensing
     }
 
     /// <summary>
-    /// Represents an alias for a XrmLicense that is saved to file system.
+    /// Represents an alias for a License that is saved to file system.
     /// </summary>
     public class LicenseFileSystemAlias : LicenseAlias
     {
@@ -294,7 +294,7 @@ namespace com.garravan.Client.Licensing
         /// in the form: <b>"C:\ProgramData\SecondAlias.slf"</b>,
         /// <b>"confs/alias_config.slcfg"</b>, or the shortened form
         /// <b>"~Application/License.slicense"</b> to save the license inside the executing application
-        /// folder (if <see cref="F:com.garravan.Client.Licensing.XrmLicense.CurrentOsType"/> is OSX, then
+        /// folder (if the current platform is OSX, then
         /// save to the terminal executems folder)
         /// (<see cref="F:System.Environment.SpecialFolder.UserProfile"/> should be used for user-writable
         /// data).</param>
@@ -387,7 +387,7 @@ namespace com.garravan.Client.Licensing
     }
 
     /// <summary>
-    /// Represents an alias for a XrmLicense that is saved to a run-time generated image.
+    /// Represents an alias for a License that is saved to a run-time generated image.
     /// </summary>
     public class LicenseImageAlias : LicenseAlias
     {
@@ -565,7 +565,7 @@ namespace com.garravan.Client.Licensing
     }
 
     /// <summary>
-    /// Represents an alias for a XrmLicense that is saved to the Windows Registry.
+    /// Represents an alias for a License that is saved to the Windows Registry.
     /// </summary>
     public class LicenseWindowsRegistryAlias : LicenseAlias
     {

@@ -134,22 +134,22 @@ namespace com.garravan.Client.Licensing
 			}
 			if (!string.IsNullOrEmpty(CustomData))
 			{
-				bool flag = true;
-				XmlDocument xmlDocument = new XmlDocument();
-				xmlDocument.XmlResolver = null;
+				bool isXml = true;
+				XmlDocument customDocument = new XmlDocument();
+				customDocument.XmlResolver = null;
 				try
 				{
-					xmlDocument.LoadXml(CustomData);
+					customDocument.LoadXml(CustomData);
 				}
 				catch
 				{
-					flag = false;
+					isXml = false;
 				}
-				if (flag)
+				if (isXml)
 				{
-					XmlDocument xmlDocument2 = XmlUtil.CreateDocument(StringResources.LookupString(62244));
-					XmlUtil.CopyXmlInto(ref xmlDocument2, xmlDocument);
-					XmlUtil.CopyXmlInto(ref responseXmlDoc, xmlDocument2);
+					XmlDocument customDataDocument = XmlUtil.CreateDocument(StringResources.LookupString(62244));
+					XmlUtil.CopyXmlInto(ref customDataDocument, customDocument);
+					XmlUtil.CopyXmlInto(ref responseXmlDoc, customDataDocument);
 				}
 				else
 				{

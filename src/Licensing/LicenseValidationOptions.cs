@@ -147,10 +147,7 @@ namespace com.garravan.Client.Licensing
 				XmlUtil.AppendToRoot( ref xmlDoc, "VOPT_Name", LicenseValidationOptionName );
 			}
 
-			string noName = "VOPT_AlwaysRequireToStart";
-			bool refreshLicenseAlwaysRequired = RefreshLicenseAlwaysRequired;
-
-			XmlUtil.AppendToRoot( ref xmlDoc, noName, refreshLicenseAlwaysRequired.ToString() );
+			XmlUtil.AppendToRoot( ref xmlDoc, "VOPT_AlwaysRequireToStart", RefreshLicenseAlwaysRequired.ToString() );
 			XmlUtil.AppendToRoot( ref xmlDoc, "VOPT_AttemptFrequency", RefreshLicenseAttemptFrequency );
 			XmlUtil.AppendToRoot( ref xmlDoc, "VOPT_RequireFrequency", RefreshLicenseRequireFrequency );
 			XmlUtil.AppendToRoot( ref xmlDoc, "VOPT_RequireWarningPeriod", RefreshLicenseRequireWarningPeriod );

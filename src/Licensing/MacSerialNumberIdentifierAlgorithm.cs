@@ -85,7 +85,7 @@ namespace com.garravan.Client.Licensing
         {
             ArrayHelper.EnsureSupported(new InfoRequest[] { InfoRequest.Mac });
             uint platformExpert = 0;
-            IntPtr uuid = IntPtr.Zero;
+            IntPtr serialNumberKey = IntPtr.Zero;
             IntPtr serialString = IntPtr.Zero;
             try
             {
@@ -101,13 +101,13 @@ namespace com.garravan.Client.Licensing
                     throw new InvalidOperationException("Failed to get a platform expert from IOService.");
                 }
 
-                uuid = CFStringCreateWithCString(IntPtr.Zero, "IOPlatformSerialNumber", kCFStringEncodingUTF8);
-                if (uuid == IntPtr.Zero)
+                serialNumberKey = CFStringCreateWithCString(IntPtr.Zero, "IOPlatformSerialNumber", kCFStringEncodingUTF8);
+                if (serialNumberKey == IntPtr.Zero)
                 {
                     throw new InvalidOperationException("Failed to create a CFStringRef.");
                 }
 
-                serialString = IORegistryEntryCreateCFProperty(platformExpert, uuid, IntPtr.Zero, 0);
+                serialString = IORegistryEntryCreateCFProperty(platformExpert, serialNumberKey, IntPtr.Zero, 0);
                 if (serialString == IntPtr.Zero)
                 {
                     throw new InvalidOperationException("Failed to get the serial number from the IOService.");
@@ -131,9 +131,9 @@ namespace com.garravan.Client.Licensing
                     CFRelease(serialString);
                 }
 
-                if (uuid != IntPtr.Zero)
+                if (serialNumberKey != IntPtr.Zero)
                 {
-                    CFRelease(uuid);
+                    CFRelease(serialNumberKey);
                 }
 
                 if (platformExpert != 0)
@@ -147,9 +147,9 @@ namespace com.garravan.Client.Licensing
         public override List<SystemIdentifier> GetIdentifiers()
         {
             List<SystemIdentifier> identifiers = new List<SystemIdentifier>();
-            string uuid = GetSerialNumberViaIORegistry();
+            string serialNumber = GetSerialNumberViaIORegistry();
 
-            MacSerialNumberIdentifier identifier = new MacSerialNumberIdentifier("IOPlatformSerialNumber", uuid);
+            MacSerialNumberIdentifier identifier = new MacSerialNumberIdentifier("IOPlatformSerialNumber", serialNumber);
             identifiers.Add(identifier);
 
             return identifiers;

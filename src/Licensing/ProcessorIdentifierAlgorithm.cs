@@ -60,7 +60,7 @@ namespace com.garravan.Client.Licensing
         {
             List<SystemIdentifier> list = new List<SystemIdentifier>();
 
-            // 1) Make sure system is Windows
+            // The processor is read through WMI, so only Windows is supported.
             if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows) == false)
             {
                 return list;

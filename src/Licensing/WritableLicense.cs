@@ -244,7 +244,7 @@ namespace com.garravan.Client.Licensing
                 LookupTables.GetInt(15) == ErrorCodes.GetNumber(LastError))
                 return false;
 
-            XmlDocument temp;
+            XmlDocument licenseXml;
             XmlRsaEncryption xmlEnc;
 
             if (!GetEncryptionKey().IsValid)
@@ -255,8 +255,7 @@ namespace com.garravan.Client.Licensing
 
             try
             {
-                temp = new XmlDocument();
-                temp = ToXml();
+                licenseXml = ToXml();
             }
             catch (Exception ex)
             {
@@ -265,7 +264,7 @@ namespace com.garravan.Client.Licensing
             }
 
             // Create xml encryption class
-            xmlEnc = new XmlRsaEncryption(GetEncryptionKey(), temp);
+            xmlEnc = new XmlRsaEncryption(GetEncryptionKey(), licenseXml);
 
             if (UseEncryptedFile)
                 xmlEnc.EncryptionOptions = XmlRsaEncryptionOptions.Encrypt;
