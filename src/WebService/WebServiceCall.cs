@@ -172,7 +172,7 @@ namespace com.garravan.Client.WebService
             }
             string response64 = string.Empty;
             XmlNodeHelper.GetXmlNodeStringValue(rsaDecryption.PlainTextXML.DocumentElement, "Response", out response64);
-            if ((int)KeyValueReader.ReadValue(KeyConverter.Convert(EncryptionKey)) == 2 && !string.IsNullOrEmpty(response64)) {
+            if (KeyValueReader.ReadValue(KeyConverter.Convert(EncryptionKey)) == AuthorEncryptionKey.AuthorEncryptionKeyCertType.LWS && !string.IsNullOrEmpty(response64)) {
                 byte[] responseBytes = Convert.FromBase64String(response64);
                 string responseXml = System.Text.Encoding.UTF8.GetString(responseBytes, 0, responseBytes.Length);
                 if (string.IsNullOrEmpty(responseXml)) {

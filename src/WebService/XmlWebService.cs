@@ -147,15 +147,15 @@ namespace com.garravan.Client.WebService
         internal virtual ErrorInfo SendRequest(string webMethodData, string webMethod)
         {
             string webServiceResponse = "";
-            HttpClientHandler client = new HttpClientHandler();
+            HttpClientHandler handler = new HttpClientHandler();
 
-            string WebMethodUri = string.Format("{0}/{1}", this.Url, webMethod);
+            string webMethodUri = string.Format("{0}/{1}", this.Url, webMethod);
 
-            client.PreAuthenticate = this.PreAuthenticate;
+            handler.PreAuthenticate = this.PreAuthenticate;
 
-            client.AllowAutoRedirect = this.AllowAutoRedirect;
+            handler.AllowAutoRedirect = this.AllowAutoRedirect;
 
-            client.UseDefaultCredentials = this.UseDefaultCredentials;
+            handler.UseDefaultCredentials = this.UseDefaultCredentials;
 
             if (null != this.Proxy || null != this.Credentials)
             {
@@ -164,16 +164,16 @@ namespace com.garravan.Client.WebService
                     if (null != this.Proxy)
                     {
                         WebProxy proxy = new WebProxy();
-                        if (new Uri(WebMethodUri) != this.Proxy.GetProxy(new Uri(WebMethodUri)))
+                        if (new Uri(webMethodUri) != this.Proxy.GetProxy(new Uri(webMethodUri)))
                         {
-                            proxy.Address = this.Proxy.GetProxy(new Uri(WebMethodUri));
+                            proxy.Address = this.Proxy.GetProxy(new Uri(webMethodUri));
                             proxy.BypassProxyOnLocal = false;
                             proxy.UseDefaultCredentials = this.UseDefaultCredentials;
                             proxy.Credentials = (null != this.Proxy.Credentials) ? this.Proxy.Credentials : this.Credentials;
-                            client.Proxy = proxy;
+                            handler.Proxy = proxy;
                         }
                     }
-                    client.DefaultProxyCredentials = this.Credentials;
+                    handler.DefaultProxyCredentials = this.Credentials;
                 }
                 catch (Exception e)
                 {
@@ -183,13 +183,13 @@ namespace com.garravan.Client.WebService
 
             try
             {
-                using (HttpClient web = new HttpClient(client))
+                using (HttpClient httpClient = new HttpClient(handler))
                 {
                     string webData = string.Format("Data={0}", WebUtility.UrlEncode(webMethodData));
 
                     StringContent content = new StringContent(webData, Encoding.GetEncoding("iso-8859-1"), "application/x-www-form-urlencoded");
 
-                    Task<HttpResponseMessage> webTask = Task.Run(() => web.PostAsync(new Uri(WebMethodUri), content));
+                    Task<HttpResponseMessage> webTask = Task.Run(() => httpClient.PostAsync(new Uri(webMethodUri), content));
 
                     if (!webTask.Wait(this.Timeout))
                     {

@@ -150,8 +150,8 @@ namespace com.garravan.Client.Licensing.Network {
 			}
 			_semaphorePath = com.garravan.Client.Utils.IOHelper.ToUncPath(semaphoreDirectory);
 			if (semaphoreDirectory.IndexOf(StringResources.LookupString(802)) == 0) {
-				string text = System.IO.Path.GetPathRoot(_semaphorePath);
-				_serverName = text.Remove(text.LastIndexOf(StringResources.LookupString(805)));
+				string pathRoot = System.IO.Path.GetPathRoot(_semaphorePath);
+				_serverName = pathRoot.Remove(pathRoot.LastIndexOf(StringResources.LookupString(805)));
 				_serverName = _serverName.Replace(StringResources.LookupString(802), "");
 			}
 			if (string.IsNullOrEmpty(semaphorePrefix)) {
@@ -221,7 +221,7 @@ namespace com.garravan.Client.Licensing.Network {
 				_validationWorker.RunWorkerAsync();
 			}
 			if (_runCleanupThread && !_cleanupWorker.IsBusy) {
-				_cleanupWorker.RunWorkerAsync((object)(bool)(LookupTables.GetInt(0) != 0));
+				_cleanupWorker.RunWorkerAsync(LookupTables.GetInt(0) != 0);
 			}
 			return LookupTables.GetInt(3) != 0;
 		}
@@ -245,7 +245,7 @@ namespace com.garravan.Client.Licensing.Network {
 		/// </summary>
 		public void Search() {
 			if (!_isOpen && !_searchWorker.IsBusy) {
-				_searchWorker.RunWorkerAsync((object)(bool)(LookupTables.GetInt(3) != 0));
+				_searchWorker.RunWorkerAsync(LookupTables.GetInt(3) != 0);
 			}
 		}
 		/// <summary>
@@ -257,10 +257,10 @@ namespace com.garravan.Client.Licensing.Network {
 			}
 		}
 		private bool CreateSemaphoreFile(System.IO.FileInfo[] files) {
-			int num = LookupTables.GetInt(0);
-			bool flag = LookupTables.GetInt(0) != 0;
+			int seatNumber = LookupTables.GetInt(0);
+			bool gapFound = LookupTables.GetInt(0) != 0;
 			if (files.Length > 0) {
-				System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
+				System.Collections.Generic.List<int> usedNumbers = new System.Collections.Generic.List<int>();
 				int result;
 				foreach (System.IO.FileInfo fileInfo in files) {
 					string text = System.IO.Path.GetFileNameWithoutExtension(fileInfo.Name);
@@ -269,38 +269,38 @@ namespace com.garravan.Client.Licensing.Network {
 					}
 					bool flag2 = int.TryParse(text.Substring(_semaphorePrefix.Length), out result);
 					if (flag2) {
-						list.Add(result);
+						usedNumbers.Add(result);
 					}
 				}
-				list.Sort();
-				if (list.Count == 0 || list[LookupTables.GetInt(0)] != 0) {
-					num = LookupTables.GetInt(0);
+				usedNumbers.Sort();
+				if (usedNumbers.Count == 0 || usedNumbers[LookupTables.GetInt(0)] != 0) {
+					seatNumber = LookupTables.GetInt(0);
 				} else {
-					for (; num < list.Count - LookupTables.GetInt(3); num++) {
-						if (list[num] + LookupTables.GetInt(3) != list[num + LookupTables.GetInt(3)]) {
-							num++;
-							flag = LookupTables.GetInt(3) != 0;
+					for (; seatNumber < usedNumbers.Count - LookupTables.GetInt(3); seatNumber++) {
+						if (usedNumbers[seatNumber] + LookupTables.GetInt(3) != usedNumbers[seatNumber + LookupTables.GetInt(3)]) {
+							seatNumber++;
+							gapFound = LookupTables.GetInt(3) != 0;
 							break;
 						}
 					}
-					if (!flag) {
-						num = list.Count;
+					if (!gapFound) {
+						seatNumber = usedNumbers.Count;
 					}
 				}
 			}
-			string text2 = _semaphorePrefix + num.ToString() + StringResources.LookupString(786);
-			if (num < LookupTables.GetInt(41)) {
-				text2 = text2.Insert(_semaphorePrefix.Length, StringResources.LookupString(791));
-			} else if (num < LookupTables.GetInt(1088)) {
-				text2 = text2.Insert(_semaphorePrefix.Length, StringResources.LookupString(778));
+			string fileName = _semaphorePrefix + seatNumber.ToString() + StringResources.LookupString(786);
+			if (seatNumber < LookupTables.GetInt(41)) {
+				fileName = fileName.Insert(_semaphorePrefix.Length, StringResources.LookupString(791));
+			} else if (seatNumber < LookupTables.GetInt(1088)) {
+				fileName = fileName.Insert(_semaphorePrefix.Length, StringResources.LookupString(778));
 			}
-			string text3 = System.IO.Path.Combine(_semaphorePath, text2);
-			_fileLock = new com.garravan.Client.Utils.FileLock(text3, LookupTables.GetInt(3) != 0, (com.garravan.Client.Utils.FileLock.FileLockDeleteMode)LookupTables.GetInt(2));
+			string filePath = System.IO.Path.Combine(_semaphorePath, fileName);
+			_fileLock = new com.garravan.Client.Utils.FileLock(filePath, LookupTables.GetInt(3) != 0, (com.garravan.Client.Utils.FileLock.FileLockDeleteMode)LookupTables.GetInt(2));
 			if (!_fileLock.Lock()) {
 				_lastError = new LicenseError(LookupTables.GetInt(1166), _fileLock.LastException);
 				return LookupTables.GetInt(0) != 0;
 			}
-			_semaphoreFileName = text3;
+			_semaphoreFileName = filePath;
 			return LookupTables.GetInt(3) != 0;
 		}
 		/// <summary>
@@ -329,8 +329,8 @@ namespace com.garravan.Client.Licensing.Network {
 		/// <see cref="System.ComponentModel.BackgroundWorker.RunWorkerCompleted"/> for the <i>search thread</i> and <i>cleanup thread</i>.
 		/// </summary>
 		private void SeatWorker_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e) {
-			int num = LookupTables.GetInt(3);
-			bool flag = (bool)e.Argument;
+			int fileNumber = LookupTables.GetInt(3);
+			bool isSearch = (bool)e.Argument;
 			if (!_isOpen) {
 				System.IO.DirectoryInfo directoryInfo = new System.IO.DirectoryInfo(_semaphorePath);
 				if (!directoryInfo.Exists) {
@@ -339,27 +339,27 @@ namespace com.garravan.Client.Licensing.Network {
 				}
 				_semaphoreFiles = directoryInfo.GetFiles(_semaphorePrefix + StringResources.LookupString(780), (System.IO.SearchOption)LookupTables.GetInt(0));
 			}
-			int num2 = _semaphoreFiles.Length;
+			int fileCount = _semaphoreFiles.Length;
 			System.Threading.Thread.Sleep(LookupTables.GetInt(497));
-			System.IO.FileInfo[] array = _semaphoreFiles;
-			for (int i = LookupTables.GetInt(0); i < array.Length; i += LookupTables.GetInt(3)) {
-				System.IO.FileInfo fileInfo = array[i];
+			System.IO.FileInfo[] files = _semaphoreFiles;
+			for (int i = LookupTables.GetInt(0); i < files.Length; i += LookupTables.GetInt(3)) {
+				System.IO.FileInfo fileInfo = files[i];
 				if ((sender as System.ComponentModel.BackgroundWorker).CancellationPending) {
 					e.Cancel = LookupTables.GetInt(3) != 0;
 					break;
 				}
 				try {
 					System.IO.File.Delete(fileInfo.FullName);
-					if (flag && Open()) {
+					if (isSearch && Open()) {
 						_seatFound = LookupTables.GetInt(3) != 0;
 						break;
 					}
 				} catch (System.Exception) {
 				}
-				if (flag) {
-					int percentProgress = (int)((double)num / (double)num2 * LookupTables.GetDouble(279));
+				if (isSearch) {
+					int percentProgress = (int)((double)fileNumber / (double)fileCount * LookupTables.GetDouble(279));
 					_searchWorker.ReportProgress(percentProgress);
-					num++;
+					fileNumber++;
 				} else {
 					System.Threading.Thread.Sleep(_cleanupThreadInterval * LookupTables.GetInt(29));
 				}

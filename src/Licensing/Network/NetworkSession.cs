@@ -383,9 +383,9 @@ namespace com.garravan.Client.Licensing.Network
         {
             m_currentIdentifiers.Clear();
 
-            foreach (SystemIdentifierAlgorithm tmpSystemIdentifierAlgorithm in m_identifierAlgorithms)
-                foreach (SystemIdentifier tmpSystemIdentifier in tmpSystemIdentifierAlgorithm.GetIdentifiers())
-                    m_currentIdentifiers.Add(tmpSystemIdentifier);
+            foreach (SystemIdentifierAlgorithm algorithm in m_identifierAlgorithms)
+                foreach (SystemIdentifier identifier in algorithm.GetIdentifiers())
+                    m_currentIdentifiers.Add(identifier);
         }
 
         /// <summary>

@@ -113,19 +113,19 @@ namespace com.garravan.Client.WebService.XmlActivationService
                 XmlUtil.AppendNewChild(ref doc, ref LogElement, Log);
             }
 
-            XmlElement subdoc = XmlUtil.AppendToRoot(ref doc, "Request", "");
+            XmlElement requestElement = XmlUtil.AppendToRoot(ref doc, "Request", "");
 
-            XmlUtil.AppendNewChild(ref doc, ref subdoc, "InstallationID", InstallationID);
-            XmlUtil.AppendNewChild(ref doc, ref subdoc, "TimeStamp", DateTime.Now.ToUniversalTime().ToString("yyyyMMddHHmmss") + "Z");
+            XmlUtil.AppendNewChild(ref doc, ref requestElement, "InstallationID", InstallationID);
+            XmlUtil.AppendNewChild(ref doc, ref requestElement, "TimeStamp", DateTime.Now.ToUniversalTime().ToString("yyyyMMddHHmmss") + "Z");
 
             if (!String.IsNullOrEmpty(ProductVersion))
             {
-                XmlUtil.AppendNewChild(ref doc, ref subdoc, "ProductVersion", ProductVersion);
+                XmlUtil.AppendNewChild(ref doc, ref requestElement, "ProductVersion", ProductVersion);
             }
 
             if (ActivationData != null)
             {
-                XmlUtil.AppendNewChild(ref doc, ref subdoc, ActivationData);
+                XmlUtil.AppendNewChild(ref doc, ref requestElement, ActivationData);
             }
 
             return doc.OuterXml;

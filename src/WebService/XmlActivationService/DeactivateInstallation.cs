@@ -49,7 +49,7 @@ namespace com.garravan.Client.WebService.XmlActivationService
         /// send to the Web Service.</returns>
         public override String GeneratePlainTextRequest()
         {
-            XmlElement accessElement;
+            XmlElement requestElement;
             if (String.IsNullOrEmpty(InstallationID))
             {
                 LastError = new LicenseError(LicenseStatus.InstallationIDIsRequired);
@@ -58,9 +58,9 @@ namespace com.garravan.Client.WebService.XmlActivationService
 
             XmlDocument doc = XmlUtil.CreateDocument("TopLevel");
             XmlUtil.AppendToRoot(ref doc, "AccessPassword", KeyFormatter.GetEncryptionKeyValue(EncryptionKey));
-            accessElement = XmlUtil.AppendToRoot(ref doc, "Request", "");
-            XmlUtil.AppendNewChild(ref doc, ref accessElement, "InstallationID", InstallationID);
-            XmlUtil.AppendNewChild(ref doc, ref accessElement, "TimeStamp", DateTime.Now.ToUniversalTime().ToString("yyyyMMddHHmmss") + "Z");
+            requestElement = XmlUtil.AppendToRoot(ref doc, "Request", "");
+            XmlUtil.AppendNewChild(ref doc, ref requestElement, "InstallationID", InstallationID);
+            XmlUtil.AppendNewChild(ref doc, ref requestElement, "TimeStamp", DateTime.Now.ToUniversalTime().ToString("yyyyMMddHHmmss") + "Z");
             return doc.OuterXml;
         }
 

@@ -83,7 +83,7 @@ namespace com.garravan.Client.WebService.XmlLicenseFileService
         /// send to the Web Service.</returns>
         public override String GeneratePlainTextRequest()
         {
-            XmlElement accessElement;
+            XmlElement requestElement;
             if (String.IsNullOrEmpty(InstallationID))
             {
                 LastError = new LicenseError(LicenseStatus.InstallationIDIsRequired);
@@ -92,11 +92,11 @@ namespace com.garravan.Client.WebService.XmlLicenseFileService
 
             XmlDocument doc = XmlUtil.CreateDocument("TopLevel");
             XmlUtil.AppendToRoot(ref doc, "AccessPassword", KeyFormatter.GetEncryptionKeyValue(EncryptionKey));
-            accessElement = XmlUtil.AppendToRoot(ref doc, "Request", "");
-            XmlUtil.AppendNewChild(ref doc, ref accessElement, "InstallationID", InstallationID);
+            requestElement = XmlUtil.AppendToRoot(ref doc, "Request", "");
+            XmlUtil.AppendNewChild(ref doc, ref requestElement, "InstallationID", InstallationID);
             if (!String.IsNullOrEmpty(ProductVersion))
-                XmlUtil.AppendNewChild(ref doc, ref accessElement, "ProductVersion", ProductVersion);
-            XmlUtil.AppendNewChild(ref doc, ref accessElement, "TimeStamp", DateTime.Now.ToUniversalTime().ToString("yyyyMMddHHmmss") + "Z");
+                XmlUtil.AppendNewChild(ref doc, ref requestElement, "ProductVersion", ProductVersion);
+            XmlUtil.AppendNewChild(ref doc, ref requestElement, "TimeStamp", DateTime.Now.ToUniversalTime().ToString("yyyyMMddHHmmss") + "Z");
             return doc.OuterXml;
         }
 

@@ -30,13 +30,13 @@ namespace com.garravan.Client.WebService.XmlLicenseFileService
         public System.Xml.XmlNode GetLicenseFile(string xml)
         {
             ErrorInfo result;
-            XmlDocument License;
+            XmlDocument document;
             result = SendRequest(xml, "GetLicenseFile");
             if (ResultChecker.IsSuccess(result))
             {
-                License = new XmlDocument();
-                License.LoadXml(result.XmlResponse);
-                return License;
+                document = new XmlDocument();
+                document.LoadXml(result.XmlResponse);
+                return document;
             }
             throw result.ExceptionResult;
         }

@@ -75,8 +75,8 @@ namespace com.garravan.Client.WebService.XmlLicenseService
         public InfoCheck()
             : base("InfoCheck", "InfoCheck", new XmlLicenseService(), null)
         {
-            this.UseEncryption = 0 != 0;
-            this.UseDigitalSignature = 0 != 0;
+            this.UseEncryption = false;
+            this.UseDigitalSignature = false;
         }
 
         /// <summary>
@@ -86,8 +86,8 @@ namespace com.garravan.Client.WebService.XmlLicenseService
         public InfoCheck(XmlLicenseService client)
             : base("InfoCheckResult", "InfoCheck", client, null)
         {
-            this.UseEncryption = 0 != 0;
-            this.UseDigitalSignature = 0 != 0;
+            this.UseEncryption = false;
+            this.UseDigitalSignature = false;
         }
 
         /// <summary>

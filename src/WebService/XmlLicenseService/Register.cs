@@ -38,8 +38,8 @@ namespace com.garravan.Client.WebService.XmlLicenseService
         public Register()
             : base("RegisterResult", "Register", new XmlLicenseService(), null)
         {
-            this.UseEncryption = 0 != 0;
-            this.UseDigitalSignature = 0 != 0;
+            this.UseEncryption = false;
+            this.UseDigitalSignature = false;
         }
 
         /// <summary>
@@ -49,12 +49,12 @@ namespace com.garravan.Client.WebService.XmlLicenseService
         public Register(XmlLicenseService client)
             : base("RegisterResult", "Register", client, null)
         {
-            this.UseEncryption = 0 != 0;
-            this.UseDigitalSignature = 0 != 0;
+            this.UseEncryption = false;
+            this.UseDigitalSignature = false;
         }
 
-        internal Register(string xmlElement, string xmlElementName, XmlLicenseService client, AuthorEncryptionKey key)
-            : base(xmlElement, xmlElementName, client, key)
+        internal Register(string className, string methodName, XmlLicenseService client, AuthorEncryptionKey key)
+            : base(className, methodName, client, key)
         {
             this.password = string.Empty;
             this.serialNumber = string.Empty;
@@ -75,8 +75,8 @@ namespace com.garravan.Client.WebService.XmlLicenseService
             this.licenseeName = string.Empty;
             this.europeanUnionVatNumber = string.Empty;
             this.newPassword = string.Empty;
-            this.UseEncryption = 0 != 0;
-            this.UseDigitalSignature = 0 != 0;
+            this.UseEncryption = false;
+            this.UseDigitalSignature = false;
         }
 
         /// <summary>
@@ -203,7 +203,7 @@ namespace com.garravan.Client.WebService.XmlLicenseService
         public override bool UseEncryption 
         {
             get { return base.UseEncryption; }
-            set { base.UseEncryption = 0 != 0; } 
+            set { base.UseEncryption = false; } 
         }
 
         /// <summary>
@@ -213,7 +213,7 @@ namespace com.garravan.Client.WebService.XmlLicenseService
         public override bool UseDigitalSignature 
         {
             get { return base.UseDigitalSignature; }
-            set { base.UseDigitalSignature = 0 != 0; } 
+            set { base.UseDigitalSignature = false; } 
         }
 
         /// <summary>

@@ -18,9 +18,9 @@ namespace com.garravan.Client.WebService.XmlLicenseService
                 this.m_ServerName = downloadUrl;
                 return;
             }
-            string[] strArray = downloadUrl.Split(new string[] { StringResources.LookupString(45764) }, StringSplitOptions.None);
-            this.m_ServerName = strArray[0];
-            int.TryParse(strArray[1], out this.m_Port);
+            string[] parts = downloadUrl.Split(new string[] { StringResources.LookupString(45764) }, StringSplitOptions.None);
+            this.m_ServerName = parts[0];
+            int.TryParse(parts[1], out this.m_Port);
             if (this.m_Port == 0)
             {
                 if (this.m_ServerName.StartsWith("ftps://", StringComparison.OrdinalIgnoreCase))
@@ -40,17 +40,17 @@ namespace com.garravan.Client.WebService.XmlLicenseService
                     this.m_Port = 443;
                 }
             }
-            if (strArray.Length >= 3)
+            if (parts.Length >= 3)
             {
-                this.m_PathOrFileName = strArray[2];
+                this.m_PathOrFileName = parts[2];
             }
-            if (strArray.Length >= 4)
+            if (parts.Length >= 4)
             {
-                this.m_UserName = strArray[3];
+                this.m_UserName = parts[3];
             }
-            if (strArray.Length >= 5)
+            if (parts.Length >= 5)
             {
-                this.m_Password = strArray[4];
+                this.m_Password = parts[4];
             }
         }
 

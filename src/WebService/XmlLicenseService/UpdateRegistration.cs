@@ -4,11 +4,11 @@ namespace com.garravan.Client.WebService.XmlLicenseService
 
     public class UpdateRegistration : Register
     {
-        public UpdateRegistration() : base("http://ws.licensing.example/LicenseGenerator/LicGen.asp", "UpdateRegistration", new XmlLicenseService(), (AuthorEncryptionKey)null)
+        public UpdateRegistration() : base("http://ws.licensing.example/LicenseGenerator/LicGen.asp", "UpdateRegistration", new XmlLicenseService(), null)
         {
         }
 
-        public UpdateRegistration(XmlLicenseService client) : base("http://ws.licensing.example/LicenseGenerator/LicGen.asp", "UpdateRegistration", client, (AuthorEncryptionKey)null)
+        public UpdateRegistration(XmlLicenseService client) : base("http://ws.licensing.example/LicenseGenerator/LicGen.asp", "UpdateRegistration", client, null)
         {
         }
     }
