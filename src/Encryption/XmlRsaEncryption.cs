@@ -142,12 +142,12 @@ namespace com.garravan.Client.Encryption
             {
                 using (AesSymmetricCipher aesInfo = new AesSymmetricCipher())
                 {
-                    byte[] aesKey = aesInfo.IV;
-                    byte[] aesIv = aesInfo.Key;
-                    byte[] aesIvAndKey = new byte[aesIv.Length + aesKey.Length];
-                    Array.Copy(aesIv, aesIvAndKey, aesIv.Length);
-                    Array.Copy(aesKey, 0, aesIvAndKey, aesIv.Length, aesKey.Length);
-                    XmlUtil.AppendToRoot(ref output, StringResources.LookupString(1217), Convert.ToBase64String(aesIvAndKey));
+                    byte[] aesIv = aesInfo.IV;
+                    byte[] aesKey = aesInfo.Key;
+                    byte[] aesKeyAndIv = new byte[aesKey.Length + aesIv.Length];
+                    Array.Copy(aesKey, aesKeyAndIv, aesKey.Length);
+                    Array.Copy(aesIv, 0, aesKeyAndIv, aesKey.Length, aesIv.Length);
+                    XmlUtil.AppendToRoot(ref output, StringResources.LookupString(1217), Convert.ToBase64String(aesKeyAndIv));
 
                     // Sign the document
                     if (SignatureOptions != XmlRsaSignatureOptions.DontSign)
@@ -348,21 +348,21 @@ namespace com.garravan.Client.Encryption
 			}
 
 			// Determine which keys to use to process the decryption
-			RsaHelper encryptionType;
+			RsaHelper decryption;
 			if (EncryptionOptions == XmlRsaEncryptionOptions.DecryptWithAuthorKeyOnly
 				|| EncryptionOptions == XmlRsaEncryptionOptions.EncryptWithAuthorKeyOnly)
 			{
-				encryptionType = XmlCipherFactory.GetClientKey(EncryptionKey);
+				decryption = XmlCipherFactory.GetClientKey(EncryptionKey);
 			}
 			else
 			{
-				encryptionType = XmlCipherFactoryAlt.GetServerKey(EncryptionKey);
+				decryption = XmlCipherFactoryAlt.GetServerKey(EncryptionKey);
 			}
 
 			// Perform the decryption
 			try
 			{
-				encryptionType.EncryptElements(ref output, Recursive);
+				decryption.EncryptElements(ref output, Recursive);
 			}
 			catch (Exception e)
 			{
@@ -382,21 +382,21 @@ namespace com.garravan.Client.Encryption
 			}
 
 			// Determine which keys to use to process the decryption
-			RsaHelper encryptionPublicType;
+			RsaHelper decryption;
 			if (EncryptionOptions == XmlRsaEncryptionOptions.DecryptWithAuthorKeyOnly
 				|| EncryptionOptions == XmlRsaEncryptionOptions.EncryptWithAuthorKeyOnly)
 			{
-				encryptionPublicType = XmlSignerFactory.GetExtendedClientKey(EncryptionKey);
+				decryption = XmlSignerFactory.GetExtendedClientKey(EncryptionKey);
 			}
 			else
 			{
-				encryptionPublicType = XmlSignerFactoryAlt.GetExtendedServerKey(EncryptionKey);
+				decryption = XmlSignerFactoryAlt.GetExtendedServerKey(EncryptionKey);
 			}
 
 			// Perform the decryption
 			try
 			{
-				encryptionPublicType.EncryptNamedElement(ref output, Recursive, PPLUSXmlNodeNames.EncryptedKey_Node, PPLUSXmlNodeNames.EncryptedData_Node);
+				decryption.EncryptNamedElement(ref output, Recursive, PPLUSXmlNodeNames.EncryptedKey_Node, PPLUSXmlNodeNames.EncryptedData_Node);
 			}
 			catch (Exception e)
 			{
@@ -404,12 +404,12 @@ namespace com.garravan.Client.Encryption
 				return false;
 			}
 
-			string legacyCertName = String.Empty;
-			ElementValueReader.GetChildText(output.DocumentElement, PPLUSXmlNodeNames.EncryptedData_Node, ref legacyCertName);
+			string aesKeyAndIvBase64 = String.Empty;
+			ElementValueReader.GetChildText(output.DocumentElement, PPLUSXmlNodeNames.EncryptedData_Node, ref aesKeyAndIvBase64);
 
 			try
 			{
-				ProcessDecryptionLegacy(ref output, legacyCertName, PPLUSXmlNodeNames.EncryptedKey_Node, StringResources.LookupString(1162));
+				ProcessDecryptionLegacy(ref output, aesKeyAndIvBase64, PPLUSXmlNodeNames.EncryptedKey_Node, StringResources.LookupString(1162));
 			}
 			catch (Exception e)
 			{
@@ -474,25 +474,25 @@ namespace com.garravan.Client.Encryption
 
 				XmlNode encryptedValueNode = oldElement.ChildNodes[0].ChildNodes[0];
 				XmlElement element = output.CreateElement(elementName);
-				byte[] aesKey = new byte[LookupTables.GetInt(74)];
-				byte[] aesIv = new byte[LookupTables.GetInt(102)];
-				byte[] encryptedAesKeyAndIv = System.Convert.FromBase64String(key);
-				System.Array.Copy(encryptedAesKeyAndIv, LookupTables.GetInt(102), aesKey, 0, LookupTables.GetInt(74));
-				System.Array.Copy(encryptedAesKeyAndIv, aesIv, LookupTables.GetInt(102));
-				using (AesSymmetricCipher aesInfo = new AesSymmetricCipher(aesKey, aesIv))
+				byte[] aesIv = new byte[LookupTables.GetInt(74)];
+				byte[] aesKey = new byte[LookupTables.GetInt(102)];
+				byte[] aesKeyAndIv = System.Convert.FromBase64String(key);
+				System.Array.Copy(aesKeyAndIv, LookupTables.GetInt(102), aesIv, 0, LookupTables.GetInt(74));
+				System.Array.Copy(aesKeyAndIv, aesKey, LookupTables.GetInt(102));
+				using (AesSymmetricCipher aesInfo = new AesSymmetricCipher(aesIv, aesKey))
 				{
 					byte[] encryptedData = System.Convert.FromBase64String(encryptedValueNode.InnerXml);
 					element.InnerXml = Encoding.UTF8.GetString(aesInfo.Decrypt(encryptedData));
 				}
 				for (int i = 0; i < LookupTables.GetInt(74); i++)
 				{
-					encryptedAesKeyAndIv[i] = 0;
-					aesKey[i] = 0;
+					aesKeyAndIv[i] = 0;
+					aesIv[i] = 0;
 				}
 				for (int i = 0; i < LookupTables.GetInt(102); i++)
 				{
-					encryptedAesKeyAndIv[i + LookupTables.GetInt(74)] = 0;
-					aesIv[i] = 0;
+					aesKeyAndIv[i + LookupTables.GetInt(74)] = 0;
+					aesKey[i] = 0;
 				}
 
 				oldElement.ParentNode.ReplaceChild(element, oldElement);

@@ -81,10 +81,10 @@ namespace com.garravan.Client.Utils {
             string fileVersion = "";
 
             try {
-                Version fileVersionInfo = new Version(System.Diagnostics.FileVersionInfo.GetVersionInfo(assembly.Location).FileVersion);
+                Version version = new Version(System.Diagnostics.FileVersionInfo.GetVersionInfo(assembly.Location).FileVersion);
 
-                if ((fileVersionInfo.Major >= 0) && (fileVersionInfo.Major <= LookupTables.GetInt(1108)) && (fileVersionInfo.Minor >= 0) && (fileVersionInfo.Minor <= LookupTables.GetInt(1108)) && (fileVersionInfo.Build >= 0) && (fileVersionInfo.Build <= LookupTables.GetInt(1108)) && (fileVersionInfo.Revision >= 0) && (fileVersionInfo.Revision <= LookupTables.GetInt(1108))) {
-                    fileVersion = fileVersionInfo.ToString(4);
+                if ((version.Major >= 0) && (version.Major <= LookupTables.GetInt(1108)) && (version.Minor >= 0) && (version.Minor <= LookupTables.GetInt(1108)) && (version.Build >= 0) && (version.Build <= LookupTables.GetInt(1108)) && (version.Revision >= 0) && (version.Revision <= LookupTables.GetInt(1108))) {
+                    fileVersion = version.ToString(4);
                 }
             } catch (Exception ex) {
             }

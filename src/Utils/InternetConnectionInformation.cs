@@ -68,7 +68,7 @@ namespace com.garravan.Client.Utils {
                     msgProxy.Address = proxy.GetProxy(new Uri(testUrl));
                     msgProxy.BypassProxyOnLocal = false;
                     msgProxy.Credentials = proxy.Credentials;
-                    msgHandler.Proxy = (IWebProxy)msgProxy;
+                    msgHandler.Proxy = msgProxy;
                     testResult_ProxyAddress = msgProxy.Address?.ToString();
                 }
 

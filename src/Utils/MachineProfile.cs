@@ -6,12 +6,12 @@ using System.Xml;
 namespace com.garravan.Client.Utils {
     internal class MachineProfile {
         private long partitionSize;
-        private string volumeId = "";
-        private string computerId = "";
+        private string device = "";
+        private string fileSystemType = "";
         private string driveLabel = "";
-        private string computerName = "";
+        private string model = "";
         private string path = StringResources.LookupString(42476);
-        private string driveLetter = "";
+        private string volumeUuid = "";
 
         internal MachineProfile() {
             LoadMountEntry();
@@ -19,11 +19,11 @@ namespace com.garravan.Client.Utils {
         }
 
         internal MachineProfile(string path) {
-            this.driveLetter = "";
-            this.volumeId = "";
-            this.computerId = "";
+            this.volumeUuid = "";
+            this.device = "";
+            this.fileSystemType = "";
             this.driveLabel = "";
-            this.computerName = "";
+            this.model = "";
             this.path = path;
 
             LoadMountEntry();
@@ -46,11 +46,11 @@ namespace com.garravan.Client.Utils {
 
                 if (tokens[1] == path) {
                     if (line.StartsWith(StringResources.LookupString(42198), (StringComparison)LookupTables.GetInt(7))) {
-                        driveLetter = tokens[0].Substring(LookupTables.GetInt(7));
-                        driveLabel = driveLetter;
+                        volumeUuid = tokens[0].Substring(LookupTables.GetInt(7));
+                        driveLabel = volumeUuid;
                     }
 
-                    computerId = tokens[2];
+                    fileSystemType = tokens[2];
                     return;
                 }
             }
@@ -71,8 +71,8 @@ namespace com.garravan.Client.Utils {
                 }
 
                 if (tokens[1] == path) {
-                    volumeId = tokens[0];
-                    computerId = tokens[2];
+                    device = tokens[0];
+                    fileSystemType = tokens[2];
                     break;
                 }
             }
@@ -86,27 +86,27 @@ namespace com.garravan.Client.Utils {
                     runner.RunWithTimeout();
 
                     if (runner.Output.Trim().EndsWith(DeviceShortName, StringComparison.Ordinal)) {
-                        driveLetter = Path.GetFileName(file);
-                        driveLabel = driveLetter;
+                        volumeUuid = Path.GetFileName(file);
+                        driveLabel = volumeUuid;
                         break;
                     }
                 }
             }
 
             if (File.Exists(DeviceInfoFilePath)) {
-                computerName = File.ReadAllText(DeviceInfoFilePath);
+                model = File.ReadAllText(DeviceInfoFilePath);
             }
 
             DriveInfo driveInfo = new DriveInfo(path);
             partitionSize = driveInfo.TotalSize;
             if (string.IsNullOrEmpty(driveLabel)) {
-                driveLabel = computerName + XmlConvert.ToString(partitionSize) + computerId;
+                driveLabel = model + XmlConvert.ToString(partitionSize) + fileSystemType;
             }
         }
 
-        internal string VolumeId {
+        internal string Device {
             get {
-                return volumeId;
+                return device;
             }
         }
 
@@ -135,9 +135,9 @@ namespace com.garravan.Client.Utils {
             }
         }
 
-        internal string ComputerId {
+        internal string FileSystemType {
             get {
-                return computerId;
+                return fileSystemType;
             }
         }
 
@@ -147,9 +147,9 @@ namespace com.garravan.Client.Utils {
             }
         }
 
-        internal string ComputerName {
+        internal string Model {
             get {
-                return computerName;
+                return model;
             }
         }
 
@@ -181,7 +181,7 @@ namespace com.garravan.Client.Utils {
 
         internal string DeviceShortName {
             get {
-                return VolumeId.Replace(StringResources.LookupString(42548), "");
+                return Device.Replace(StringResources.LookupString(42548), "");
             }
         }
 
@@ -191,9 +191,9 @@ namespace com.garravan.Client.Utils {
             }
         }
 
-        internal string DriveLetter {
+        internal string VolumeUuid {
             get {
-                return driveLetter;
+                return volumeUuid;
             }
         }
     }

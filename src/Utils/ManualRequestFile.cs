@@ -121,7 +121,7 @@ namespace com.garravan.Client.Utils
 			{
                 StringBuilder html = new StringBuilder();
 				html.AppendLine("<form action=\"" + this.RequestFormUrl +"?type=1\" method=\"post\">");
-				html.AppendLine("<input type=\"hidden\" name=\"request\" value=\"" + ReplaceSlms(this.requestData) + "\">");
+				html.AppendLine("<input type=\"hidden\" name=\"request\" value=\"" + EncodeFormValue(this.requestData) + "\">");
 				html.AppendLine("<input type=\"submit\" value=\"Submit\">");
 				html.AppendLine("</form>");
 
@@ -130,7 +130,7 @@ namespace com.garravan.Client.Utils
 		}
 
 
-        private static string ReplaceSlms(string input)
+        private static string EncodeFormValue(string input)
         {
             return input.Replace("+", "%2b").Replace("&", "%26").Replace("=", "%3d");
         }

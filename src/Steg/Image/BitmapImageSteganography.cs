@@ -58,13 +58,13 @@ namespace com.garravan.Client.Steg.Image
 			}
 			catch (Exception ex)
 			{
-				m_LastError = new LicenseError(9025, ex);
+				m_LastError = new LicenseError(LicenseError.ERROR_INVALID_IMAGE, ex);
 				return false;
 			}
 
 			if ((m_ImageInfo.Width <= 0) || (m_ImageInfo.Height <= 0) || (m_ImageInfo.BitsPerPixel == 0) || (m_ImageInfo.PixelDataStart >= m_ImageInfo.FileLength) || (m_ImageInfo.PixelDataLength <= 0) || (m_ImageInfo.PixelDataLength > m_ImageInfo.FileLength) || (compressionMethod != 0))
 			{
-				m_LastError = new LicenseError(9025);
+				m_LastError = new LicenseError(LicenseError.ERROR_INVALID_IMAGE);
 				return false;
 			}
 
@@ -79,7 +79,7 @@ namespace com.garravan.Client.Steg.Image
 		{
 			if (!m_IsImageLoaded || m_ImageInfo.PixelDataStart <= 0 || string.IsNullOrEmpty(m_EncryptionKeyID))
 			{
-				m_LastError = new LicenseError(9214);
+				m_LastError = new LicenseError(LicenseError.ERROR_COULD_NOT_OPEN_FILE);
 				return false;
 			}
 
@@ -95,7 +95,7 @@ namespace com.garravan.Client.Steg.Image
 			}
 			catch (Exception)
 			{
-				m_LastError = new LicenseError(9025);
+				m_LastError = new LicenseError(LicenseError.ERROR_INVALID_IMAGE);
 				return false;
 			}
 
@@ -132,14 +132,14 @@ namespace com.garravan.Client.Steg.Image
 
 			if (m_PayloadStartOffset + m_ImageInfo.PixelDataStart > m_ImageInfo.FileLength)
 			{
-				m_LastError = new LicenseError(9024);
+				m_LastError = new LicenseError(LicenseError.ERROR_INSUFFICIENT_IMAGE_SIZE);
 				return false;
 			}
 
 			byte[] imgPayloadHeaderData = new byte[PayloadHeader.HeaderByteSize];
 			if (!DecodePayloadLSB(m_ImageData, m_ImageInfo.PixelDataStart + m_PayloadStartOffset, ref imgPayloadHeaderData, 0, PayloadHeader.HeaderByteSize))
 			{
-				m_LastError = new LicenseError(9200);
+				m_LastError = new LicenseError(LicenseError.ERROR_COULD_NOT_LOAD_LICENSE);
 				return false;
 			}
 
@@ -147,7 +147,7 @@ namespace com.garravan.Client.Steg.Image
 
 			if ((m_Header.PayloadLength <= 0) || (m_Header.PayloadLength > (m_ImageInfo.PixelDataLength - m_PayloadStartOffset - PayloadHeader.HeaderByteSize)) || ((m_Header.PayloadType != ImageSteganographyPayloadType.String) && (m_Header.PayloadType != ImageSteganographyPayloadType.Binary)))
 			{
-				m_LastError = new LicenseError(9200);
+				m_LastError = new LicenseError(LicenseError.ERROR_COULD_NOT_LOAD_LICENSE);
 				return false;
 			}
 
@@ -155,7 +155,7 @@ namespace com.garravan.Client.Steg.Image
 			m_DecodedPayload = new byte[m_Header.PayloadLength];
 			if (!DecodePayloadLSB(m_ImageData, m_ImageInfo.PixelDataStart + m_PayloadStartOffset + (PayloadHeader.HeaderByteSize * LsbBitsPerPixel), ref m_DecodedPayload, 0, m_Header.PayloadLength))
 			{
-				m_LastError = new LicenseError(9004);
+				m_LastError = new LicenseError(LicenseError.ERROR_DECRYPTION_FAILED);
 				return false;
 			}
 
@@ -166,7 +166,7 @@ namespace com.garravan.Client.Steg.Image
 
 			if (m_Header.Checksum != checksum)
 			{
-				m_LastError = new LicenseError(9200);
+				m_LastError = new LicenseError(LicenseError.ERROR_COULD_NOT_LOAD_LICENSE);
 				return false;
 			}
 
@@ -199,7 +199,7 @@ namespace com.garravan.Client.Steg.Image
 			}
 			catch (Exception ex)
 			{
-				m_LastError = new LicenseError(9001, ex);
+				m_LastError = new LicenseError(LicenseError.ERROR_INVALID_DATA, ex);
 				return false;
 			}
 
@@ -222,7 +222,7 @@ namespace com.garravan.Client.Steg.Image
 
 			if (m_Payload == null || string.IsNullOrEmpty(m_EncryptionKeyID))
 			{
-				m_LastError = new LicenseError(9001);
+				m_LastError = new LicenseError(LicenseError.ERROR_INVALID_DATA);
 				return false;
 			}
 
@@ -233,13 +233,13 @@ namespace com.garravan.Client.Steg.Image
 
 			if (m_ImageInfo.FileLength < MinimumImageSize)
 			{
-				m_LastError = new LicenseError(9024);
+				m_LastError = new LicenseError(LicenseError.ERROR_INSUFFICIENT_IMAGE_SIZE);
 				return false;
 			}
 
 			if ((PayloadHeader.HeaderByteSize + m_Payload.Length) * LsbBitsPerPixel > m_ImageInfo.PixelDataLength)
 			{
-				m_LastError = new LicenseError(9024);
+				m_LastError = new LicenseError(LicenseError.ERROR_INSUFFICIENT_IMAGE_SIZE);
 				return false;
 			}
 
@@ -250,7 +250,7 @@ namespace com.garravan.Client.Steg.Image
 
 			if (m_PayloadStartOffset + m_ImageInfo.PixelDataStart + PayloadHeader.HeaderByteSize + m_Payload.Length > m_ImageInfo.PixelDataLength)
 			{
-				m_LastError = new LicenseError(9024);
+				m_LastError = new LicenseError(LicenseError.ERROR_INSUFFICIENT_IMAGE_SIZE);
 				return false;
 			}
 
@@ -263,19 +263,19 @@ namespace com.garravan.Client.Steg.Image
 			byte[] tempHeader = m_Header.ToArray();
 			if (tempHeader == null)
 			{
-				m_LastError = new LicenseError(9006);
+				m_LastError = new LicenseError(LicenseError.ERROR_ENCRYPTION_FAILED);
 				return false;
 			}
 
 			if (!EncodePayloadLSB(tempHeader, 0, ref m_ImageData, m_ImageInfo.PixelDataStart + m_PayloadStartOffset, tempHeader.Length))
 			{
-				m_LastError = new LicenseError(9006);
+				m_LastError = new LicenseError(LicenseError.ERROR_ENCRYPTION_FAILED);
 				return false;
 			}
 
 			if (!EncodePayloadLSB(m_Payload, 0, ref m_ImageData, m_ImageInfo.PixelDataStart + m_PayloadStartOffset + (tempHeader.Length * LsbBitsPerPixel), m_Payload.Length))
 			{
-				m_LastError = new LicenseError(9006);
+				m_LastError = new LicenseError(LicenseError.ERROR_ENCRYPTION_FAILED);
 				return false;
 			}
 
@@ -295,7 +295,7 @@ namespace com.garravan.Client.Steg.Image
 			}
 			catch (Exception ex)
 			{
-				m_LastError = new LicenseError(9216, ex);
+				m_LastError = new LicenseError(LicenseError.ERROR_COULD_NOT_WRITE_FILE, ex);
 				return false;
 			}
 
@@ -331,7 +331,7 @@ namespace com.garravan.Client.Steg.Image
 
 			if (m_PayloadStartOffset + m_ImageInfo.PixelDataStart > m_ImageInfo.FileLength)
 			{
-				m_LastError = new LicenseError(9025);
+				m_LastError = new LicenseError(LicenseError.ERROR_INVALID_IMAGE);
 				return false;
 			}
 
@@ -339,7 +339,7 @@ namespace com.garravan.Client.Steg.Image
 
 			if (!EncodePayloadLSB(tempHeader, 0, ref m_ImageData, m_ImageInfo.PixelDataStart + m_PayloadStartOffset, tempHeader.Length))
 			{
-				m_LastError = new LicenseError(9006);
+				m_LastError = new LicenseError(LicenseError.ERROR_ENCRYPTION_FAILED);
 				return false;
 			}
 
@@ -349,7 +349,7 @@ namespace com.garravan.Client.Steg.Image
 			}
 			catch (Exception ex)
 			{
-				m_LastError = new LicenseError(9216, ex);
+				m_LastError = new LicenseError(LicenseError.ERROR_COULD_NOT_WRITE_FILE, ex);
 				return false;
 			}
 

@@ -25,7 +25,7 @@ namespace com.garravan.Client.Steg.Image
 		protected internal string m_EncryptionKeyID = string.Empty;
 		private int m_LsbBitsPerPixel = 8;
 		private short m_VersionLsb = 1;
-		protected internal LicenseError m_LastError = new LicenseError(0);
+		protected internal LicenseError m_LastError = new LicenseError(LicenseError.ERROR_NONE);
 
 		/// <summary>
 		/// Constructor.
@@ -53,7 +53,7 @@ namespace com.garravan.Client.Steg.Image
 			if (inBuffer == null || outBuffer == null || inOffset + length > inBuffer.Length ||
 			outOffset + (length * LsbBitsPerPixel) > outBuffer.Length)
 			{
-				m_LastError = new LicenseError(9015);
+				m_LastError = new LicenseError(LicenseError.ERROR_INVALID_ARGUMENTS);
 				return false;
 			}
 
@@ -61,14 +61,14 @@ namespace com.garravan.Client.Steg.Image
 			// - Output buffer must be at least 1 per byte of the Input buffer
 
 			// From the first until the last byte of Data
-			int filepos = inOffset;
+			int inIndex = inOffset;
 			int i = outOffset;
-			for (filepos = 0; filepos < inBuffer.Length; filepos++)
+			for (inIndex = 0; inIndex < inBuffer.Length; inIndex++)
 			{
 				// Overwrite a chunk of the pixel data around the payload start offset.
 				if (i > outBuffer.Length)
 				{
-					m_LastError = new LicenseError(9015);
+					m_LastError = new LicenseError(LicenseError.ERROR_INVALID_ARGUMENTS);
 					return false;
 				}
 
@@ -77,7 +77,7 @@ namespace com.garravan.Client.Steg.Image
 				for (int bit = LsbBitsPerPixel - 1; bit >= 0; bit--)
 				{
 					// Do not disturb the existing data. Read it, clear it, or it with our current bit.
-					if ((byte)(inBuffer[filepos] & (int)Math.Pow(2, bit)) > 0)
+					if ((byte)(inBuffer[inIndex] & (int)Math.Pow(2, bit)) > 0)
 						outBuffer[i] = (byte)(outBuffer[i] | 0x01);
 					else
 						outBuffer[i] = (byte)(outBuffer[i] & ~0x01);
@@ -102,22 +102,22 @@ namespace com.garravan.Client.Steg.Image
 			if (inBuffer == null || outBuffer == null || inOffset + (length * LsbBitsPerPixel) > inBuffer.Length ||
 			outOffset + length > outBuffer.Length)
 			{
-				m_LastError = new LicenseError(9015);
+				m_LastError = new LicenseError(LicenseError.ERROR_INVALID_ARGUMENTS);
 				return false;
 			}
 
 			// - Input buffer can have multiple bytes - 1 or more
 			// - Output buffer must be at least 1 per byte of the Input buffer
 
-			int filepos = inOffset;
+			int inIndex = inOffset;
 			for (int i = outOffset; i < outBuffer.Length; i++)
 				for (int bit = LsbBitsPerPixel - 1; bit >= 0; bit--)
 				{
 					// Only look at bits 0..7. Do not disturb the existing data. 
 					// Read it, clear it, or it with our current bit.
-					if ((byte)(inBuffer[filepos] & 0x01) > 0)
+					if ((byte)(inBuffer[inIndex] & 0x01) > 0)
 						outBuffer[i] = (byte)(outBuffer[i] | (byte)Math.Pow(2, bit));
-					filepos++;
+					inIndex++;
 				}
 			return (true);
 		}
@@ -130,14 +130,14 @@ namespace com.garravan.Client.Steg.Image
 		{
 			if (string.IsNullOrEmpty(m_FilePath) || !System.IO.File.Exists(m_FilePath))
 			{
-				m_LastError = new LicenseError(9214);
+				m_LastError = new LicenseError(LicenseError.ERROR_COULD_NOT_OPEN_FILE);
 				return false;
 			}
 
 			m_ImageInfo.FileLength = new System.IO.FileInfo(m_FilePath).Length;
 			if (m_ImageInfo.FileLength < MinimumImageSize)
 			{
-				m_LastError = new LicenseError(9024);
+				m_LastError = new LicenseError(LicenseError.ERROR_INSUFFICIENT_IMAGE_SIZE);
 				return false;
 			}
 
@@ -148,7 +148,7 @@ namespace com.garravan.Client.Steg.Image
 			}
 			catch (Exception ex)
 			{
-				m_LastError = new LicenseError(9215, ex);
+				m_LastError = new LicenseError(LicenseError.ERROR_COULD_NOT_READ_FILE, ex);
 				return false;
 			}
 

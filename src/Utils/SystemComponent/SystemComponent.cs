@@ -25,23 +25,23 @@ namespace com.garravan.Client.Utils.SystemComponent
 					{
 						while (enumerator.MoveNext())
 						{
-							System.Collections.Generic.Dictionary<string, string> current = enumerator.Current;
+							System.Collections.Generic.Dictionary<string, string> row = enumerator.Current;
 							ignored = false;
 							System.Collections.Generic.List<SystemComponentProperty> rowProperties = new System.Collections.Generic.List<SystemComponentProperty>();
-							using (System.Collections.Generic.Dictionary<string, string>.Enumerator enumerator2 = current.GetEnumerator())
+							using (System.Collections.Generic.Dictionary<string, string>.Enumerator enumerator2 = row.GetEnumerator())
 							{
 								while (enumerator2.MoveNext())
 								{
-									System.Collections.Generic.KeyValuePair<string, string> current2 = enumerator2.Current;
+									System.Collections.Generic.KeyValuePair<string, string> field = enumerator2.Current;
 									try
 									{
-										if (string.IsNullOrEmpty(current2.Value))
+										if (string.IsNullOrEmpty(field.Value))
 										{
 											text = "";
 										}
 										else
 										{
-											text = current2.Value.ToLowerInvariant();
+											text = field.Value.ToLowerInvariant();
 											text = text.Replace(StringResources.LookupString(55161), "");
 										}
 									}
@@ -54,7 +54,7 @@ namespace com.garravan.Client.Utils.SystemComponent
 										ignored = true;
 										break;
 									}
-									rowProperties.Add(new SystemComponentProperty(current2.Key, text));
+									rowProperties.Add(new SystemComponentProperty(field.Key, text));
 								}
 							}
 							if (!ignored)
@@ -72,12 +72,11 @@ namespace com.garravan.Client.Utils.SystemComponent
 
 		protected void Initialize()
 		{
-			string[] array = queries;
-			foreach (string text in array)
+			foreach (string query in queries)
 			{
-				if (!string.IsNullOrEmpty(text))
+				if (!string.IsNullOrEmpty(query))
 				{
-					RunQuery(text);
+					RunQuery(query);
 				}
 			}
 		}
