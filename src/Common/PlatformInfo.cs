@@ -16,12 +16,12 @@ internal static class PlatformInfo
         _monoVersion = null;
     }
 
-    static InfoRequest? _currentPlatform;
+    static RecognizedPlatforms? _currentPlatform;
     static bool? _isMono;
     static string _versionString;
     static Version _monoVersion;
 
-    internal static InfoRequest PlatformKind
+    internal static RecognizedPlatforms PlatformKind
     {
         get {
             DetectMono();
@@ -35,7 +35,7 @@ internal static class PlatformInfo
                         _currentPlatform = DetectUnixPlatform();
                         break;
                     case PlatformID.MacOSX:
-                        _currentPlatform = (InfoRequest)LookupTables.GetInt(2);
+                        _currentPlatform = (RecognizedPlatforms)LookupTables.GetInt(2);
                         break;
                     case PlatformID.Win32NT:
                     case PlatformID.Win32S:
@@ -43,7 +43,7 @@ internal static class PlatformInfo
                     case PlatformID.WinCE:
                     case PlatformID.Xbox:
                     default:
-                        _currentPlatform = (InfoRequest)LookupTables.GetInt(20);
+                        _currentPlatform = (RecognizedPlatforms)LookupTables.GetInt(20);
                         break;
                 }
             }
@@ -118,10 +118,10 @@ internal static class PlatformInfo
         return false;
     }
 
-    internal static void CheckPlatformSupport(InfoRequest[] platforms)
+    internal static void CheckPlatformSupport(RecognizedPlatforms[] platforms)
     {
         bool supported = false;
-        foreach (InfoRequest platform in platforms)
+        foreach (RecognizedPlatforms platform in platforms)
         {
             if (PlatformKind == platform)
             {
@@ -134,30 +134,30 @@ internal static class PlatformInfo
             throw new PlatformNotSupportedException();
     }
 
-    static InfoRequest DetectUnixPlatform()
+    static RecognizedPlatforms DetectUnixPlatform()
     {
         ProcessRunner runner = new ProcessRunner
         {
             FileName = StringResources.LookupString(41339),
-            SearchPaths = ProcessRunner.GetSearchPaths((OsFamily)LookupTables.GetInt(3))
+            SearchPaths = ProcessRunner.GetSearchPaths((PredefinedCommandDirectorySets)LookupTables.GetInt(3))
         };
         runner.RunWithTimeout();
         string output = runner.Output.Trim();
 
         if (output == StringResources.LookupString(41314))
-            return (InfoRequest)LookupTables.GetInt(2);
+            return (RecognizedPlatforms)LookupTables.GetInt(2);
         if (output == StringResources.LookupString(41377))
-            return (InfoRequest)LookupTables.GetInt(0);
+            return (RecognizedPlatforms)LookupTables.GetInt(0);
         if (output == StringResources.LookupString(41369))
-            return (InfoRequest)LookupTables.GetInt(3);
+            return (RecognizedPlatforms)LookupTables.GetInt(3);
         if (output == StringResources.LookupString(41375))
-            return (InfoRequest)LookupTables.GetInt(4);
+            return (RecognizedPlatforms)LookupTables.GetInt(4);
         if (output == StringResources.LookupString(41366))
-            return (InfoRequest)LookupTables.GetInt(1);
+            return (RecognizedPlatforms)LookupTables.GetInt(1);
         if (output == StringResources.LookupString(41410))
-            return (InfoRequest)LookupTables.GetInt(19);
+            return (RecognizedPlatforms)LookupTables.GetInt(19);
 
-        return (InfoRequest)LookupTables.GetInt(7);
+        return (RecognizedPlatforms)LookupTables.GetInt(7);
     }
 
     static void DetectMono()

@@ -169,10 +169,10 @@ class ProcessRunner
     #endregion
     #region Static methods
 
-    internal static List<string> GetSearchPaths(OsFamily pathType)
+    internal static List<string> GetSearchPaths(PredefinedCommandDirectorySets pathType)
     {
         List<string> validPaths = new List<string>();
-        if (pathType == default(OsFamily))
+        if (pathType == default(PredefinedCommandDirectorySets))
         {
             validPaths.Add(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location));
         }

@@ -59,7 +59,7 @@ internal static class RegistryNative
     [System.Runtime.InteropServices.DllImport("advapi32.dll", EntryPoint = "RegDeleteValue", SetLastError = true, CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
     internal static extern int RegDeleteValue(System.UIntPtr key, string value);
 
-    internal enum RegistryHive2
+    internal enum RegistryRoot
     {
         CurrentUser,
         LocalMachine
@@ -69,7 +69,7 @@ internal static class RegistryNative
 
     public static System.UIntPtr LocalMachineKey = new System.UIntPtr((uint)2147483650);
 
-    internal static bool TryReadLargeValue(RegistryHive2 view, string subKeyName, string valueName, ref string data, uint bufferSize = (uint)102400)
+    internal static bool TryReadLargeValue(RegistryRoot root, string subKeyName, string valueName, ref string data, uint bufferSize = (uint)102400)
     {
         if (subKeyName == string.Empty || valueName == string.Empty || bufferSize <= (uint)0)
         {
@@ -78,7 +78,7 @@ internal static class RegistryNative
         System.UIntPtr key = System.UIntPtr.Zero;
         try
         {
-            if (RegOpenKeyEx((view == RegistryHive2.CurrentUser) ? CurrentUserKey : LocalMachineKey, subKeyName, 0u, ReadAccess, out key) != 0)
+            if (RegOpenKeyEx((root == RegistryRoot.CurrentUser) ? CurrentUserKey : LocalMachineKey, subKeyName, 0u, ReadAccess, out key) != 0)
             {
                 return false;
             }
@@ -105,7 +105,7 @@ internal static class RegistryNative
         return true;
     }
 
-    internal static bool TryWriteValue(RegistryHive2 view, string subKeyName, string valueName, string data)
+    internal static bool TryWriteValue(RegistryRoot root, string subKeyName, string valueName, string data)
     {
         System.UIntPtr key = System.UIntPtr.Zero;
         bool is64BitOs = System.Environment.Is64BitOperatingSystem;
@@ -119,7 +119,7 @@ internal static class RegistryNative
         {
             try
             {
-                if (RegCreateKeyEx((view == RegistryHive2.CurrentUser) ? CurrentUserKey : LocalMachineKey, subKeyName, 0u, null, 0u, access, System.IntPtr.Zero, out key, out _) != 0)
+                if (RegCreateKeyEx((root == RegistryRoot.CurrentUser) ? CurrentUserKey : LocalMachineKey, subKeyName, 0u, null, 0u, access, System.IntPtr.Zero, out key, out _) != 0)
                 {
                     return false;
                 }
@@ -145,7 +145,7 @@ internal static class RegistryNative
         return false;
     }
 
-    internal static bool TryDeleteValue(RegistryHive2 view, string subKeyName, string valueName)
+    internal static bool TryDeleteValue(RegistryRoot root, string subKeyName, string valueName)
     {
         System.UIntPtr key = System.UIntPtr.Zero;
         bool is64BitOs = System.Environment.Is64BitOperatingSystem;
@@ -159,7 +159,7 @@ internal static class RegistryNative
         {
             try
             {
-                if (RegOpenKeyEx((view == RegistryHive2.CurrentUser) ? CurrentUserKey : LocalMachineKey, subKeyName, 0u, access, out key) != 0)
+                if (RegOpenKeyEx((root == RegistryRoot.CurrentUser) ? CurrentUserKey : LocalMachineKey, subKeyName, 0u, access, out key) != 0)
                 {
                     return false;
                 }
@@ -184,7 +184,7 @@ internal static class RegistryNative
         return false;
     }
 
-    internal static bool TryReadValue(RegistryHive2 view, string subKeyName, string valueName, ref string data, uint bufferSize = 1024u)
+    internal static bool TryReadValue(RegistryRoot root, string subKeyName, string valueName, ref string data, uint bufferSize = 1024u)
     {
         if (subKeyName == string.Empty || valueName == string.Empty || bufferSize <= (uint)0)
         {
@@ -193,7 +193,7 @@ internal static class RegistryNative
         System.UIntPtr key = System.UIntPtr.Zero;
         try
         {
-            if (RegOpenKeyEx((view == RegistryHive2.CurrentUser) ? CurrentUserKey : LocalMachineKey, subKeyName, 0u, ReadAccess, out key) != 0)
+            if (RegOpenKeyEx((root == RegistryRoot.CurrentUser) ? CurrentUserKey : LocalMachineKey, subKeyName, 0u, ReadAccess, out key) != 0)
             {
                 return false;
             }
@@ -220,14 +220,14 @@ internal static class RegistryNative
         return true;
     }
 
-    internal static bool TryWriteStringValue(RegistryHive2 view, string subKeyName, string valueName, string data)
+    internal static bool TryWriteStringValue(RegistryRoot root, string subKeyName, string valueName, string data)
     {
         System.UIntPtr key = System.UIntPtr.Zero;
         if (!(subKeyName == string.Empty) && !(valueName == string.Empty))
         {
             try
             {
-                if (RegOpenKeyEx((view == RegistryHive2.CurrentUser) ? CurrentUserKey : LocalMachineKey, subKeyName, 0u, AllAccess, out key) != 0)
+                if (RegOpenKeyEx((root == RegistryRoot.CurrentUser) ? CurrentUserKey : LocalMachineKey, subKeyName, 0u, AllAccess, out key) != 0)
                 {
                     return false;
                 }

@@ -236,10 +236,10 @@ internal class RsaHelper : IDisposable {
     }
 
     internal void DecryptXmlNodes(ref System.Xml.XmlDocument document) {
-        this.EncryptElements(ref document, LookupTables.GetInt(3) != 0);
+        this.DecryptElements(ref document, LookupTables.GetInt(3) != 0);
     }
 
-    internal void EncryptElements(ref System.Xml.XmlDocument document, bool searchWholeDocument) {
+    internal void DecryptElements(ref System.Xml.XmlDocument document, bool searchWholeDocument) {
         while (true) {
             List<System.Xml.XmlNode> list = new List<System.Xml.XmlNode>();
             if (searchWholeDocument) {
@@ -266,7 +266,7 @@ internal class RsaHelper : IDisposable {
         }
     }
 
-    internal void EncryptNamedElement(ref System.Xml.XmlDocument document, bool searchWholeDocument, string tagName, string elementId) {
+    internal void DecryptNamedElement(ref System.Xml.XmlDocument document, bool searchWholeDocument, string tagName, string elementId) {
         while (true) {
             List<XmlNode> list = new List<XmlNode>();
             if (searchWholeDocument) {

@@ -28,7 +28,7 @@ internal static partial class XmlUtil
     /// <summary>
     /// Makes a new element the document's element (in place of the one it has).
     /// </summary>
-    internal static XmlElement AppendNewChild(ref XmlDocument doc, string name, string value)
+    internal static XmlElement SetDocumentElement(ref XmlDocument doc, string name, string value)
     {
         XmlElement element = doc.CreateElement(name);
         element.InnerText = value;

@@ -362,7 +362,7 @@ namespace com.garravan.Client.Encryption
 			// Perform the decryption
 			try
 			{
-				decryption.EncryptElements(ref output, Recursive);
+				decryption.DecryptElements(ref output, Recursive);
 			}
 			catch (Exception e)
 			{
@@ -396,7 +396,7 @@ namespace com.garravan.Client.Encryption
 			// Perform the decryption
 			try
 			{
-				decryption.EncryptNamedElement(ref output, Recursive, PPLUSXmlNodeNames.EncryptedKey_Node, PPLUSXmlNodeNames.EncryptedData_Node);
+				decryption.DecryptNamedElement(ref output, Recursive, PPLUSXmlNodeNames.EncryptedKey_Node, PPLUSXmlNodeNames.EncryptedData_Node);
 			}
 			catch (Exception e)
 			{

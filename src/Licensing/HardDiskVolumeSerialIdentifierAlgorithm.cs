@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.IO;
+using com.garravan.Client.Utils;
 
 namespace com.garravan.Client.Licensing
 {
@@ -9,19 +10,19 @@ namespace com.garravan.Client.Licensing
     {
         internal const string thisAlgorithmId = "HardDiskVolumeSerial";
         private const string m_NameFormat = "HardDiskVolumeSerial_{0}";
-        private static readonly InfoRequest[] supportedPlatforms = new InfoRequest[] { InfoRequest.Windows, InfoRequest.Mac, InfoRequest.Linux };
-        private HardDiskVolumeSerialFilterType m_filter = PlatformDetector.GetPlatform() == InfoRequest.Windows ? HardDiskVolumeSerialFilterType.OperatingSystemRootVolume : HardDiskVolumeSerialFilterType.NoFilter;
+        private static readonly RecognizedPlatforms[] supportedPlatforms = new RecognizedPlatforms[] { RecognizedPlatforms.Windows, RecognizedPlatforms.Mac, RecognizedPlatforms.Linux };
+        private HardDiskVolumeSerialFilterType m_filter = PlatformInfo.PlatformKind == RecognizedPlatforms.Windows ? HardDiskVolumeSerialFilterType.OperatingSystemRootVolume : HardDiskVolumeSerialFilterType.NoFilter;
 
         public HardDiskVolumeSerialIdentifierAlgorithm()
             : base(AlgorithmIds.HardDiskVolumeSerial)
         {
-            ArrayHelper.EnsureSupported(supportedPlatforms);
+            PlatformInfo.CheckPlatformSupport(supportedPlatforms);
         }
 
         public HardDiskVolumeSerialIdentifierAlgorithm(HardDiskVolumeSerialFilterType filter)
             : base(AlgorithmIds.HardDiskVolumeSerial)
         {
-            ArrayHelper.EnsureSupported(supportedPlatforms);
+            PlatformInfo.CheckPlatformSupport(supportedPlatforms);
             Filter = filter;
         }
 
@@ -48,7 +49,7 @@ namespace com.garravan.Client.Licensing
                     break;
                 case HardDiskVolumeSerialFilterType.OperatingSystemRootVolume:
                     result = new List<SystemIdentifier>();
-                    if (PlatformDetector.GetPlatform() == InfoRequest.Windows)
+                    if (PlatformInfo.PlatformKind == RecognizedPlatforms.Windows)
                     {
                         result.Add(GetIdentifier(Path.GetPathRoot(Environment.GetFolderPath(Environment.SpecialFolder.System))));
                     }
@@ -58,7 +59,7 @@ namespace com.garravan.Client.Licensing
                     }
                     break;
                 case HardDiskVolumeSerialFilterType.WmiFixedOnly:
-                    ArrayHelper.EnsureSupported(new InfoRequest[] { InfoRequest.Windows });
+                    PlatformInfo.CheckPlatformSupport(new RecognizedPlatforms[] { RecognizedPlatforms.Windows });
                     result = GetIdentifiersFromWmi();
                     break;
                 default:
@@ -106,18 +107,18 @@ namespace com.garravan.Client.Licensing
 
         public SystemIdentifier GetIdentifier(string drive)
         {
-            if (PlatformDetector.GetPlatform() == InfoRequest.Windows)
+            if (PlatformInfo.PlatformKind == RecognizedPlatforms.Windows)
             {
                 return new HardDiskVolumeSerialIdentifier(String.Format(m_NameFormat, drive.Substring(0, 3).ToLowerInvariant()), GetHardDriveSerialNumber(drive));
             }
-            else if (PlatformDetector.GetPlatform() == InfoRequest.Mac)
+            else if (PlatformInfo.PlatformKind == RecognizedPlatforms.Mac)
             {
                 String serialNumber = LineExtractor.ExtractLine();
                 return new HardDiskVolumeSerialIdentifier(String.Format(m_NameFormat, "HDVSERIAL"), serialNumber);
             }
             else
             {
-                BitUtilities drv = new BitUtilities(drive);
+                MachineProfile drv = new MachineProfile(drive);
 
                 return new HardDiskVolumeSerialIdentifier(String.Format(m_NameFormat, drv.EscapedMountPath), drv.DriveLabel);
             }

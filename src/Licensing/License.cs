@@ -305,7 +305,7 @@ namespace com.garravan.Client.Licensing
         public virtual XmlDocument ToXml()
         {
             XmlDocument newDocument = XmlUtil.CreateDocument("ProductKey");
-            XmlElement productKeyElement = XmlUtil.AppendNewChild(ref newDocument, "ProductKey", "");
+            XmlElement productKeyElement = XmlUtil.SetDocumentElement(ref newDocument, "ProductKey", "");
             XmlElement parent = XmlUtil.AppendNewChild(ref newDocument, ref productKeyElement, "Key", "");
             if (!string.IsNullOrEmpty(this.FormatVersion))
             {

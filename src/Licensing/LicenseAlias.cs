@@ -665,7 +665,7 @@ namespace com.garravan.Client.Licensing
 
             try
             {
-                RegistryNative.TryReadLargeValue((this.m_registryRoot == RegistryHive.LocalMachine ? RegistryNative.RegistryHive2.LocalMachine : RegistryNative.RegistryHive2.CurrentUser), this.Location, this.m_registryValue, ref data);
+                RegistryNative.TryReadLargeValue((this.m_registryRoot == RegistryHive.LocalMachine ? RegistryNative.RegistryRoot.LocalMachine : RegistryNative.RegistryRoot.CurrentUser), this.Location, this.m_registryValue, ref data);
             }
             catch(Exception ex)
             {
@@ -694,7 +694,7 @@ namespace com.garravan.Client.Licensing
         {
             try
             {
-                return RegistryNative.TryDeleteValue((this.m_registryRoot == RegistryHive.LocalMachine ? RegistryNative.RegistryHive2.LocalMachine : RegistryNative.RegistryHive2.CurrentUser), this.Location, this.m_registryValue);
+                return RegistryNative.TryDeleteValue((this.m_registryRoot == RegistryHive.LocalMachine ? RegistryNative.RegistryRoot.LocalMachine : RegistryNative.RegistryRoot.CurrentUser), this.Location, this.m_registryValue);
             }
             catch(Exception ex)
             {
@@ -716,7 +716,7 @@ namespace com.garravan.Client.Licensing
 
             try
             {
-                success = RegistryNative.TryWriteValue((this.m_registryRoot == RegistryHive.LocalMachine ? RegistryNative.RegistryHive2.LocalMachine : RegistryNative.RegistryHive2.CurrentUser), this.Location, this.m_registryValue, license);
+                success = RegistryNative.TryWriteValue((this.m_registryRoot == RegistryHive.LocalMachine ? RegistryNative.RegistryRoot.LocalMachine : RegistryNative.RegistryRoot.CurrentUser), this.Location, this.m_registryValue, license);
             }
             catch(Exception ex)
             {

@@ -83,7 +83,7 @@ namespace com.garravan.Client.Licensing
 
         private string GetSerialNumberViaIORegistry()
         {
-            ArrayHelper.EnsureSupported(new InfoRequest[] { InfoRequest.Mac });
+            PlatformInfo.CheckPlatformSupport(new RecognizedPlatforms[] { RecognizedPlatforms.Mac });
             uint platformExpert = 0;
             IntPtr serialNumberKey = IntPtr.Zero;
             IntPtr serialString = IntPtr.Zero;

@@ -15,7 +15,7 @@ namespace com.garravan.Client.Utils {
                 if (path.Substring(0, 2) != @"\\") {
                     string mappedPath = string.Empty;
 
-                    if (RegistryNative.TryReadValue(RegistryNative.RegistryHive2.CurrentUser, @"Network\" + path[0], StringResources.LookupString(41933), ref mappedPath, (uint)LookupTables.GetInt(22))) {
+                    if (RegistryNative.TryReadValue(RegistryNative.RegistryRoot.CurrentUser, @"Network\" + path[0], StringResources.LookupString(41933), ref mappedPath, (uint)LookupTables.GetInt(22))) {
                         if (mappedPath != string.Empty) {
                             if (path.Length < 4) {
                                 return mappedPath.ToLowerInvariant();

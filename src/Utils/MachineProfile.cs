@@ -82,7 +82,7 @@ namespace com.garravan.Client.Utils {
                     ProcessRunner runner = new ProcessRunner();
                     runner.Arguments = file;
                     runner.FileName = StringResources.LookupString(42240);
-                    runner.SearchPaths = ProcessRunner.GetSearchPaths(OsFamily.Linux);
+                    runner.SearchPaths = ProcessRunner.GetSearchPaths(PredefinedCommandDirectorySets.UnixBin);
                     runner.RunWithTimeout();
 
                     if (runner.Output.Trim().EndsWith(DeviceShortName, StringComparison.Ordinal)) {

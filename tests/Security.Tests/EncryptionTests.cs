@@ -111,7 +111,7 @@ namespace Security.Tests
                 Assert.Contains("<EncryptedData Id=\"Key\"", encrypted);
 
                 XmlDocument received = Load(encrypted);
-                key.EncryptElements(ref received, true);
+                key.DecryptElements(ref received, true);
                 Assert.True(key.VerifyXmlSignature(received));
                 Assert.Equal(plain, received.OuterXml);
 
@@ -120,7 +120,7 @@ namespace Security.Tests
                 byte[] bytes = Convert.FromBase64String(cipherValue.InnerText);
                 bytes[5] ^= 1;
                 cipherValue.InnerText = Convert.ToBase64String(bytes);
-                Assert.ThrowsAny<CryptographicException>(() => key.EncryptElements(ref tampered, true));
+                Assert.ThrowsAny<CryptographicException>(() => key.DecryptElements(ref tampered, true));
 
                 key.UseOaep = false;
                 using (RSA peer = RSA.Create())

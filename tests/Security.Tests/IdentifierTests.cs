@@ -142,7 +142,7 @@ namespace Security.Tests
             LicenseValidationOptions options = new LicenseValidationOptions(13, "Strict", true, 1, 2, 3);
 
             XmlDocument license = XmlUtil.CreateDocument("ProductKey");
-            XmlElement key = XmlUtil.AppendNewChild(ref license, "ProductKey", "");
+            XmlElement key = XmlUtil.SetDocumentElement(ref license, "ProductKey", "");
             key = XmlUtil.AppendNewChild(ref license, ref key, "Key", "");
             foreach (XmlDocument part in new[] { author.ToXml(), customer.ToXml(), distributor.ToXml(), product.ToXml(), option.ToXml(), group.ToXml(), options.ToXml() })
             {
