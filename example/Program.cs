@@ -1,7 +1,7 @@
 namespace Example
 {
     /// <summary>
-    /// Shows the library's jobs, one topic at a time.
+    /// Shows what the library does, one topic at a time.
     /// </summary>
     internal static class Program
     {

@@ -1,7 +1,7 @@
 /// <summary>
 /// Disposes an RSA key.
 /// </summary>
-internal static partial class BlobDisposer
+internal static class BlobDisposer
 {
     internal static void Dispose(RsaHelper key)
     {

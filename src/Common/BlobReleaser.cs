@@ -1,7 +1,7 @@
 /// <summary>
 /// Releases an RSA key (obsolete Clear pattern).
 /// </summary>
-internal static partial class BlobReleaser
+internal static class BlobReleaser
 {
     internal static void Release(RsaHelper key)
     {

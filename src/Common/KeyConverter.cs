@@ -3,7 +3,7 @@ using com.garravan.Client.Utils;
 /// <summary>
 /// Gives the information of the envelope an author key comes from.
 /// </summary>
-internal static partial class KeyConverter
+internal static class KeyConverter
 {
     internal static LicenseInfo Convert(AuthorEncryptionKey key)
     {

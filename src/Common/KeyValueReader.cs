@@ -3,7 +3,7 @@ using com.garravan.Client.Utils;
 /// <summary>
 /// Reads an envelope's information and the certificate type it gives its key.
 /// </summary>
-internal static partial class KeyValueReader
+internal static class KeyValueReader
 {
     internal static LicenseInfo GetInfo(LicenseEnvelope envelope)
     {

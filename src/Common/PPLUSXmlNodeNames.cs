@@ -3,7 +3,7 @@
 /// in an author element appended to the signed document; the AES-encrypted element becomes an EncryptedData
 /// element naming the original element in its Name attribute.
 /// </summary>
-internal static partial class PPLUSXmlNodeNames
+internal static class PPLUSXmlNodeNames
 {
     internal const string EncryptedKey_Node = "EncryptedData";
     internal const string EncryptedData_Node = "AuthorSig";

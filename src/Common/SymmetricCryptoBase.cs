@@ -7,7 +7,7 @@ using System.Xml;
 /// <summary>
 /// Base of the symmetric ciphers: encrypts and decrypts data and XML elements with a key and initialization vector.
 /// </summary>
-internal abstract partial class SymmetricCryptoBase : IDisposable
+internal abstract class SymmetricCryptoBase : IDisposable
 {
     private SymmetricAlgorithm algorithm;
 

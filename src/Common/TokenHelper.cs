@@ -7,7 +7,7 @@ using System.Xml;
 /// among the descendants of the node it is given ("Author/CompanyName" is a path below it, "/a/b" a path
 /// from the document's root); where no such element is found, the value is left as it was.
 /// </summary>
-internal static partial class TokenHelper
+internal static class TokenHelper
 {
     private static XmlNode FindNode(XmlNode node, string name)
     {

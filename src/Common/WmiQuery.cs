@@ -6,7 +6,7 @@ using System.Management;
 /// Runs WMI queries (Windows only) and returns each result row as property name / value pairs
 /// (the properties WMI leaves null are left out).
 /// </summary>
-internal sealed partial class WmiQuery : IDisposable
+internal sealed class WmiQuery : IDisposable
 {
     internal List<Dictionary<string, string>> Query(string query)
     {

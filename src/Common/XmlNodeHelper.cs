@@ -3,7 +3,7 @@ using System.Xml;
 /// <summary>
 /// Reads the values of WebServiceCall's requests and responses (see TokenHelper).
 /// </summary>
-internal static partial class XmlNodeHelper
+internal static class XmlNodeHelper
 {
     internal static void GetXmlNodeStringValue(XmlNode node, string name, out string value)
     {

@@ -3,7 +3,7 @@ using com.garravan.Client.Utils;
 /// <summary>
 /// Gives the author key's extended server key (AES format).
 /// </summary>
-internal static partial class XmlSignerFactoryAlt
+internal static class XmlSignerFactoryAlt
 {
     internal static RsaHelper GetExtendedServerKey(AuthorEncryptionKey key)
     {

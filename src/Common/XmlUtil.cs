@@ -4,7 +4,7 @@ using System.Xml;
 /// <summary>
 /// Builds XML documents.
 /// </summary>
-internal static partial class XmlUtil
+internal static class XmlUtil
 {
     /// <summary>
     /// Creates a document whose root element is named <paramref name="rootName"/>; a string that

@@ -4,7 +4,7 @@ using System.Xml;
 /// <summary>
 /// Reads the values of the author key envelope (see TokenHelper).
 /// </summary>
-internal static partial class XmlUtilities
+internal static class XmlUtilities
 {
     internal static void GetChildNodeValue(XmlNode node, string name, ref string value)
     {

@@ -11,7 +11,7 @@ namespace com.garravan.Client.Encryption
     /// the options. The results (LastError, Document, EncryptedXML, PlainTextXML …) run Process() on first use
     /// unless it has already run.
     /// </summary>
-    public abstract partial class XmlRsaEncryptionBase
+    public abstract class XmlRsaEncryptionBase
     {
         #region Private Fields
         private AuthorEncryptionKey _encryptionKey;

@@ -3,7 +3,7 @@ namespace com.garravan.Client.Licensing
     /// <summary>
     /// The IDs of the system identifier algorithms.
     /// </summary>
-    internal static partial class AlgorithmIds
+    internal static class AlgorithmIds
     {
         internal const string HardDiskVolumeSerial = "HardDiskVolumeSerial";
         internal const string NicMac = "NicMac";

@@ -5,7 +5,7 @@ namespace com.garravan.Client.Utils
     /// <summary>
     /// Hides a license file written from an alias (the Hidden attribute; Windows and macOS).
     /// </summary>
-    internal static partial class FileHider
+    internal static class FileHider
     {
         internal static void Hide(string path)
         {

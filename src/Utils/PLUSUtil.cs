@@ -8,7 +8,7 @@ namespace com.garravan.Client.Utils
     /// <summary>
     /// File helpers of the license classes.
     /// </summary>
-    internal static partial class PLUSUtil
+    internal static class PLUSUtil
     {
         /// <summary>
         /// Lets every user of this machine read and write the license file at <paramref name="path"/>.

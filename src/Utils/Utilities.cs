@@ -7,7 +7,7 @@ namespace com.garravan.Client.Utils
     /// Lets Windows see a license alias that was just written: the shell is told a file changed,
     /// and the registry key holding an alias is flushed. Elsewhere the calls fail and the callers ignore it.
     /// </summary>
-    internal static partial class Utilities
+    internal static class Utilities
     {
         private const int SHCNE_UPDATEITEM = 0x2000;
         private const uint SHCNF_PATHW = 0x0005;
