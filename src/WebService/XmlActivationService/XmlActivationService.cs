@@ -144,11 +144,11 @@ namespace com.garravan.Client.WebService.XmlActivationService
         public XmlNode ActivateInstallation(string xml)
         {
             ServiceResult results = SendRequest(xml, "ActivateInstallation");
-			if (!ResultChecker.IsSuccess(results))
-				throw ResultExceptionFactory.Create(results);
+			if (!results.IsSuccess)
+				throw results.ExceptionResult;
 			XmlDocument returnDocument = new XmlDocument();
             returnDocument.XmlResolver = null;
-            returnDocument.LoadXml(ResultBodyReader.ReadBody(results));
+            returnDocument.LoadXml(results.XmlResponse);
             return returnDocument;		
         }
 
@@ -159,11 +159,11 @@ namespace com.garravan.Client.WebService.XmlActivationService
         public XmlNode ActivateInstallationLicenseFile(string xml)
         {
             ServiceResult results = SendRequest(xml, "ActivateInstallationLicenseFile");
-			if (!ResultChecker.IsSuccess(results))
-				throw ResultExceptionFactory.Create(results);
+			if (!results.IsSuccess)
+				throw results.ExceptionResult;
 			XmlDocument returnDocument = new XmlDocument();
             returnDocument.XmlResolver = null;
-            returnDocument.LoadXml(ResultBodyReader.ReadBody(results));
+            returnDocument.LoadXml(results.XmlResponse);
             return returnDocument;		
         }
 
@@ -174,11 +174,11 @@ namespace com.garravan.Client.WebService.XmlActivationService
         public XmlNode CheckInstallationStatus(string xml)
         {
             ServiceResult results = SendRequest(xml, "CheckInstallationStatus");
-			if (!ResultChecker.IsSuccess(results))
-				throw ResultExceptionFactory.Create(results);
+			if (!results.IsSuccess)
+				throw results.ExceptionResult;
 			XmlDocument returnDocument = new XmlDocument();
             returnDocument.XmlResolver = null;
-            returnDocument.LoadXml(ResultBodyReader.ReadBody(results));
+            returnDocument.LoadXml(results.XmlResponse);
             return returnDocument;		
         }
 
@@ -189,11 +189,11 @@ namespace com.garravan.Client.WebService.XmlActivationService
         public XmlNode DeactivateInstallation(string xml)
         {
             ServiceResult results = SendRequest(xml, "DeactivateInstallation");
-			if (!ResultChecker.IsSuccess(results))
-				throw ResultExceptionFactory.Create(results);
+			if (!results.IsSuccess)
+				throw results.ExceptionResult;
 			XmlDocument returnDocument = new XmlDocument();
             returnDocument.XmlResolver = null;
-            returnDocument.LoadXml(ResultBodyReader.ReadBody(results));
+            returnDocument.LoadXml(results.XmlResponse);
             return returnDocument;		
         }
 
@@ -204,11 +204,11 @@ namespace com.garravan.Client.WebService.XmlActivationService
         public XmlNode DecrementLicenseCounter(string xml)
         {
             ServiceResult results = SendRequest(xml, "DecrementLicenseCounter");
-			if (!ResultChecker.IsSuccess(results))
-				throw ResultExceptionFactory.Create(results);
+			if (!results.IsSuccess)
+				throw results.ExceptionResult;
 			XmlDocument returnDocument = new XmlDocument();
             returnDocument.XmlResolver = null;
-            returnDocument.LoadXml(ResultBodyReader.ReadBody(results));
+            returnDocument.LoadXml(results.XmlResponse);
             return returnDocument;		
         }
     }

@@ -32,7 +32,7 @@ namespace com.garravan.Client.WebService.XmlLicenseFileService
             ErrorInfo result;
             XmlDocument document;
             result = SendRequest(xml, "GetLicenseFile");
-            if (ResultChecker.IsSuccess(result))
+            if (result.IsSuccess)
             {
                 document = new XmlDocument();
                 document.LoadXml(result.XmlResponse);
