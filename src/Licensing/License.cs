@@ -276,7 +276,7 @@ namespace com.garravan.Client.Licensing
                 if (LicenseFile.IsEncryptedFile(path))
                 {
                     LicenseFile imageFile = new LicenseFile(path, this._authorEncryptionKey.KeyID);
-                    if (!imageFile.EncryptTextDataToFile(lfContent))
+                    if (!imageFile.Save(lfContent))
                     {
                         this.LastError = imageFile.LastError;
                         return false;

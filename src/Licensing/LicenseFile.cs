@@ -47,11 +47,6 @@ namespace com.garravan.Client.Licensing
 			return WritePayload(license);
 		}
 
-		internal bool EncryptTextDataToFile(string license)
-		{
-			return WritePayload(license);
-		}
-
 		internal bool Delete()
 		{
 			return DeletePayload();
